@@ -64,6 +64,7 @@ namespace DRABELIO
         /// </summary>
         public override void Install(IDictionary stateSaver)
         {
+            base.Install(stateSaver);
             try
             {
                 var targetDir = Context.Parameters["TargetDir"];
