@@ -7,16 +7,12 @@ using log4net;
 using Microsoft.Win32;
 using DRABELIO.Composite;
 using DRABELIO.database;
-using DRABELIO.data;
 using DRABELIO.enums;
-using DRABELIO.model;
 using DRABELIO.Projects.Entities;
-using Excel = Microsoft.Office.Interop.Excel;
 using System.Windows;
 using System.Data;
 using System.Windows.Threading;
 using DRABELIO.Properties;
-using DRABELIO.database.Model;
 
 using Directory = System.IO.Directory;
 

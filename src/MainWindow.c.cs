@@ -912,9 +912,9 @@ namespace DRABELIO
                             try
                             {
                                 templates = new TemplatesTableAdapter();
-                                templates.DeleteByid(drabelioHoleLocation.TemplateEntity.TemplateId, (short)TemplateTypes.HoleLocation);
+                                templates.DeleteByid(drabelioHoleLocation.TemplateEntity.TemplateId, (short)DrabelioTemplateTypes.Location);
                                 filesAdapter.DeleteByTemplateIdFileNameAndTemplateTypeId(drabelioHoleLocation.TemplateEntity.TemplateFileName, drabelioHoleLocation.TemplateEntity.TemplateId,
-                                    (int)TemplateTypes.HoleLocation);
+                                    (int)DrabelioTemplateTypes.Location);
                                 DrabelioProject project = DrabelioEnvironment.Instance.GetProject(drabelioHoleLocation.ReportEntity.ProjectId);
                                 if (project != null)
                                 {
@@ -952,7 +952,7 @@ namespace DRABELIO
                             {
                                 geologicalLogEvents = new ReportGeologicalEventsTableAdapter();
                                 geologicalLogEvents.DeleteById(drabelioGeologicalLog.GeologicalLogEntity.TemplateId);
-                                filesAdapter.DeleteByTemplateIdFileNameAndTemplateTypeId(drabelioGeologicalLog.GeologicalLogEntity.DhgeFileName, drabelioGeologicalLog.GeologicalLogEntity.TemplateId, (int)TemplateTypes.GeologicalLog);
+                                filesAdapter.DeleteByTemplateIdFileNameAndTemplateTypeId(drabelioGeologicalLog.GeologicalLogEntity.DhgeFileName, drabelioGeologicalLog.GeologicalLogEntity.TemplateId, (int)DrabelioTemplateTypes.GeologicalLog);
                                 DrabelioProject project = DrabelioEnvironment.Instance.GetProject(drabelioGeologicalLog.TemplateEntity.ProjectId);
                                 if (project != null)
                                 {
@@ -994,7 +994,7 @@ namespace DRABELIO
                                 drillholeLocationDownholSurvey = new DrillholeLocationDownholSurveyTableAdapter();
                                 drillholeLocationDownholSurvey.DeleteById(drabelioDownholeSurvey.DownholesurveyEntity.TemplateId);
                                 filesAdapter.DeleteByTemplateIdFileNameAndTemplateTypeId(drabelioDownholeSurvey.DownholesurveyEntity.FileName, drabelioDownholeSurvey.DownholesurveyEntity.TemplateId,
-                                    (int)TemplateTypes.DownholeSurvey);
+                                    (int)DrabelioTemplateTypes.DownholeSurvey);
                                 DrabelioProject project = DrabelioEnvironment.Instance.GetProject(drabelioDownholeSurvey.ReportEntity.ProjectId);
                                 if (project != null)
                                 {
@@ -1036,7 +1036,7 @@ namespace DRABELIO
                                 drillHoleSurfaceAnalysis = new DrillHoleSurfaceAnalysisTableAdapter();
                                 drillHoleSurfaceAnalysis.DeleteById(drabelioDownholeAnalysis.DownholeSurfaceEntity.TemplateId);
                                 filesAdapter.DeleteByTemplateIdFileNameAndTemplateTypeId(drabelioDownholeAnalysis.DownholeSurfaceEntity.FileName, drabelioDownholeAnalysis.DownholeSurfaceEntity.TemplateId,
-                                    (int)TemplateTypes.DownholeAnalysis);
+                                    (int)DrabelioTemplateTypes.DownholeAnalysis);
                                 DrabelioProject project = DrabelioEnvironment.Instance.GetProject(drabelioDownholeAnalysis.TemplateEntity.ProjectId);
                                 if (project != null)
                                 {

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using log4net;
 using DRABELIO.database;
-using DRABELIO.UserControls;
 
 namespace DRABELIO.Commons
 {

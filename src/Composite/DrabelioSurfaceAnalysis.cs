@@ -1,7 +1,5 @@
 using System.ComponentModel;
-using DRABELIO.DataBuilder;
 using DRABELIO.enums;
-using DRABELIO.Interface;
 using DRABELIO.Projects.Entities;
 
 namespace DRABELIO.Composite

@@ -12,7 +12,6 @@ using DRABELIO.Commands;
 using DRABELIO.Composite;
 using DRABELIO.Projects.Editors;
 using DRABELIO.Projects.Entities;
-using DRABELIO.Utility;
 using DRABELIO.Validation;
 using DRABELIO.database;
 using DRABELIO.database.DRABELIODataSetTableAdapters;

@@ -13,13 +13,13 @@ using log4net;
 using DRABELIO.Commons;
 using DRABELIO.Composite;
 using DRABELIO.database;
+using DRABELIO.enums;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
 using DRABELIO.database.DRABELIORefDatasetTableAdapters;
 using DRABELIO.Projects.Editors;
 using DRABELIO.Projects.Entities;
 using DRABELIO.Validation;
 using Binding = System.Windows.Data.Binding;
-using Extensions = DRABELIO.Commons.Extensions;
 using UserControl = System.Windows.Controls.UserControl;
 using Validation = System.Windows.Controls.Validation;
 
@@ -164,7 +164,7 @@ namespace DRABELIO.Projects {
                     DataColumns = new DRABELIODataSet.DataColumnsDataTable();
                     // Columns are filtered by this record's template id and the geological log
                     // template type.
-                    columnAdapter.FillByTemplateIdAndTemplateTypeId(DataColumns, GeologicalLogEntity.TemplateId, (short) TemplateType.GeologicalLog);
+                    columnAdapter.FillByTemplateIdAndTemplateTypeId(DataColumns, GeologicalLogEntity.TemplateId, (short) DrabelioTemplateTypes.GeologicalLog);
                     OtherEnabled = GeologicalLogEntity.EventType.ToUpper().Contains("OTHER");
                 }
                 catch (Exception ex) {
@@ -194,7 +194,7 @@ namespace DRABELIO.Projects {
                 // starting with "A" give ABC_WA + template code + "4_VEIN2020A.txt".
                 // ReportNameDesc must not be empty or Substring(0, 1) throws.
                 GeologicalLogEntity.DhgeFileName = project.ProjectEntity.ProjectCode + "_" + project.ProjectEntity.StateCode +
-                                                   DrabelioConstants.TemplateCodes[(int) TemplateType.GeologicalLog] +
+                                                   DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.GeologicalLog] +
                                                    4 + "_" + eventTyp + rpt.ReportEntity.EndDate.Year +
                                                    rpt.ReportEntity.ReportNameDesc.Substring(0, 1) + ".txt";
             }
@@ -227,7 +227,7 @@ namespace DRABELIO.Projects {
                 // event type must be at least four long or it throws.
                 var eventTyp = GeologicalLogEntity.EventType.ToUpper().Substring(0, 4);
                 GeologicalLogEntity.DhgeFileName = project.ProjectEntity.ProjectCode + "_" + project.ProjectEntity.StateCode +
-                                                   DrabelioConstants.TemplateCodes[(int) TemplateType.GeologicalLog] +
+                                                   DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.GeologicalLog] +
                                                    4 + "_" + eventTyp + rpt.ReportEntity.EndDate.Year +
                                                    rpt.ReportEntity.ReportNameDesc.Substring(0, 1) + ".txt";
             }

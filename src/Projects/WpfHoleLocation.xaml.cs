@@ -12,6 +12,7 @@ using DRABELIO.Commands;
 using DRABELIO.Commons;
 using DRABELIO.Composite;
 using DRABELIO.database;
+using DRABELIO.enums;
 using DRABELIO.database.DRABELIORefDatasetTableAdapters;
 using DRABELIO.Projects.Editors;
 using DRABELIO.Projects.Entities;
@@ -19,7 +20,6 @@ using DRABELIO.Utils;
 using DRABELIO.Validation;
 using System.Linq;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
-using PropertyManager;
 
 namespace DRABELIO.Projects
 {
@@ -412,7 +412,7 @@ namespace DRABELIO.Projects
                         // starting with "A" give "AB_WA" + the downhole code + "4_SURV2020A".
                         fileName = p.ProjectEntity.ProjectCode + "_" +
                                    p.ProjectEntity.StateCode +
-                                   DrabelioConstants.TemplateCodes[(int) DrabelioConstants.TemplateTypeId.Downhole] + 4 +
+                                   DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.DownholeSurvey] + 4 +
                                    "_SURV" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
 
@@ -433,7 +433,7 @@ namespace DRABELIO.Projects
                     // The file record is keyed by the new survey id, which is later used to look
                     // up this file row.
                     filesTableAdapter.Insert(templateFileId, companyId, fileName, 0, null, -1,
-                        (int)DrabelioConstants.TemplateTypeId.Downhole);
+                        (int)DrabelioTemplateTypes.DownholeSurvey);
 
                     tableAdapter.Insert(companyId, drabelioHoleLocation.TemplateEntity.TemplateId,
                         drabelioHoleLocation.TemplateEntity.ReportId, fileName, "");
@@ -447,7 +447,7 @@ namespace DRABELIO.Projects
                             drabelioHoleLocation.
                                 AddDownholeSurvey(row,
                                     filesTableAdapter.
-                                        GetDataByTemplateIdAndTemplateTypeId(companyId, (int)DrabelioConstants.TemplateTypeId.Downhole)
+                                        GetDataByTemplateIdAndTemplateTypeId(companyId, (int)DrabelioTemplateTypes.DownholeSurvey)
                                         .FindByID(templateFileId));
 
                         company.IsSelected = true;
@@ -490,12 +490,12 @@ namespace DRABELIO.Projects
                         // Same pattern as the survey name, but with the geochemistry code and
                         // "_ASS". The QA/QC name uses its own code and "_DQAQC".
                         fileName = p.ProjectEntity.ProjectCode + "_" + p.ProjectEntity.StateCode +
-                                   DrabelioConstants.TemplateCodes[(int) DrabelioConstants.TemplateTypeId.GeoChemistry]
+                                   DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.DownholeAnalysis]
                                    + 4 + "_ASS" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
 
                          qaqcFileName = p.ProjectEntity.ProjectCode + "_" + p.ProjectEntity.StateCode +
-                                   DrabelioConstants.TemplateCodes[(int) DrabelioConstants.TemplateTypeId.GeoChemistryQaQc]
+                                   DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.DSurfaceAnalysisQa]
                                    + 4 + "_DQAQC" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
                         
@@ -527,10 +527,10 @@ namespace DRABELIO.Projects
                     tableAdapter.Insert(id, drabelioHoleLocation.TemplateEntity.TemplateId, "", "", false);
 
                     filesTableAdapter.Insert(templateFileId, id, fileName, 0, null, -1,
-                        (int)DrabelioConstants.TemplateTypeId.GeoChemistry);
+                        (int)DrabelioTemplateTypes.DownholeAnalysis);
 
                     filesTableAdapter.Insert(qaqcTemplateFileId, id, qaqcFileName, 0, null, -1,
-                        (int) DrabelioConstants.TemplateTypeId.GeoChemistryQaQc);
+                        (int) DrabelioTemplateTypes.DSurfaceAnalysisQa);
 
                     var dt = tableAdapter.GetDataByDrillHoleId(drabelioHoleLocation.TemplateEntity.TemplateId);
                     var row = dt.FindByID(id);
@@ -540,8 +540,8 @@ namespace DRABELIO.Projects
                             drabelioHoleLocation.
                                 AddDownholeAnalysis(row,
                                     filesTableAdapter.
-                                        GetDataByTemplateIdAndTemplateTypeId(id, (int)DrabelioConstants.TemplateTypeId.GeoChemistry).
-                                        FindByID(templateFileId), filesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(id, (int)DrabelioConstants.TemplateTypeId.GeoChemistryQaQc)
+                                        GetDataByTemplateIdAndTemplateTypeId(id, (int)DrabelioTemplateTypes.DownholeAnalysis).
+                                        FindByID(templateFileId), filesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(id, (int)DrabelioTemplateTypes.DSurfaceAnalysisQa)
                                         .FindByID(templateFileId + 1));
                         analysis.IsSelected = true;
                         analysis.IsExpanded = true;
@@ -587,7 +587,7 @@ namespace DRABELIO.Projects
                     {
                         fileName = p.ProjectEntity.ProjectCode + "_" +
                                    p.ProjectEntity.StateCode +
-                                   DrabelioConstants.TemplateCodes[(int) DrabelioConstants.TemplateTypeId.GeologicalLog]
+                                   DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.GeologicalLog]
                                    + 4 + "_GEO" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
                         var count = 0;
@@ -602,7 +602,7 @@ namespace DRABELIO.Projects
                     }
 
                     filesTableAdapter.Insert(templateFileId, id, fileName, 0, null, -1,
-                        (int) DrabelioConstants.TemplateTypeId.GeologicalLog);
+                        (int) DrabelioTemplateTypes.GeologicalLog);
 
                     // The logging code file name is copied from the first existing log that has
                     // one, so a new log shares that file. An empty name is used when no log has
@@ -628,7 +628,7 @@ namespace DRABELIO.Projects
                                     filesTableAdapter.
                                         GetDataByTemplateIdAndTemplateTypeId(
                                             id,
-                                            (int) DrabelioConstants.TemplateTypeId.GeologicalLog)
+                                            (int) DrabelioTemplateTypes.GeologicalLog)
                                         .FindByID(templateFileId));
                         log1.GeologicalLogEntity.IsNew = true;
                         log1.GeologicalLogEntity.IsDirty = true;

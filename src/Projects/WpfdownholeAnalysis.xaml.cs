@@ -146,7 +146,7 @@ namespace DRABELIO.Projects
                     columnsTableAdapter.FillByTemplateIdAndTemplateTypeId(DataColumns, DownholeSurfaceEntity.TemplateId, (short)DrabelioTemplateTypes.DownholeAnalysis);
 
                     QaDataColumns.Clear();
-                    columnsTableAdapter.FillByTemplateIdAndTemplateTypeId(QaDataColumns, DownholeSurfaceEntity.TemplateId, (short)DrabelioTemplateTypes.DownholeAnalysisQa);
+                    columnsTableAdapter.FillByTemplateIdAndTemplateTypeId(QaDataColumns, DownholeSurfaceEntity.TemplateId, (short)DrabelioTemplateTypes.DSurfaceAnalysisQa);
                 }
                 using (var chemistrySamplesTableAdapter = new SamplesTableAdapter())
                 {

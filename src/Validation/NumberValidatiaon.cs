@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Controls;
-using DRABELIO.Utility;
 
 namespace DRABELIO.Validation
 {

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using DRABELIO.AppSettings;
 using DRABELIO.Commands;
 using DRABELIO.Commons;
 using DRABELIO.Projects.Entities;

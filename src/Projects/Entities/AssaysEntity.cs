@@ -7,8 +7,6 @@ using log4net;
 using DRABELIO.database;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
 using DRABELIO.enums;
-using DRABELIO.exposeddatasets;
-using Label=DRABELIO.database.DRABELIODataSet.LabelRow;
 
 namespace DRABELIO.Projects.Entities
 {

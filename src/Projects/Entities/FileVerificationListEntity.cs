@@ -6,7 +6,6 @@ using System.Windows;
 using DRABELIO.database;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
 using DRABELIO.database.DRABELIORefDatasetTableAdapters;
-using DRABELIO.Interfaces;
 
 namespace DRABELIO.Projects.Entities
 {

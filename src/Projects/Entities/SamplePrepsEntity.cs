@@ -4,7 +4,6 @@ using log4net;
 using DRABELIO.database;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
 using DRABELIO.enums;
-using DRABELIO.model;
 
 namespace DRABELIO.Projects.Entities
 {

@@ -1,5 +1,4 @@
 using log4net;
-using DRABELIO.CustomExceptions;
 using DRABELIO.database;
 using System;
 using System.Linq;
