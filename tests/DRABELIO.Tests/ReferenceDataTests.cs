@@ -1,0 +1,139 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using DRABELIO.database.DRABELIORefDatasetTableAdapters;
+using Xunit;
+
+namespace DRABELIO.Tests
+{
+    /// <summary>
+    /// The reference rows the jobs rest on, read through the adapters as the program reads them.
+    /// </summary>
+    public class ReferenceDataTests : IDisposable
+    {
+        private readonly TestDatabase _database = new TestDatabase();
+
+        public void Dispose()
+        {
+            _database.Dispose();
+        }
+
+        [Fact]
+        public void TenementNumberIsCheckedAgainstItsStatesPattern()
+        {
+            // As ProjectEntity.StateCode picks the state's row and builds its patterns (null means ".*").
+            using (var adapter = new REF_StateTenCodeTableAdapter())
+            {
+                var states = adapter.GetData().ToList();
+                var wa = states.FirstOrDefault(p => p.StateCode == "WA");
+                var tenement = new Regex(wa.TenementExxpression, RegexOptions.IgnoreCase);
+                Assert.True(tenement.Match("E 70/1234").Success);
+                Assert.True(tenement.Match("m15/1101").Success);
+                Assert.False(tenement.Match("EL 1234").Success);
+                Assert.True(wa.CombindReport);
+                Assert.True(new Regex(wa.CombRepExpression, RegexOptions.IgnoreCase).Match("C123/2012").Success);
+
+                var sa = states.First(p => p.StateCode == "SA");
+                Assert.True(new Regex(sa.TenementExxpression, RegexOptions.IgnoreCase).Match("EL 5678").Success);
+                Assert.True(sa.IsCombRepExpressionNull());
+                Assert.False(sa.CombindReport);
+
+                // An invalid pattern would throw from ProjectEntity's setter: every state's patterns compile.
+                foreach (var state in states)
+                {
+                    new Regex(state.IsTenementExxpressionNull() ? ".*" : state.TenementExxpression);
+                    new Regex(state.IsCombRepExpressionNull() ? ".*" : state.CombRepExpression);
+                }
+            }
+        }
+
+        [Fact]
+        public void MapsAreFoundByStateWithTheirSubSheetsAndZones()
+        {
+            using (var adapter = new REF_MapsTableAdapter())
+            using (var zonesAdapter = new REF_ZonesTableAdapter())
+            using (var statesAdapter = new REF_StatesTableAdapter())
+            {
+                var maps = adapter.GetDataByStateCode("WA");
+                Assert.NotEmpty(maps);
+                Assert.All(maps, m => Assert.Equal("WA", m.State));
+                var perth = maps.First(m => m.MapCode == "SH 50-14");
+                Assert.Equal("250", perth.MapScale);
+                Assert.Contains(maps, m => !m.IsParentMapCodeNull() && m.ParentMapCode == perth.MapCode && m.MapScale == "100");
+
+                var filled = new database.DRABELIORefDataset.REF_MapsDataTable();
+                adapter.FillByStateCode(filled, "NT");
+                Assert.NotEmpty(filled);
+                Assert.All(filled, m => Assert.Equal("NT", m.State));
+
+                // Every state has sheets; a 1:250 000 code gives the project's zone (WpfProjectDetails).
+                var zones = new database.DRABELIORefDataset.REF_ZonesDataTable();
+                zonesAdapter.Fill(zones);
+                foreach (var state in statesAdapter.GetData())
+                {
+                    var sheets = adapter.GetDataByStateCode(state.StateCode).Where(m => m.MapScale == "250").ToList();
+                    Assert.NotEmpty(sheets);
+                    foreach (var sheet in sheets)
+                    {
+                        var match = Regex.Match(sheet.MapCode, @"^[A-Z]{2}\s*([0-9]{2}).*$");
+                        Assert.Contains(zones, z => z.ZoneCode == match.Groups[1].Value);
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void DrillingCodeDescriptionIsLookedUpByCode()
+        {
+            using (var adapter = new QueriesTableAdapter())
+            {
+                Assert.Equal("Reverse circulation", adapter.GetDrillingCodeDescription("RC"));
+                Assert.Null(adapter.GetDrillingCodeDescription("XX"));
+            }
+        }
+
+        [Fact]
+        public void DataColumnCodesRequiredForATemplateTypeFollowTheProjectsDatum()
+        {
+            // As the column selector's FillStaticData: required are the levels above 0 without a datum, plus the
+            // columns of the project's datum; the level is the column's place.
+            using (var datums = new REF_DatumsTableAdapter())
+            using (var adapter = new REF_DataColumnCodesTableAdapter())
+            {
+                var gda94 = datums.GetData().First(d => d.DatumCode == "GDA94");
+                var codes = adapter.GetDataByTemplateId((short)enums.DrabelioTemplateTypes.Location);
+                var required = codes.Where(p => p.RequirementLevel > 0 && p.IsDatumIdNull()).ToList();
+                required.AddRange(codes.Where(p => !p.IsDatumIdNull() && p.DatumId == gda94.Id));
+
+                Assert.Equal(new[] { "HOLEID", "HOLETYPE", "EASTING_GDA94", "NORTHING_GDA94", "RL", "DEPTH", "DIP", "AZIMUTH" },
+                    required.OrderBy(p => p.RequirementLevel).Select(p => p.DataColumnCode));
+                Assert.DoesNotContain(codes, p => p.DataColumnCode == "SAMPLEID");
+                Assert.Contains(codes, p => p.DataColumnCode == "Other? - define:" && p.RequirementLevel == 0);
+                Assert.Equal("m", codes.First(p => p.DataColumnCode == "RL").DefaultUnit);
+                Assert.True(codes.First(p => p.DataColumnCode == "RL").UnitesRequired);
+            }
+        }
+
+        [Fact]
+        public void ListsReadByPositionOrIdHoldTheRowsThePagesExpect()
+        {
+            using (var reportTypes = new REF_ReportTypesTableAdapter())
+            using (var coordSys = new REF_CoordSysTableAdapter())
+            using (var verifList = new REF_VerifListItemsTableAdapter())
+            {
+                var types = new database.DRABELIORefDataset.REF_ReportTypesDataTable();
+                reportTypes.Fill(types);
+                Assert.Equal(1, types[0].ReportTypeId);
+                Assert.Equal("Other", types[4].ReportTypeDescription);
+
+                var systems = new database.DRABELIORefDataset.REF_CoordSysDataTable();
+                coordSys.Fill(systems);
+                Assert.Equal("Latitude/Longitude", systems.First(s => s.Id == (int)enums.DrabelioCoordSys.Geographic).CoordsysCode);
+
+                var items = verifList.GetData();
+                Assert.Equal("Please Select", items.FindByItemID(0).Description);
+                Assert.False(items.FindByItemID(3).IsCategory2Null());
+            }
+        }
+    }
+}
