@@ -33,7 +33,6 @@ namespace DRABELIO.database
             }
 
             public string StateCode { get { return Get<string>("StateCode"); } }
-
             public bool UseMapCode { get { return Get<bool>("UseMapCode"); } }
         }
 
@@ -66,25 +65,15 @@ namespace DRABELIO.database
             }
 
             public string StateCode { get { return Get<string>("StateCode"); } }
-
             public string TenementExxpression { get { return Get<string>("TenementExxpression"); } }
-
             public string CombRepExpression { get { return Get<string>("CombRepExpression"); } }
-
             public string FootNoteForTenement { get { return Get<string>("FootNoteForTenement"); } }
-
             public string FootNoteForCombRep { get { return Get<string>("FootNoteForCombRep"); } }
-
             public bool CombindReport { get { return Get<bool>("CombindReport"); } }
-
             public bool IsTenementExxpressionNull() { return IsNull("TenementExxpression"); }
-
             public bool IsCombRepExpressionNull() { return IsNull("CombRepExpression"); }
-
             public bool IsFootNoteForTenementNull() { return IsNull("FootNoteForTenement"); }
-
             public bool IsFootNoteForCombRepNull() { return IsNull("FootNoteForCombRep"); }
-
             public bool IsCombindReportNull() { return IsNull("CombindReport"); }
         }
 
@@ -113,7 +102,6 @@ namespace DRABELIO.database
             }
 
             public int Id { get { return Get<int>("Id"); } }
-
             public string DatumCode { get { return Get<string>("DatumCode"); } }
         }
 
@@ -138,7 +126,6 @@ namespace DRABELIO.database
             }
 
             public int Id { get { return Get<int>("Id"); } }
-
             public string CoordsysCode { get { return Get<string>("CoordsysCode"); } }
         }
 
@@ -163,7 +150,6 @@ namespace DRABELIO.database
             }
 
             public int Id { get { return Get<int>("Id"); } }
-
             public string ProjectionCode { get { return Get<string>("ProjectionCode"); } }
         }
 
@@ -188,7 +174,6 @@ namespace DRABELIO.database
             }
 
             public int Id { get { return Get<int>("Id"); } }
-
             public string ZoneCode { get { return Get<string>("ZoneCode"); } }
         }
 
@@ -213,7 +198,6 @@ namespace DRABELIO.database
             }
 
             public int Id { get { return Get<int>("Id"); } }
-
             public string DatumCode { get { return Get<string>("DatumCode"); } }
         }
 
@@ -245,19 +229,12 @@ namespace DRABELIO.database
             }
 
             public string MapCode { get { return Get<string>("MapCode"); } }
-
             public string ParentMapCode { get { return Get<string>("ParentMapCode"); } }
-
             public string MapName { get { return Get<string>("MapName"); } }
-
             public string MapScale { get { return Get<string>("MapScale"); } }
-
             public string State { get { return Get<string>("State"); } }
-
             public bool IsParentMapCodeNull() { return IsNull("ParentMapCode"); }
-
             public bool IsMapNameNull() { return IsNull("MapName"); }
-
             public bool IsMapScaleNull() { return IsNull("MapScale"); }
         }
 
@@ -286,7 +263,6 @@ namespace DRABELIO.database
             }
 
             public int ReportTypeId { get { return Get<int>("ReportTypeId"); } }
-
             public string ReportTypeDescription { get { return Get<string>("ReportTypeDescription"); } }
         }
 
@@ -394,7 +370,6 @@ namespace DRABELIO.database
             }
 
             public string AssayTypeCode { get { return Get<string>("AssayTypeCode"); } }
-
             public string AssayTypeDesc { get { return Get<string>("AssayTypeDesc"); } }
         }
 
@@ -424,9 +399,7 @@ namespace DRABELIO.database
             }
 
             public short TemplateTypeID { get { return Get<short>("TemplateTypeID"); } }
-
             public string SampleTypeCode { get { return Get<string>("SampleTypeCode"); } }
-
             public string SampleTypeDesc { get { return Get<string>("SampleTypeDesc"); } }
         }
 
@@ -506,13 +479,9 @@ namespace DRABELIO.database
             }
 
             public int ItemID { get { return Get<int>("ItemID"); } }
-
             public string Category1 { get { return Get<string>("Category1"); } }
-
             public string Category2 { get { return Get<string>("Category2"); } }
-
             public string Description { get { return Get<string>("Description"); } }
-
             public bool IsCategory2Null() { return IsNull("Category2"); }
         }
 
@@ -573,19 +542,12 @@ namespace DRABELIO.database
             }
 
             public string DataColumnCode { get { return Get<string>("DataColumnCode"); } }
-
             public short RequirementLevel { get { return Get<short>("RequirementLevel"); } }
-
             public int DatumId { get { return Get<int>("DatumId"); } }
-
             public bool UnitesRequired { get { return Get<bool>("UnitesRequired"); } }
-
             public string DefaultUnit { get { return Get<string>("DefaultUnit"); } }
-
             public bool IsAssay { get { return Get<bool>("IsAssay"); } }
-
             public bool IsDatumIdNull() { return IsNull("DatumId"); }
-
             public bool IsDefaultUnitNull() { return IsNull("DefaultUnit"); }
         }
 
