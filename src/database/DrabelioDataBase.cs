@@ -76,6 +76,15 @@ namespace DRABELIO.database
                 throw new StrongTypingException(string.Format("The value for column '{0}' in table '{1}' is DBNull.", column, Table.TableName), null);
             return (T)value;
         }
+
+        /// <summary>
+        /// A text column read with no null check: a null reads as empty (the designer's NullValue "(Empty)").
+        /// </summary>
+        protected string GetString(string column)
+        {
+            var value = this[column];
+            return value is DBNull ? string.Empty : (string)value;
+        }
     }
 
     /// <summary>
@@ -169,6 +178,13 @@ namespace DRABELIO.database
             using (var builder = new SQLiteCommandBuilder(adapter))
             {
                 builder.ConflictOption = ConflictOption.OverwriteChanges;
+                // A row inserted into a table whose key the database gives takes that key, so it can be updated or deleted later.
+                adapter.RowUpdated += (sender, e) =>
+                {
+                    var key = e.Row.Table.PrimaryKey;
+                    if (e.StatementType == StatementType.Insert && e.Status == UpdateStatus.Continue && key.Length == 1 && key[0].AutoIncrement)
+                        e.Row[key[0]] = connection.LastInsertRowId;
+                };
                 return update(adapter);
             }
         }
