@@ -31,7 +31,7 @@ namespace DRABELIO.Tests
                 Assert.True(row.IsNew);
                 Assert.Equal("0b5e", row.ProjectNameDesc);
                 Assert.True(row.IsOperatorDescNull());
-                Assert.Empty(projects.GetData().Where(m => !m.IsNew));
+                Assert.DoesNotContain(projects.GetData(), m => !m.IsNew);
 
                 // ProjectEntity.Commit: the row, its holders, and its maps replaced through a table of their own.
                 row.ProjectNameDesc = "Tanami";
