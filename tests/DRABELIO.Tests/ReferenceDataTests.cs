@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using DRABELIO.Commons;
 using DRABELIO.database.DRABELIORefDatasetTableAdapters;
+using DRABELIO.Projects.Entities;
 using Xunit;
 
 namespace DRABELIO.Tests
@@ -22,28 +24,25 @@ namespace DRABELIO.Tests
         public void TenementNumberIsCheckedAgainstItsStatesPattern()
         {
             // As ProjectEntity.StateCode picks the state's row and builds its patterns (null means ".*").
-            using (var adapter = new REF_StateTenCodeTableAdapter())
+            var states = DrabelioComboboxArrays.StateTenementTable;
+            var wa = states.FirstOrDefault(p => p.StateCode == "WA");
+            var tenement = new Regex(wa.TenementExxpression, RegexOptions.IgnoreCase);
+            Assert.True(tenement.Match("E 70/1234").Success);
+            Assert.True(tenement.Match("m15/1101").Success);
+            Assert.False(tenement.Match("EL 1234").Success);
+            Assert.True(wa.CombindReport);
+            Assert.True(new Regex(wa.CombRepExpression, RegexOptions.IgnoreCase).Match("C123/2012").Success);
+
+            var sa = states.First(p => p.StateCode == "SA");
+            Assert.True(new Regex(sa.TenementExxpression, RegexOptions.IgnoreCase).Match("EL 5678").Success);
+            Assert.True(sa.IsCombRepExpressionNull());
+            Assert.False(sa.CombindReport);
+
+            // An invalid pattern would throw from ProjectEntity's setter: every state's patterns compile.
+            foreach (var state in states)
             {
-                var states = adapter.GetData().ToList();
-                var wa = states.FirstOrDefault(p => p.StateCode == "WA");
-                var tenement = new Regex(wa.TenementExxpression, RegexOptions.IgnoreCase);
-                Assert.True(tenement.Match("E 70/1234").Success);
-                Assert.True(tenement.Match("m15/1101").Success);
-                Assert.False(tenement.Match("EL 1234").Success);
-                Assert.True(wa.CombindReport);
-                Assert.True(new Regex(wa.CombRepExpression, RegexOptions.IgnoreCase).Match("C123/2012").Success);
-
-                var sa = states.First(p => p.StateCode == "SA");
-                Assert.True(new Regex(sa.TenementExxpression, RegexOptions.IgnoreCase).Match("EL 5678").Success);
-                Assert.True(sa.IsCombRepExpressionNull());
-                Assert.False(sa.CombindReport);
-
-                // An invalid pattern would throw from ProjectEntity's setter: every state's patterns compile.
-                foreach (var state in states)
-                {
-                    new Regex(state.IsTenementExxpressionNull() ? ".*" : state.TenementExxpression);
-                    new Regex(state.IsCombRepExpressionNull() ? ".*" : state.CombRepExpression);
-                }
+                new Regex(state.IsTenementExxpressionNull() ? ".*" : state.TenementExxpression);
+                new Regex(state.IsCombRepExpressionNull() ? ".*" : state.CombRepExpression);
             }
         }
 
@@ -111,6 +110,26 @@ namespace DRABELIO.Tests
                 Assert.Contains(codes, p => p.DataColumnCode == "Other? - define:" && p.RequirementLevel == 0);
                 Assert.Equal("m", codes.First(p => p.DataColumnCode == "RL").DefaultUnit);
                 Assert.True(codes.First(p => p.DataColumnCode == "RL").UnitesRequired);
+            }
+        }
+
+        [Fact]
+        public void NewSurfaceAnalysisShowsAnUnknownLocationMethodAsOther()
+        {
+            // WpfReportDetails.AddSurfaceAnalysis inserts the placeholders; the entity reads the type 5 location methods.
+            using (var analyses = new database.DRABELIODataSetTableAdapters.ReportSurfaceAnalysisTableAdapter())
+            using (var files = new database.DRABELIODataSetTableAdapters.TemplateFilesTableAdapter())
+            {
+                analyses.Insert(11, 3, "Please Select", "", "", "", "", false, "", "", "All Surface Geochemistry", "", false);
+                files.Insert(12, 11, "P1_WA_SURF2012A.txt", 0, null, -1, 5);
+                var entity = new SurfaceAnalysisEntity(analyses.GetDataByReportId(3).FindByTemplateId(11),
+                    files.GetDataByTemplateIdAndTemplateTypeId(11, 5).FindByID(12), null);
+
+                Assert.Equal("Other? - define:", entity.SampleLocationMethod);
+                Assert.True(entity.OtherLocationMethodEnabled);
+                Assert.False(entity.OtherEventTypeEnabled);
+                Assert.Contains(SurfaceAnalysisEntity.RefLocationMethodCodes, m => m.LocationMethodCode == "Handheld GPS");
+                Assert.Contains(SurfaceAnalysisEntity.RefGeochemistryEvents, e => (string)e["GeochemEventCode"] == entity.GeochemEventCode);
             }
         }
 
