@@ -418,6 +418,11 @@ namespace DRABELIO.database
                 AddColumn("IsNew", typeof(bool), false, false);
             }
 
+            public DrillingMethodsRow FindByID(int ID)
+            {
+                return (DrillingMethodsRow)Rows.Find(ID);
+            }
+
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
             {
                 return new DrillingMethodsRow(builder);
@@ -433,6 +438,7 @@ namespace DRABELIO.database
             {
             }
 
+            public int ID { get { return Get<int>("ID"); } }
             public short TemplateTypeID { get { return Get<short>("TemplateTypeID"); } set { this["TemplateTypeID"] = value; } }
             public string DrillingMethodCode { get { return GetString("DrillingMethodCode"); } set { this["DrillingMethodCode"] = value; } }
             public string DrillingMethodDesc { get { return GetString("DrillingMethodDesc"); } set { this["DrillingMethodDesc"] = value; } }
@@ -623,6 +629,11 @@ namespace DRABELIO.database
                 AddColumn("IsNew", typeof(bool), false, false);
             }
 
+            public SamplesRow FindBySampleID(int SampleID)
+            {
+                return (SamplesRow)Rows.Find(SampleID);
+            }
+
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
             {
                 return new SamplesRow(builder);
@@ -664,6 +675,11 @@ namespace DRABELIO.database
                 foreach (var name in new[] { "SamplePrepCode", "SamplePrepDesc", "JobNumberCode" })
                     AddColumn(name, typeof(string));
                 AddColumn("IsNew", typeof(bool), false, false);
+            }
+
+            public SamplePrepsRow FindBySamplePrepID(int SamplePrepID)
+            {
+                return (SamplePrepsRow)Rows.Find(SamplePrepID);
             }
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder)

@@ -253,6 +253,19 @@ namespace DRABELIO.database.DRABELIODataSetTableAdapters
         {
             return GetDataWhere("WHERE [TemplateID] = ? AND [TemplateTypeID] = ? ORDER BY [ID]", TemplateID, TemplateTypeID);
         }
+
+        public int Insert(int ID, int TemplateID, short TemplateTypeID, string DrillingMethodCode, string DrillingMethodDesc, string DrillingMethodOther,
+                          string DrillingCompany, string Description, bool IsNew)
+        {
+            return Execute("INSERT INTO [DrillingMethods] ([ID], [TemplateID], [TemplateTypeID], [DrillingMethodCode], [DrillingMethodDesc], " +
+                           "[DrillingMethodOther], [DrillingCompany], [Description], [IsNew]) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)",
+                           ID, TemplateID, TemplateTypeID, DrillingMethodCode, DrillingMethodDesc, DrillingMethodOther, DrillingCompany, Description, IsNew);
+        }
+
+        public int DeleteById(int ID)
+        {
+            return Execute("DELETE FROM [DrillingMethods] WHERE [ID] = ?", ID);
+        }
     }
 
     public class DrillholeLocationDownholSurveyTableAdapter : DrabelioMainTableAdapter<DRABELIODataSet.DrillholeLocationDownholSurveyDataTable>
@@ -365,6 +378,19 @@ namespace DRABELIO.database.DRABELIODataSetTableAdapters
         {
             return GetDataWhere("ORDER BY [SampleID]");
         }
+
+        public int Insert(int SampleID, int ProjectID, int ReportId, int TemplateID, short TemplateTypeID, string SampleTypeCode, string SampleTypeOther,
+                          string SampleDesc, string SampleType, bool IsNew)
+        {
+            return Execute("INSERT INTO [Samples] ([SampleID], [ProjectID], [ReportId], [TemplateID], [TemplateTypeID], [SampleTypeCode], " +
+                           "[SampleTypeOther], [SampleDesc], [SampleType], [IsNew]) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?)",
+                           SampleID, ProjectID, ReportId, TemplateID, TemplateTypeID, SampleTypeCode, SampleTypeOther, SampleDesc, SampleType, IsNew);
+        }
+
+        public int DeleteById(int SampleID)
+        {
+            return Execute("DELETE FROM [Samples] WHERE [SampleID] = ?", SampleID);
+        }
     }
 
     public class SamplePrepsTableAdapter : DrabelioMainTableAdapter<DRABELIODataSet.SamplePrepsDataTable>
@@ -374,6 +400,19 @@ namespace DRABELIO.database.DRABELIODataSetTableAdapters
         public DRABELIODataSet.SamplePrepsDataTable GetData()
         {
             return GetDataWhere("ORDER BY [SamplePrepID]");
+        }
+
+        public int Insert(int SamplePrepID, int ProjectID, int ReportId, int TemplateID, short TemplateTypeID, string SamplePrepCode, string SamplePrepDesc,
+                          string JobNumberCode, bool IsNew)
+        {
+            return Execute("INSERT INTO [SamplePreps] ([SamplePrepID], [ProjectID], [ReportId], [TemplateID], [TemplateTypeID], [SamplePrepCode], " +
+                           "[SamplePrepDesc], [JobNumberCode], [IsNew]) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)",
+                           SamplePrepID, ProjectID, ReportId, TemplateID, TemplateTypeID, SamplePrepCode, SamplePrepDesc, JobNumberCode, IsNew);
+        }
+
+        public int DeleteById(int SamplePrepID)
+        {
+            return Execute("DELETE FROM [SamplePreps] WHERE [SamplePrepID] = ?", SamplePrepID);
         }
     }
 

@@ -315,6 +315,8 @@ namespace DRABELIO.database
             {
             }
 
+            public string DrillingMethodCode { get { return Get<string>("DrillingMethodCode"); } }
+
             public string DrillingMethodDesc { get { return Get<string>("DrillingMethodDesc"); } }
         }
 
