@@ -148,7 +148,7 @@ namespace DRABELIO
                         projectItem.Children.Add(drabelioReport);
                         // The report name is set after the report is added to its project, so
                         // CreateNewReportName can see the sibling reports.
-                        reportsDataTable[0].ReportNameDesc = DrabelioCommonUtils.CreateNewReportName(drabelioReport,"ANNUAL");
+                        reportEntity.ReportNameDesc = DrabelioCommonUtils.CreateNewReportName(drabelioReport,"ANNUAL");
                         projectItem.IsExpanded = true;
                         // Expansion is queued at Background priority so it applies after the tree
                         // has created a container for the new item.
@@ -584,6 +584,7 @@ namespace DRABELIO
                                         if (answer == MessageBoxResult.Yes)
                                         {
                                             DeleteItem(oldControl);
+                                            deleteOldControl = false;
                                         }
                                     }
                                 }
@@ -593,6 +594,7 @@ namespace DRABELIO
                                     if (answer == MessageBoxResult.Yes)
                                     {
                                         DeleteItem(oldControl);
+                                        deleteOldControl = false;
                                     }
                                 }
                             }
@@ -1213,7 +1215,9 @@ namespace DRABELIO
                 bool? result = wpfSelectProjectAndReport.ShowDialog();
                 if (result == true && result.HasValue)
                 {
-                    wpfSelectProjectAndReport.SelectedReport.FileVerificationList.IsSelected = true;
+                    wpfSelectProjectAndReport.SelectedProject.IsExpanded = true;
+                    wpfSelectProjectAndReport.SelectedReport.IsExpanded = true;
+                    wpfSelectProjectAndReport.SelectedReport.DrabelioFileVerification.IsSelected = true;
                 }
             }
             catch (Exception ex)

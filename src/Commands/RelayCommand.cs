@@ -17,6 +17,13 @@ namespace DRABELIO.Commands
 
         private bool _isEnabled;
 
+        /// <summary>
+        /// The handler is called with a null parameter.
+        /// </summary>
+        public RelayCommand(Action<object> handler) : this(handler, null)
+        {
+        }
+
         public RelayCommand(Action<object> handler, object parameter)
         {
             _handler = handler;

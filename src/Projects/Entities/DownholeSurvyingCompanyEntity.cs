@@ -135,6 +135,10 @@ namespace DRABELIO.Projects.Entities
         {
             // Both fields are required; an empty string fails the same as null.
             get { return !String.IsNullOrEmpty(DirectionalSurveyCompany) && !String.IsNullOrEmpty(DirectionalSurveyInstrument); }
+            // The setter ignores writes, so the value is always computed.
+            set
+            {
+            }
         }
 
         public String DirectionalSurveyCompany

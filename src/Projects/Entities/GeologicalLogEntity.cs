@@ -88,6 +88,7 @@ namespace DRABELIO.Projects.Entities
                 this.TemplateFilesRow.AcceptChanges();
                 _isDirty = false;
                 _isValid = true;
+                IsNew = false;
                 retSuccess = true;
             }
             catch (Exception ex)

@@ -163,6 +163,8 @@ namespace DRABELIO.Projects.Entities
               
                 templateFilesTableAdapter = new TemplateFilesTableAdapter();
                 templateFilesTableAdapter.Update(TemplateFilesRow);
+                templateFilesTableAdapter.Update(QaTemplateFilesRow);
+                QaTemplateFilesRow.AcceptChanges();
                 TemplateFilesRow.AcceptChanges(); //I have to accept the change after update, because I want to preserve TemplateVersionIDChanged (to insert TemplateVersion)
               
 
@@ -551,8 +553,8 @@ namespace DRABELIO.Projects.Entities
         }
 
         /// <summary>
-        /// Reads and writes QaTemplateFilesRow directly. Commit does not save that row and Cancel
-        /// does not restore it.
+        /// Reads and writes QaTemplateFilesRow directly. Commit saves that row; Cancel does not
+        /// restore it.
         /// </summary>
         public string QAQCFileName
         {
