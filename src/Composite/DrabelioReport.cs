@@ -63,7 +63,7 @@ namespace DRABELIO.Composite
                 templateFilesTableAdapter = new TemplateFilesTableAdapter();
                 foreach (DRABELIODataSet.TemplatesRow templatesRow in templatesTableAdapter.GetDataByReportId(ReportEntity.ReportId).Where(p => p.TemplateTypeID == (int)DrabelioTemplateTypes.Location))
                 {
-                    DRABELIODataSet.TemplateFilesRow templateFilesRow = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templatesRow.TemplateID, (int)DrabelioTemplateTypes.Location).FirstOrDefault(p => !p.IsFileNameNull());
+                    DRABELIODataSet.TemplateFilesRow templateFilesRow = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templatesRow.TemplateID, (short)DrabelioTemplateTypes.Location).FirstOrDefault(p => !p.IsFileNameNull());
                     if (templateFilesRow != null)
                     {
                         AddHoleLocation(new DrabelioHoleLocation(new TemplateEntity(templatesRow, templateFilesRow), ReportEntity));
@@ -101,8 +101,8 @@ namespace DRABELIO.Composite
                 templateFilesTableAdapter = new TemplateFilesTableAdapter();
                 foreach (DRABELIODataSet.ReportSurfaceAnalysisRow reportSurfaceAnalysisRow in reportSurfaceAnalysisTableAdapter.GetDataByReportId(ReportEntity.ReportId))
                 {
-                    DRABELIODataSet.TemplateFilesRow fileRow = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(reportSurfaceAnalysisRow.TemplateId, (int)DrabelioTemplateTypes.SurfaceAnalysis).FirstOrDefault(p => !p.IsFileNameNull());
-                    DRABELIODataSet.TemplateFilesRow qaRow = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(reportSurfaceAnalysisRow.TemplateId, (int)DrabelioTemplateTypes.SurfaceAnalysisQa).FirstOrDefault();
+                    DRABELIODataSet.TemplateFilesRow fileRow = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(reportSurfaceAnalysisRow.TemplateId, (short)DrabelioTemplateTypes.SurfaceAnalysis).FirstOrDefault(p => !p.IsFileNameNull());
+                    DRABELIODataSet.TemplateFilesRow qaRow = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(reportSurfaceAnalysisRow.TemplateId, (short)DrabelioTemplateTypes.SurfaceAnalysisQa).FirstOrDefault();
                     if (fileRow != null && qaRow != null)
                     {
                         AddSurfaceAnalysis(new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(reportSurfaceAnalysisRow, fileRow, qaRow)));

@@ -73,6 +73,7 @@ namespace DRABELIO.Utils
                     "UNION ALL SELECT MAX(ID) FROM [DrillHoleSurfaceAnalysis] " +
                     "UNION ALL SELECT MAX(ID) FROM [ReportGeologicalEvents] " +
                     "UNION ALL SELECT MAX(ID) FROM [DownholeSurverySurveyCompany] " +
+                    "UNION ALL SELECT MAX(ID) FROM [DrillingMethods] " +
                     "UNION ALL SELECT MAX(AssayID) FROM [Assays] " +
                     "UNION ALL SELECT MAX(SampleID) FROM [Samples] " +
                     "UNION ALL SELECT MAX(SamplePrepID) FROM [SamplePreps])") ?? 0);

@@ -36,8 +36,7 @@ namespace DRABELIO.Projects.Entities
 
         private void Update()
         {
-            FileName = _reportFileVerificationRow.IsFileNameNull() ? string.Empty : _reportFileVerificationRow.FileName;
-            IsNew = !_reportFileVerificationRow.IsIsNewNull() && _reportFileVerificationRow.IsNew;
+            FileName = _reportFileVerificationRow.FileName;
         }
 
         private void LoadItems()
@@ -74,11 +73,9 @@ namespace DRABELIO.Projects.Entities
             try
             {
                 _reportFileVerificationRow.FileName = FileName;
-                _reportFileVerificationRow.IsNew = false;
                 tableAdapter = new ReportFileVerificationTableAdapter();
                 tableAdapter.Update(_reportFileVerificationRow);
                 _reportFileVerificationRow.AcceptChanges();
-                IsNew = false;
                 result = true;
                 foreach (FileVerificationListEntity item in FileVerificationLists)
                 {
@@ -140,7 +137,13 @@ namespace DRABELIO.Projects.Entities
             }
         }
 
-        public bool IsNew { get; private set; }
+        /// <summary>
+        /// The list is inserted, named, with its report, so it is never new.
+        /// </summary>
+        public bool IsNew
+        {
+            get { return false; }
+        }
 
         /// <summary>
         /// Dirty at this level, or in any of the items.
