@@ -12,7 +12,6 @@ using DRABELIO.Composite;
 using DRABELIO.database;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
 using DRABELIO.enums;
-using DRABELIO.Properties;
 
 namespace DRABELIO.Utils
 {
@@ -50,13 +49,8 @@ namespace DRABELIO.Utils
         /// <summary>
         /// Reads the highest id stored across the tables whose ids GetNewId gives.
         /// </summary>
-        private class IdsTableAdapter : DrabelioTableAdapter<DataTable>
+        private class IdsTableAdapter : DrabelioMainTableAdapter<DataTable>
         {
-            protected override string ConnectionString
-            {
-                get { return Settings.Default.DRABELIOConnectionString; }
-            }
-
             protected override string TableName
             {
                 get { return "Projects"; }

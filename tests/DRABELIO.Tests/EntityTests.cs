@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using DRABELIO.Commons;
+using DRABELIO.database.DRABELIODataSetTableAdapters;
+using DRABELIO.Projects.Entities;
+using Xunit;
+
+namespace DRABELIO.Tests
+{
+    /// <summary>
+    /// The report entity, and the commits of the log and surface-analysis entities.
+    /// </summary>
+    public class EntityTests : IDisposable
+    {
+        private readonly TestDatabase _database = new TestDatabase();
+
+        public void Dispose()
+        {
+            _database.Dispose();
+        }
+
+        [Fact]
+        public void ReportIsEditedCommittedReloadedAndCancelled()
+        {
+            using (var reports = new ReportsTableAdapter())
+            {
+                // As MainWindow.CreateNewReport inserts it: no dates yet, so not valid.
+                reports.Insert(7, 1, "ANNUAL_1900", DrabelioConstants.OldDate, DrabelioConstants.OldDate, "", true);
+                int reportId = reports.GetMaxReportId(7).Value;
+                var report = new ReportEntity(reports.GetDataByReportId(reportId)[0]) { IsNew = true };
+                Assert.False(report.IsValid);
+
+                report.StartDate = new DateTime(2010, 1, 1);
+                report.EndDate = new DateTime(2010, 12, 31);
+                report.ReportNameDesc = "ANNUAL_2010";
+                Assert.True(report.IsDirty);
+                Assert.True(report.IsValid);
+                Assert.True(report.Commit());
+                Assert.False(report.IsDirty);
+                Assert.False(report.IsNew);
+
+                var reloaded = new ReportEntity(reports.GetDataByReportId(reportId)[0]);
+                Assert.Equal("ANNUAL_2010", reloaded.ReportNameDesc);
+                Assert.Equal(new DateTime(2010, 12, 31), reloaded.EndDate);
+                Assert.False(reloaded.IsNew);
+
+                reloaded.ReportNameDesc = "GEOLOGICAL_2010";
+                Assert.True(reloaded.Cancel());
+                Assert.Equal("ANNUAL_2010", reloaded.ReportNameDesc);
+                Assert.False(reloaded.IsDirty);
+            }
+        }
+
+        [Fact]
+        public void GeologicalLogIsNoLongerNewOnceCommitted()
+        {
+            using (var events = new ReportGeologicalEventsTableAdapter())
+            using (var files = new TemplateFilesTableAdapter())
+            {
+                events.Insert(14, 3, "Geology", "", "", "", true, "", "");
+                files.Insert(15, 14, "TAN_WADH4_GEO2010A.txt", 0, null, -1, 3);
+                // WpfHoleLocation creates a log as new; leaving a new log offers to discard it, which deletes it.
+                var log = new GeologicalLogEntity(events.GetDataByReportId(3).FindByID(14), files.GetDataByTemplateIdAndTemplateTypeId(14, 3).FindByID(15)) { IsNew = true };
+                log.Comments = "RC chips";
+                Assert.True(log.Commit());
+                Assert.False(log.IsNew);
+            }
+        }
+
+        [Fact]
+        public void SurfaceAnalysisCommitSavesTheQaQcFileName()
+        {
+            using (var surfaces = new ReportSurfaceAnalysisTableAdapter())
+            using (var files = new TemplateFilesTableAdapter())
+            {
+                surfaces.Insert(20, 3, "Please Select", "", "", "", "", false, "", "", "All Surface Geochemistry", "", false);
+                files.Insert(21, 20, "TAN_WASL4_SURF2010A.txt", 0, null, -1, 5);
+                files.Insert(22, 20, "TAN_WAQS4_SQAQC2010A.txt", 0, null, -1, 9);
+                var analysis = new SurfaceAnalysisEntity(surfaces.GetDataByReportId(3).FindByTemplateId(20),
+                    files.GetDataByTemplateIdAndTemplateTypeId(20, 5).FindByID(21), files.GetDataByTemplateIdAndTemplateTypeId(20, 9).FindByID(22));
+
+                analysis.QAQCFileName = "TAN_WAQS4_SQAQC2010A_1.txt";
+                Assert.True(analysis.Commit());
+                Assert.Equal("TAN_WAQS4_SQAQC2010A_1.txt", files.GetDataByTemplateIdAndTemplateTypeId(20, 9).Single().FileName);
+            }
+        }
+    }
+}
