@@ -8,7 +8,7 @@ namespace DRABELIO.Dlg
     public partial class WpfGettingStarted : Window
     {
         /// <summary>
-        /// Only loads the markup, which is an empty grid.
+        /// Only loads the markup: the first steps of a new user, and a Close button.
         /// </summary>
         public WpfGettingStarted()
         {

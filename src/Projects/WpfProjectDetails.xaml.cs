@@ -260,6 +260,7 @@ namespace DRABELIO.Projects
             ViewModel.ProjectHoldersList.Name = string.Empty;
             foreach (DRABELIODataSet.ProjectHoldersRow holder in ViewModel.ProjectHoldersList.Value)
             {
+                if (holder.RowState == DataRowState.Deleted) continue;
                 ViewModel.ProjectHoldersList.Name += holder.HolderDesc + "\n";
             }
         }
@@ -270,13 +271,14 @@ namespace DRABELIO.Projects
 
             try
             {
-                // The dialog edits the same holders table the entity holds, so only the display
-                // text needs refreshing afterwards.
+                // The dialog edits the same holders table the entity holds, so afterwards the display
+                // text is refreshed and the project marked changed, as the maps are, so Save stores them.
                 dlgProjectHolders = new WpfProjectHolders(ViewModel.ProjectRow, ViewModel.ProjectHoldersList.Value);
                 dlgProjectHolders.Owner = DrabelioEnvironment.Instance.MainWindow;
                 if (dlgProjectHolders.ShowDialog() == true)
                 {
                     UpdateProjectHolder();
+                    ViewModel.IsDirty = true;
                 }
             }
             catch (Exception ex)
@@ -359,7 +361,7 @@ namespace DRABELIO.Projects
                 SelectedCoordinateSystemIndex >= 0 && RefCoordinateSystem[SelectedCoordinateSystemIndex].Id != 0 &&
                 ViewModel.IsValidZoneCode &&
                 SelectedVerticalDatum >= 0 && RefVerticalDatum[SelectedVerticalDatum].Id != 0 &&
-                ViewModel.ProjectHoldersList.Value.Count != 0 &&
+                ViewModel.ProjectHoldersList.Value.Any(h => h.RowState != DataRowState.Deleted) &&
                 ViewModel.IsValid;
             // The map border colour is only updated when everything else passes, so a red border
             // always means the map scale rule alone is failing.

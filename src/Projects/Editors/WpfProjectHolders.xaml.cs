@@ -142,9 +142,9 @@ namespace DRABELIO.Projects.Editors
                 var row = value.Row;
                 if (!(row is DRABELIODataSet.ProjectHoldersRow)) return;
                 var holder = row as DRABELIODataSet.ProjectHoldersRow;
-                // Removes the row from the table rather than marking it deleted, so a holder that
-                // was already saved is not flagged for deletion.
-                ProjectHoldersDataTable.RemoveProjectHoldersRow(holder);
+                // Marks the row deleted (an unsaved one simply goes), so saving the project deletes
+                // a holder that was already stored.
+                holder.Delete();
             }
             catch (Exception ex)
             {
