@@ -56,10 +56,9 @@ namespace DRABELIO.Projects
             if (Resources["_geoSurveryValidator"] is GeoSurveyFileNameValidator)
             {
                 var geoSurveryValidator = Resources["_geoSurveryValidator"] as GeoSurveyFileNameValidator;
-                // Always takes the first hole location of the report; an empty HoleLocations list
-                // throws here and stops construction.
+                // The rule checks against the hole location that owns this survey.
                 geoSurveryValidator.DrabelioHoleLocation = DrabelioEnvironment.Instance.GetReport(DrabelioEnvironment.Instance.GetProject(_drabelioDownholeSurvey.ReportEntity.ProjectId),
-                                                                                        _drabelioDownholeSurvey.ReportEntity.ReportId).HoleLocations[0];
+                                                                                        _drabelioDownholeSurvey.ReportEntity.ReportId).HoleLocations.First(p => p.TemplateEntity.TemplateId == _drabelioDownholeSurvey.DownholesurveyEntity.DrillHoleId);
                 geoSurveryValidator.TemplateId = _drabelioDownholeSurvey.DownholesurveyEntity.TemplateId;
             }
 

@@ -542,7 +542,7 @@ namespace DRABELIO.Projects
                                     filesTableAdapter.
                                         GetDataByTemplateIdAndTemplateTypeId(id, (int)DrabelioTemplateTypes.DownholeAnalysis).
                                         FindByID(templateFileId), filesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(id, (int)DrabelioTemplateTypes.DSurfaceAnalysisQa)
-                                        .FindByID(templateFileId + 1));
+                                        .FindByID(qaqcTemplateFileId));
                         analysis.IsSelected = true;
                         analysis.IsExpanded = true;
                         analysis.DownholeSurfaceEntity.IsNew = true;

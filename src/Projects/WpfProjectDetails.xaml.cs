@@ -221,12 +221,8 @@ namespace DRABELIO.Projects
                 RefZones = new database.DRABELIORefDataset.REF_ZonesDataTable();
                 refZonesTableAdapter.Fill(RefZones);
 
-                // First() throws when no zone row matches the stored code. The catch then logs it,
-                // and the vertical datum table is not loaded on that pass.
-                SelectedZoneIndex =
-                    (from item in RefZones.Select((row, index) =>new {index , zoneCode = row.ZoneCode} )
-                     where item.zoneCode.ToString () == ViewModel.ZoneCode
-                     select item).First().index;  
+                for (SelectedZoneIndex = 0; SelectedZoneIndex < RefZones.Count; ++SelectedZoneIndex)
+                    if (RefZones[SelectedZoneIndex].ZoneCode == ViewModel.ZoneCode) break;
 
                 refVertDatumTableAdapter = new REF_VertDatumsTableAdapter();
                 RefVerticalDatum = new database.DRABELIORefDataset.REF_VertDatumsDataTable();
@@ -349,18 +345,18 @@ namespace DRABELIO.Projects
         /// </summary>
         private bool IsValid()
         {
-            if (RefProjections == null || RefCoordinateSystem == null || RefZones == null)
+            if (RefProjections == null || RefCoordinateSystem == null || RefZones == null || RefVerticalDatum == null)
             {
                 return false;
             }
 
             bool isValid = IsInvalidElements.Count > 0 ? false : true;
             isValid &= 
-                SelectedDatumIndex >= 0 && DrabelioComboboxArrays.Datums[SelectedDatumIndex].Id != 0 &&
+                SelectedDatumIndex >= 0 && SelectedDatumIndex < DrabelioComboboxArrays.Datums.Count && DrabelioComboboxArrays.Datums[SelectedDatumIndex].Id != 0 &&
                 ViewModel.IsValidProjectionCode && 
-                SelectedCoordinateSystemIndex >= 0 && RefCoordinateSystem[SelectedCoordinateSystemIndex].Id != 0 &&
+                SelectedCoordinateSystemIndex >= 0 && SelectedCoordinateSystemIndex < RefCoordinateSystem.Count && RefCoordinateSystem[SelectedCoordinateSystemIndex].Id != 0 &&
                 ViewModel.IsValidZoneCode &&
-                SelectedVerticalDatum >= 0 && RefVerticalDatum[SelectedVerticalDatum].Id != 0 &&
+                SelectedVerticalDatum >= 0 && SelectedVerticalDatum < RefVerticalDatum.Count && RefVerticalDatum[SelectedVerticalDatum].Id != 0 &&
                 ViewModel.ProjectHoldersList.Value.Any(h => h.RowState != DataRowState.Deleted) &&
                 ViewModel.IsValid;
             // The map border colour is only updated when everything else passes, so a red border
@@ -495,13 +491,24 @@ namespace DRABELIO.Projects
         {
         }
 
+        /// <summary>
+        /// Once the page is up, the codes of the chosen rows are written back to the project, so
+        /// Save stores them; a combo with no row chosen leaves its code as it was.
+        /// </summary>
         private void ComboBoxSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (!_started || RefVerticalDatum == null) return;
+            if (SelectedDatumIndex >= 0 && SelectedDatumIndex < DrabelioComboboxArrays.Datums.Count) ViewModel.DatumCode = DrabelioComboboxArrays.Datums[SelectedDatumIndex].DatumCode;
+            if (SelectedProjectionIndex >= 0 && SelectedProjectionIndex < RefProjections.Count) ViewModel.ProjectionCode = RefProjections[SelectedProjectionIndex].ProjectionCode;
+            if (SelectedCoordinateSystemIndex >= 0 && SelectedCoordinateSystemIndex < RefCoordinateSystem.Count) ViewModel.CoordSysCode = RefCoordinateSystem[SelectedCoordinateSystemIndex].CoordsysCode;
+            if (SelectedZoneIndex >= 0 && SelectedZoneIndex < RefZones.Count) ViewModel.ZoneCode = RefZones[SelectedZoneIndex].ZoneCode;
+            if (SelectedVerticalDatum >= 0 && SelectedVerticalDatum < RefVerticalDatum.Count) ViewModel.VertDatum = RefVerticalDatum[SelectedVerticalDatum].DatumCode;
         }
 
         private void TxtDatumSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             UpdateCoordinateSystems();
+            ComboBoxSelectionChanged(sender, e);
         }
 
         /// <summary>
@@ -614,6 +621,7 @@ namespace DRABELIO.Projects
         private void CmboCoordSysSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             UpdateCoordinateSystems();
+            ComboBoxSelectionChanged(sender, e);
         }
 
     }

@@ -210,6 +210,7 @@ namespace DRABELIO.Projects {
       }
 
       if (_started) {
+        ReportEntity.ReportTypeId = RefReportTypesDataTable[SelectedReportTypeIndex].ReportTypeId;
         // Gives a provisional title, for example "GEOLOGICAL" and an end year of 2010 give
         // "GEOLOGICAL_2010". The next line replaces it with the generated name.
         ReportEntity.ReportNameDesc = RefReportTypesDataTable[SelectedReportTypeIndex].ReportTypeDescription.ToUpper() + "_" + ReportEntity.EndDate.Year;
@@ -429,7 +430,7 @@ namespace DRABELIO.Projects {
           
           DRABELIODataSet.ReportSurfaceAnalysisRow row = surveyDataTable.FindByTemplateId(templateSurfId);
           if (row != null) {
-            var surfaceDesktop = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, 5).FindByID(templateFileId), templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, 9).FindByID(templateFileId + 1)) { IsNew = true});
+            var surfaceDesktop = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, 5).FindByID(templateFileId), templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, 9).FindByID(templateFileId2)) { IsNew = true});
             DrabelioReport.AddSurfaceAnalysis(surfaceDesktop);
             surfaceDesktop.IsSelected = true;
             surfaceDesktop.IsExpanded = true;

@@ -105,12 +105,12 @@ namespace DRABELIO.Projects
                 var geoChemistryFileNameVerification = obj as GeoChemistryFileNameVerification;
                 if (geoChemistryFileNameVerification != null)
                 {
-                    // The file name validator checks against the first hole location of this
-                    // template's report.
+                    // The file name validator checks against the hole location that owns this
+                    // analysis.
                     geoChemistryFileNameVerification.DrabelioHoleLocation =
                             DrabelioEnvironment.Instance.GetReport(
                                 DrabelioEnvironment.Instance.GetProject(_drabelioDownHoleSurfaceAnalysis.TemplateEntity.ProjectId),
-                                _drabelioDownHoleSurfaceAnalysis.TemplateEntity.ReportId).HoleLocations[0];
+                                _drabelioDownHoleSurfaceAnalysis.TemplateEntity.ReportId).HoleLocations.First(p => p.TemplateEntity.TemplateId == _drabelioDownHoleSurfaceAnalysis.TemplateEntity.TemplateId);
 
                     geoChemistryFileNameVerification.GeoChemsiteryId =
                             _drabelioDownHoleSurfaceAnalysis.DownholeSurfaceEntity.TemplateId;
