@@ -72,7 +72,7 @@ namespace DRABELIO.Tests
                 files.Insert(HoleId + 1, HoleId, "ALP4_COLL20111.txt", 2,
                     Stored("H1000\tHOLEID\tEAST\tNORTH\t", "H1001\t\tm\tm\t", "H1004\t0\t0.1\t0.1", "D\tDH001\t512345.5\t7654321", "D\tDH002\t512400\t7654400"), 1, 1);
                 files.Insert(SurveyId + 1, SurveyId, "ALP4_SURV2011.txt", surveyImported ? 1 : 0,
-                    surveyImported ? Stored("H1000\tHOLEID\tDEPTH\tAZIMUTH\t", "H1001\t\tm\tdeg\t", "H1004\t0\t0.1\t1", "D\tDH001\t30\t270") : null, surveyImported ? 1 : -1, 2);
+                    surveyImported ? Stored("H1000\tHOLEID\tDEPTH\tAZIMUTH\t", "H1001\t\tm\tdeg\t", "H1004\t0\t0.1\t1", "D\tDH001\t30\t270") : null, (short)(surveyImported ? 1 : -1), 2);
                 files.Insert(SurfaceId + 1, SurfaceId, "ALP4_SURF2011.txt", 1,
                     Stored("H1000\tSAMPLEID\tAU\t", "H1001\t\tppm\t", "H1002\t\tAu\t", "H1003\t\t0.01", "H1004\t0\t0.01", "H1005\t\t100", "H1006\t\tP", "H1007\t\tLab Co", "D\tS001\t0.5"), 1, 5);
                 files.Insert(SurfaceId + 2, SurfaceId, "ALP4_SQAQC2011.txt", 1,
