@@ -69,7 +69,25 @@ namespace DRABELIO.Projects
         public List<string> WriteFiles(string folder)
         {
             var problems = new List<string>();
-            CheckSaved(_drabelioReport, problems);
+            if (_drabelioReport.IsDirty || _drabelioReport.IsNew)
+                problems.Add(_drabelioReport.DisplayName + ": has unsaved changes");
+            if (_drabelioReport.ReportFileVerificationEntity.IsDirty)
+                problems.Add(_drabelioReport.ReportFileVerificationEntity.FileName + ": has unsaved changes");
+            WriteDataFiles(folder, _drabelioReport.ReportEntity, _drabelioReport.HoleLocations, _drabelioReport.SurfaceAnalyses, problems);
+            if (problems.Count == 0)
+                WriteVerificationList(folder);
+            return problems;
+        }
+
+        /// <summary>
+        /// Writes the data files of the report's hole locations and surface analyses, unless one of their nodes
+        /// has unsaved changes, a file has nothing imported, or a problem was found before; the problems are added.
+        /// It takes the nodes rather than the report, whose verification-list node holds its view, so it runs where
+        /// no view can load.
+        /// </summary>
+        internal static void WriteDataFiles(string folder, ReportEntity report, IEnumerable<DrabelioHoleLocation> holeLocations,
+                                            IEnumerable<DrabelioSurfaceAnalysis> surfaceAnalyses, List<string> problems)
+        {
             // Each data file with the template lines of its header; a geological log is listed under every hole
             // of the report, so it is taken once.
             var files = new List<Tuple<DRABELIODataSet.TemplateFilesRow, List<string>>>();
@@ -81,8 +99,9 @@ namespace DRABELIO.Projects
                     problems.Add(row.FileName + ": nothing imported");
                 files.Add(Tuple.Create(row, lines));
             };
-            foreach (var holeLocation in _drabelioReport.HoleLocations)
+            foreach (var holeLocation in holeLocations)
             {
+                CheckSaved(holeLocation, problems);
                 add(holeLocation.TemplateEntity.TemplateFilesRow, HoleLocationLines(holeLocation.TemplateEntity));
                 foreach (var survey in holeLocation.DownholeSurveys)
                     add(survey.DownholesurveyEntity.TemplateFilesRow, DownholeSurveyLines(survey.DownholesurveyEntity));
@@ -95,16 +114,17 @@ namespace DRABELIO.Projects
                     add(analysis.DownholeSurfaceEntity.QaTemplateFilesRow, lines);
                 }
             }
-            foreach (var surfaceAnalysis in _drabelioReport.SurfaceAnalyses)
+            foreach (var surfaceAnalysis in surfaceAnalyses)
             {
+                CheckSaved(surfaceAnalysis, problems);
                 var lines = SurfaceAnalysisLines(surfaceAnalysis.SurfaceAnalysisEntity);
                 add(surfaceAnalysis.SurfaceAnalysisEntity.TemplateFilesRow, lines);
                 add(surfaceAnalysis.SurfaceAnalysisEntity.QaTemplateFilesRow, lines);
             }
             if (problems.Count != 0)
-                return problems;
+                return;
 
-            List<string> header = ProjectAndReportLines();
+            List<string> header = ProjectAndReportLines(report);
             foreach (var file in files)
             {
                 DRABELIODataSet.TemplateFilesRow row = file.Item1;
@@ -122,8 +142,6 @@ namespace DRABELIO.Projects
                     }
                 }
             }
-            WriteVerificationList(folder);
-            return problems;
         }
 
         #region Private Methods
@@ -169,9 +187,8 @@ namespace DRABELIO.Projects
         /// <summary>
         /// The project's and the report's records, as stored.
         /// </summary>
-        private List<string> ProjectAndReportLines()
+        private static List<string> ProjectAndReportLines(ReportEntity report)
         {
-            ReportEntity report = _drabelioReport.ReportEntity;
             ProjectEntity project;
             string[] holders;
             string reportType;
@@ -185,7 +202,9 @@ namespace DRABELIO.Projects
             }
             using (var reportTypesTableAdapter = new REF_ReportTypesTableAdapter())
             {
-                var reportTypeRow = reportTypesTableAdapter.GetData().FirstOrDefault(p => p.ReportTypeId == report.ReportTypeId);
+                var reportTypes = new DRABELIORefDataset.REF_ReportTypesDataTable();
+                reportTypesTableAdapter.Fill(reportTypes);
+                var reportTypeRow = reportTypes.FirstOrDefault(p => p.ReportTypeId == report.ReportTypeId);
                 reportType = reportTypeRow == null ? string.Empty : reportTypeRow.ReportTypeDescription;
             }
             return new List<string>
@@ -276,9 +295,9 @@ namespace DRABELIO.Projects
         {
             var lines = new List<string>
                             {
-                                Line("H0330", "Event type", analysis.GeochemEventCode, analysis.GeochemEventCodeOther),
-                                Line("H0312", "Location method", analysis.SampleLocationMethod, analysis.LocationMethodOther),
                                 Line("H0311", "Survey company", analysis.SurveyCompany),
+                                Line("H0312", "Location method", analysis.SampleLocationMethod, analysis.LocationMethodOther),
+                                Line("H0330", "Event type", analysis.GeochemEventCode, analysis.GeochemEventCodeOther),
                                 Line("H0331", "Geophysical survey company", analysis.SurfaceGeoPhysicalSurveyCompany),
                                 Line("H0332", "Instrument", analysis.SurfaceGeoPhysicalSurveyInstrument),
                                 Line("H0340", "Lab job number", analysis.LabJobNumber),

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -30,10 +31,11 @@ namespace DRABELIO.Tests
         }
 
         /// <summary>
-        /// A saved report with a hole location, one downhole survey and one surface analysis (with its QA/QC
-        /// file); the survey's body is stored unless told otherwise.
+        /// Writes a saved report with a hole location, one downhole survey and one surface analysis (with its
+        /// QA/QC file) to the folder, its nodes loaded as the report node loads them; the survey's body is stored
+        /// unless told otherwise.
         /// </summary>
-        private static DrabelioReport SavedReport(bool surveyImported)
+        private static List<string> WriteSavedReport(string folder, bool surveyImported)
         {
             int reportId;
             using (var projects = new ProjectsTableAdapter())
@@ -46,21 +48,18 @@ namespace DRABELIO.Tests
                 project.DatumCode = "GDA94";
                 project.IsNew = false;
                 projects.Update(project);
-            }
-            using (var holders = new ProjectHoldersTableAdapter())
-            {
-                var table = holders.GetDataByProjectId(ProjectId);
-                using (var projects = new ProjectsTableAdapter())
-                    table.AddProjectHoldersRow(projects.GetDataByProjectId(ProjectId)[0], "Beta Holdings");
-                holders.Update(table);
+                using (var holders = new ProjectHoldersTableAdapter())
+                {
+                    var table = holders.GetDataByProjectId(ProjectId);
+                    table.AddProjectHoldersRow(project, "Beta Holdings");
+                    holders.Update(table);
+                }
             }
             using (var reports = new ReportsTableAdapter())
             {
                 reports.Insert(ProjectId, 1, "ANNUAL_2011", new DateTime(2010, 7, 1), new DateTime(2011, 6, 30), "", false);
                 reportId = Convert.ToInt32(reports.GetMaxReportId(ProjectId));
             }
-            using (var verification = new ReportFileVerificationTableAdapter())
-                verification.Insert(reportId, "ALP_Verification_List_2011.txt", false);
             using (var templates = new TemplatesTableAdapter())
                 templates.Insert(HoleId, 1, reportId, ProjectId, 0, "GPS", "", "Survey Co", "", "", "", "DGPS", "");
             using (var surveys = new DrillholeLocationDownholSurveyTableAdapter())
@@ -78,11 +77,19 @@ namespace DRABELIO.Tests
                 files.Insert(SurfaceId + 2, SurfaceId, "ALP4_SQAQC2011.txt", 1,
                     Stored("H1000\tSAMPLEID\tAU\t", "H1001\t\tppm\t", "H1004\t0\t0.01", "D\tSTD1\t1.02"), 1, 9);
             }
+
             using (var reports = new ReportsTableAdapter())
-            using (var verification = new ReportFileVerificationTableAdapter())
+            using (var templates = new TemplatesTableAdapter())
+            using (var surface = new ReportSurfaceAnalysisTableAdapter())
+            using (var files = new TemplateFilesTableAdapter())
             {
-                return new DrabelioReport(new ReportEntity(reports.GetDataByReportId(reportId)[0]),
-                    new ReportFileVerificationEntity(verification.GetDataByReportId(reportId).First(), new[] { "txt" }));
+                var report = new ReportEntity(reports.GetDataByReportId(reportId)[0]);
+                var hole = new DrabelioHoleLocation(new TemplateEntity(templates.GetDataByReportId(reportId)[0], files.GetDataByTemplateIdAndTemplateTypeId(HoleId, 1)[0]), report);
+                var surfaceAnalysis = new DrabelioSurfaceAnalysis(report, new SurfaceAnalysisEntity(surface.GetDataByReportId(reportId)[0],
+                    files.GetDataByTemplateIdAndTemplateTypeId(SurfaceId, 5)[0], files.GetDataByTemplateIdAndTemplateTypeId(SurfaceId, 9)[0]));
+                var problems = new List<string>();
+                GenerateFiles.WriteDataFiles(folder, report, new[] { hole }, new[] { surfaceAnalysis }, problems);
+                return problems;
             }
         }
 
@@ -94,10 +101,10 @@ namespace DRABELIO.Tests
                 var folder = Path.Combine(db.Folder, "export");
                 Directory.CreateDirectory(folder);
 
-                var problems = new GenerateFiles(SavedReport(true)).WriteFiles(folder);
+                var problems = WriteSavedReport(folder, true);
 
                 Assert.Empty(problems);
-                Assert.Equal(new[] { "ALP4_COLL20111.txt", "ALP4_SQAQC2011.txt", "ALP4_SURF2011.txt", "ALP4_SURV2011.txt", "ALP_Verification_List_2011.txt" },
+                Assert.Equal(new[] { "ALP4_COLL20111.txt", "ALP4_SQAQC2011.txt", "ALP4_SURF2011.txt", "ALP4_SURV2011.txt" },
                     Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(p => p, StringComparer.Ordinal));
                 var collar = File.ReadAllLines(Path.Combine(folder, "ALP4_COLL20111.txt"));
                 Assert.Contains("H0100\tProject name\tAlpha", collar);
@@ -125,7 +132,7 @@ namespace DRABELIO.Tests
                 var folder = Path.Combine(db.Folder, "export");
                 Directory.CreateDirectory(folder);
 
-                var problems = new GenerateFiles(SavedReport(false)).WriteFiles(folder);
+                var problems = WriteSavedReport(folder, false);
 
                 Assert.Equal(new[] { "ALP4_SURV2011.txt: nothing imported" }, problems);
                 Assert.Empty(Directory.GetFiles(folder));
