@@ -2,8 +2,10 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using DRABELIO.Commons;
+using DRABELIO.database.DRABELIODataSetTableAdapters;
 using DRABELIO.database.DRABELIORefDatasetTableAdapters;
 using DRABELIO.Projects.Entities;
+using DRABELIO.Utils;
 using Xunit;
 
 namespace DRABELIO.Tests
@@ -23,23 +25,39 @@ namespace DRABELIO.Tests
         [Fact]
         public void TenementNumberIsCheckedAgainstItsStatesPattern()
         {
-            // As ProjectEntity.StateCode picks the state's row and builds its patterns (null means ".*").
-            var states = DrabelioComboboxArrays.StateTenementTable;
-            var wa = states.FirstOrDefault(p => p.StateCode == "WA");
-            var tenement = new Regex(wa.TenementExxpression, RegexOptions.IgnoreCase);
-            Assert.True(tenement.Match("E 70/1234").Success);
-            Assert.True(tenement.Match("m15/1101").Success);
-            Assert.False(tenement.Match("EL 1234").Success);
-            Assert.True(wa.CombindReport);
-            Assert.True(new Regex(wa.CombRepExpression, RegexOptions.IgnoreCase).Match("C123/2012").Success);
+            int id = DrabelioCommonUtils.GetNewId();
+            using (var adapter = new ProjectsTableAdapter())
+            {
+                adapter.AddNewRow(id, Guid.NewGuid().ToString(), "SA", true);
+                var project = new ProjectEntity(id, adapter.GetDataByProjectId(id)[0]);
 
-            var sa = states.First(p => p.StateCode == "SA");
-            Assert.True(new Regex(sa.TenementExxpression, RegexOptions.IgnoreCase).Match("EL 5678").Success);
-            Assert.True(sa.IsCombRepExpressionNull());
-            Assert.False(sa.CombindReport);
+                // The state picks its row: WA numbers such as "E 70/1234" pass, others fail.
+                project.StateCode = "WA";
+                project.IsTenementNumber = true;
+                project.TenementDesc = "E 70/1234";
+                Assert.Equal(string.Empty, project["TenementDesc"]);
+                Assert.True(project.IsValid);
+                project.TenementDesc = "EL 1234";
+                Assert.NotEqual(string.Empty, project["TenementDesc"]);
+                Assert.False(project.IsValid);
+
+                // WA allows combined reporting, checked against its own pattern.
+                project.IsCombinedReport = true;
+                project.CombindReportingNumber = "C123/2012";
+                Assert.Equal(string.Empty, project["CombindReportingNumber"]);
+                project.CombindReportingNumber = "123";
+                Assert.NotEqual(string.Empty, project["CombindReportingNumber"]);
+
+                // Another state brings its own pattern; SA has no combined reporting, so no number is checked.
+                project.StateCode = "SA";
+                Assert.Equal(string.Empty, project["CombindReportingNumber"]);
+                project.IsTenementNumber = true;
+                project.TenementDesc = "EL 5678";
+                Assert.Equal(string.Empty, project["TenementDesc"]);
+            }
 
             // An invalid pattern would throw from ProjectEntity's setter: every state's patterns compile.
-            foreach (var state in states)
+            foreach (var state in DrabelioComboboxArrays.StateTenementTable)
             {
                 new Regex(state.IsTenementExxpressionNull() ? ".*" : state.TenementExxpression);
                 new Regex(state.IsCombRepExpressionNull() ? ".*" : state.CombRepExpression);
