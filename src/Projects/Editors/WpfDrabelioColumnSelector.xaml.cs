@@ -907,7 +907,7 @@ namespace DRABELIO.Projects.Editors
                     dc.Insert(_reportId,_templateFilesRow.TemplateID,_configurationId,(short)_templateType, colVal,
                               dataColum.OtherTypeInfo, colUnit, dataColum.OtherUnitsInfo,
                               dataColum.Accuracy, "", (short)sortOrder, dataColum.AssayDesc, dataColum.LowerDetectLimitNum,
-                              dataColum.UpperDetectLimitNum, dataColum.PreferredFlag, dataColum.OtherTypeInfo, dataColum.SampleValues, dataColum.AssayCompany);
+                              dataColum.UpperDetectLimitNum, dataColum.PreferredFlag, colVal, dataColum.SampleValues, dataColum.AssayCompany);
                     // The resolved type and unit are written back to the entity, so the header
                     // lines below contain the real names.
                     dataColum.ColumnType = colVal;
