@@ -46,8 +46,13 @@ namespace DRABELIO.database.DRABELIODataSetTableAdapters
                            ProjectID, ProjectNameDesc, StateCode, IsNew);
         }
 
+        /// <summary>
+        /// Deletes the project with its holders and map sheets, so a later project that gets its id starts empty.
+        /// </summary>
         public int DeleteById(int ProjectID)
         {
+            Execute("DELETE FROM [ProjectHolders] WHERE [ProjectID] = ?", ProjectID);
+            Execute("DELETE FROM [ProjectMaps] WHERE [ProjectID] = ?", ProjectID);
             return Execute("DELETE FROM [Projects] WHERE [ProjectID] = ?", ProjectID);
         }
     }

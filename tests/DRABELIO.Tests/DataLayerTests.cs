@@ -138,8 +138,17 @@ namespace DRABELIO.Tests
             using (var analyses = new DrillHoleSurfaceAnalysisTableAdapter())
             using (var assays = new AssaysTableAdapter())
             using (var items = new VerifListItemsTableAdapter())
+            using (var holders = new ProjectHoldersTableAdapter())
+            using (var maps = new ProjectMapsTableAdapter())
             {
                 projects.AddNewRow(7, "p", "WA", false);
+                var project = projects.GetDataByProjectId(7)[0];
+                var holderTable = holders.GetDataByProjectId(7);
+                holderTable.AddProjectHoldersRow(project, "Holder A");
+                holders.Update(holderTable);
+                var mapTable = maps.GetDataByProjectId(7);
+                mapTable.AddProjectMapsRow(project, "SH 51-07");
+                maps.Update(mapTable);
                 reports.Insert(7, 1, "r", DateTime.Today, DateTime.Today, "", false);
                 int reportId = Convert.ToInt32(reports.GetMaxReportId(7));
                 templates.Insert(50, 1, reportId, 7, 0, "", "", "", "", "", "", "", "");
@@ -165,6 +174,8 @@ namespace DRABELIO.Tests
                 assays.DeleteById(91);
                 items.DeleteById(1);
 
+                // The project's holders and map sheets go with it: a later project that gets id 7 starts without them.
+                Assert.Equal(0, holders.GetDataByProjectId(7).Count + maps.GetDataByProjectId(7).Count);
                 Assert.Equal(0, projects.GetData().Count + reports.GetDataByProjectId(7).Count + templates.GetDataByReportId(reportId).Count +
                                 surfaceAnalyses.GetDataByReportId(reportId).Count + logs.GetDataByReportId(reportId).Count +
                                 surveys.GetDataByDrillHoleId(50).Count + analyses.GetDataByDrillHoleId(50).Count + assays.GetData().Count +
