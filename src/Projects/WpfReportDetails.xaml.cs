@@ -458,6 +458,7 @@ namespace DRABELIO.Projects {
         if (DrabelioReport.HoleLocations.Count > 0){
           DrabelioHoleLocation drabelioLocation = DrabelioReport.HoleLocations[0];
           WpfHoleLocation.AddNewDownholeSurvey(drabelioLocation);
+          drabelioLocation.IsExpanded = true;
         }
     }
 
@@ -472,6 +473,7 @@ namespace DRABELIO.Projects {
         if (DrabelioReport.HoleLocations.Count > 0){
           DrabelioHoleLocation drabelioLocation = DrabelioReport.HoleLocations[0];
           WpfHoleLocation.AddAnalysisDialog(drabelioLocation);
+          drabelioLocation.IsExpanded = true;
         }
     }
 
@@ -486,6 +488,7 @@ namespace DRABELIO.Projects {
         if (DrabelioReport.HoleLocations.Count > 0){
           DrabelioHoleLocation drabelioLocation = DrabelioReport.HoleLocations[0];
           WpfHoleLocation.AddGeologicalLog(drabelioLocation);
+          drabelioLocation.IsExpanded = true;
         }
     }
 
