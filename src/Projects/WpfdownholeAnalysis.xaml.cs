@@ -451,12 +451,20 @@ namespace DRABELIO.Projects
 
         private void _chkMultiple_Checked(object sender, RoutedEventArgs e)
         {
+            // While Multiple is ticked the job-number box is disabled, so its rule passes with no
+            // number, as on the surface-analysis page.
+            _txtLabJobNumber.IsEnabled = false;
             // The job number is cleared only when the entity's Multiple flag is set. A single job
             // number does not apply to several jobs.
             if (DownholeSurfaceEntity.MoreThanJobNumber)
             {
                 DownholeSurfaceEntity.JobNumber = "";
             }
+        }
+
+        private void _chkMultiple_Unchecked(object sender, RoutedEventArgs e)
+        {
+            _txtLabJobNumber.IsEnabled = true;
         }
     }
 }
