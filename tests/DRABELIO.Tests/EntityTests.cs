@@ -8,7 +8,7 @@ using Xunit;
 namespace DRABELIO.Tests
 {
     /// <summary>
-    /// The report entity, and the commits of the log and surface-analysis entities.
+    /// The report entity, the project's cancel, and the commits of the log and surface-analysis entities.
     /// </summary>
     public class EntityTests : IDisposable
     {
@@ -48,6 +48,29 @@ namespace DRABELIO.Tests
                 Assert.True(reloaded.Cancel());
                 Assert.Equal("ANNUAL_2010", reloaded.ReportNameDesc);
                 Assert.False(reloaded.IsDirty);
+            }
+        }
+
+        [Fact]
+        public void ProjectCancelUndoesTheHolderEdits()
+        {
+            using (var projects = new ProjectsTableAdapter())
+            using (var holders = new ProjectHoldersTableAdapter())
+            {
+                projects.AddNewRow(7, "Tanami", "WA", false);
+                var row = projects.GetDataByProjectId(7)[0];
+                var saved = holders.GetDataByProjectId(7);
+                saved.AddProjectHoldersRow(row, "Holder A");
+                holders.Update(saved);
+                var project = new ProjectEntity(7, row);
+                // As WpfProjectDetails loads the holders and WpfProjectHolders edits that table in place.
+                project.ProjectHoldersList.Value = holders.GetDataByProjectId(7);
+                project.ProjectHoldersList.Value.AddProjectHoldersRow(row, "Holder B");
+                project.ProjectHoldersList.Value[0].Delete();
+
+                Assert.True(project.Cancel());
+                Assert.Equal("Holder A", project.ProjectHoldersList.Value.Single().HolderDesc);
+                Assert.Equal("Holder A\n", project.ProjectHoldersList.Name);
             }
         }
 

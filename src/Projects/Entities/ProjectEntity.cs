@@ -726,11 +726,17 @@ namespace DRABELIO.Projects.Entities
         /// <summary>
         /// Discards edits by reloading from ProjectRow, which holds the values from the last load
         /// or Commit. Setters skip unchanged values, and when the state is unchanged the patterns
-        /// are not reloaded. Always returns true.
+        /// are not reloaded. The holders dialog edits the holders table in place, so its pending
+        /// changes are rejected and the holders text rebuilt from the rows left. Always returns true.
         /// </summary>
         public bool Cancel()
         {
             Update();
+            if (ProjectHoldersList.Value != null)
+            {
+                ProjectHoldersList.Value.RejectChanges();
+                ProjectHoldersList.Name = string.Concat(ProjectHoldersList.Value.Select(h => h.HolderDesc + "\n"));
+            }
             NotifyPropertyChanged("ProjectNameDesc");
             IsDirty = false;
             return true;
