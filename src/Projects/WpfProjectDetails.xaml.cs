@@ -199,7 +199,7 @@ namespace DRABELIO.Projects
                 projHoldersTableAdapter = new ProjectHoldersTableAdapter();
                 DRABELIODataSet.ProjectHoldersDataTable projectHolders = projHoldersTableAdapter.GetDataByProjectId(ViewModel.ProjectId);
                 ViewModel.ProjectHoldersList.Value = projectHolders;
-                UpdateProjectHolder();
+                ViewModel.UpdateProjectHolder();
 
                 for (SelectedDatumIndex = 0; SelectedDatumIndex < DrabelioComboboxArrays.Datums.Count; ++SelectedDatumIndex)
                     if (DrabelioComboboxArrays.Datums[SelectedDatumIndex].DatumCode == ViewModel.DatumCode) break;
@@ -247,20 +247,6 @@ namespace DRABELIO.Projects
             }
         }
 
-        /// <summary>
-        /// This rebuilds the read-only holders text with one description per line, each ending in
-        /// "\n". With no holders the text is empty.
-        /// </summary>
-        private void UpdateProjectHolder()
-        {
-            ViewModel.ProjectHoldersList.Name = string.Empty;
-            foreach (DRABELIODataSet.ProjectHoldersRow holder in ViewModel.ProjectHoldersList.Value)
-            {
-                if (holder.RowState == DataRowState.Deleted) continue;
-                ViewModel.ProjectHoldersList.Name += holder.HolderDesc + "\n";
-            }
-        }
-
         private void EditHoldersExecuted(object val)
         {
             WpfProjectHolders dlgProjectHolders = null;
@@ -273,7 +259,7 @@ namespace DRABELIO.Projects
                 dlgProjectHolders.Owner = DrabelioEnvironment.Instance.MainWindow;
                 if (dlgProjectHolders.ShowDialog() == true)
                 {
-                    UpdateProjectHolder();
+                    ViewModel.UpdateProjectHolder();
                     ViewModel.IsDirty = true;
                 }
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
 using DRABELIO.Commons;
@@ -724,6 +725,20 @@ namespace DRABELIO.Projects.Entities
         }
 
         /// <summary>
+        /// This rebuilds the read-only holders text with one description per line, each ending in
+        /// "\n". With no holders the text is empty.
+        /// </summary>
+        public void UpdateProjectHolder()
+        {
+            ProjectHoldersList.Name = string.Empty;
+            foreach (DRABELIODataSet.ProjectHoldersRow holder in ProjectHoldersList.Value)
+            {
+                if (holder.RowState == DataRowState.Deleted) continue;
+                ProjectHoldersList.Name += holder.HolderDesc + "\n";
+            }
+        }
+
+        /// <summary>
         /// Discards edits by reloading from ProjectRow, which holds the values from the last load
         /// or Commit. Setters skip unchanged values, and when the state is unchanged the patterns
         /// are not reloaded. The holders dialog edits the holders table in place, so its pending
@@ -735,7 +750,7 @@ namespace DRABELIO.Projects.Entities
             if (ProjectHoldersList.Value != null)
             {
                 ProjectHoldersList.Value.RejectChanges();
-                ProjectHoldersList.Name = string.Concat(ProjectHoldersList.Value.Select(h => h.HolderDesc + "\n"));
+                UpdateProjectHolder();
             }
             NotifyPropertyChanged("ProjectNameDesc");
             IsDirty = false;
