@@ -276,9 +276,9 @@ namespace DRABELIO.Projects.Editors
             FileStream fileStream = null;
             StreamReader sr = null;
             Cursor = Cursors.Wait;
+            string fileName = null;
             try
             {
-                string fileName ;
                 //create temp file
                 do
                 {
@@ -430,7 +430,10 @@ namespace DRABELIO.Projects.Editors
                     column.PropertyChanged += ColumEntityPropertyChanged;
                     column.BeginEdit();
                 }
-
+                // A mapping read whole from the database is treated as already meeting every
+                // requirement, so the required list is emptied rather than recomputed. After a
+                // failed read it stays full, which keeps Save disabled.
+                _requiredDataColumns.Clear();
             }
             catch (Exception e)
             {
@@ -448,9 +451,8 @@ namespace DRABELIO.Projects.Editors
                     sr.Close();
                     sr.Dispose();
                 }
-                // A mapping loaded from the database is treated as already meeting every
-                // requirement, so the required list is emptied rather than recomputed.
-                _requiredDataColumns.Clear();
+                if (fileName != null)
+                    File.Delete(fileName);
                 UpdateRequiredFields();
                 Cursor = Cursors.Arrow;
             }
@@ -902,8 +904,8 @@ namespace DRABELIO.Projects.Editors
                     dataColum.SortOrder = sortOrder;
                     // An Other type or unit is stored as the user's text instead of the
                     // placeholder.
-                    var colVal = dataColum.ColumnType.ToUpper().Contains("OTHER") ? dataColum.OtherTypeInfo : dataColum.ColumnType;
-                    var colUnit = dataColum.ColumnUnits.ToUpper().Contains("OTHER") ? dataColum.OtherUnitsInfo : dataColum.ColumnUnits;
+                    var colVal = OneLine(dataColum.ColumnType.ToUpper().Contains("OTHER") ? dataColum.OtherTypeInfo : dataColum.ColumnType);
+                    var colUnit = OneLine(dataColum.ColumnUnits.ToUpper().Contains("OTHER") ? dataColum.OtherUnitsInfo : dataColum.ColumnUnits);
                     dc.Insert(_reportId,_templateFilesRow.TemplateID,_configurationId,(short)_templateType, colVal,
                               dataColum.OtherTypeInfo, colUnit, dataColum.OtherUnitsInfo,
                               dataColum.Accuracy, "", (short)sortOrder, dataColum.AssayDesc, dataColum.LowerDetectLimitNum,
@@ -997,16 +999,26 @@ namespace DRABELIO.Projects.Editors
             return retVal;
         }
 
+        /// <summary>
+        /// The stored lines are tab-separated, one record a line, so a tab or line break inside a
+        /// cell (a multi-line spreadsheet cell) becomes a space; otherwise it would split the line.
+        /// </summary>
+        private static string OneLine(string text)
+        {
+            return text.Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ');
+        }
+
         private string GetNiceValue(string orignal)
         {
-            string retVal = orignal;
+            string retVal = OneLine(orignal);
             try
             {
                 double vl ;
                 if(double.TryParse(orignal,out vl))
                 {
                     // Numeric cells are rewritten in the current culture's default format.
-                    // Example: "1.50" becomes "1.5". Text that does not parse is kept as is.
+                    // Example: "1.50" becomes "1.5". Text that does not parse is kept as is,
+                    // but for tabs and line breaks.
                     retVal = vl.ToString();
                 }
             }
