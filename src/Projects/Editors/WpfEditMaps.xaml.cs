@@ -223,9 +223,9 @@ namespace DRABELIO.Projects.Editors
 
 			#region Init ProjectState maps
 
-			// Init runs before the commands are created and is kept inside its own try block, so a
-			// database failure leaves both lists empty instead of stopping the dialog from
-			// opening.
+			// Init runs before the commands are created. A database failure is logged and stops
+			// the dialog from opening, since OK on the empty selected list would drop the
+			// project's maps.
 			this.Init();
 
 			#endregion
@@ -321,6 +321,7 @@ namespace DRABELIO.Projects.Editors
 			catch (Exception ex)
 			{
 				Log.Error(ex.Message, ex);
+				throw;
 			}
 		}
 		#endregion Commands binding
@@ -681,10 +682,9 @@ namespace DRABELIO.Projects.Editors
 
 		private void _tvwSelectedMaps_DragOver(object sender, DragEventArgs e)
 		{
-			// Only data carrying a Task type gets the Move effect; the drag started from the
-			// available tree carries the selected map object, so the cursor shows None over this
-			// tree even though the drop handler still runs.
-			if (e.Data.GetDataPresent(typeof(Task)))
+			// The drag started from the available tree carries the selected map node, a 250K map
+			// or one of its sub-sheets; only those get the Move effect, so the drop is taken.
+			if (e.Data.GetDataPresent(typeof(Maps250K)) || e.Data.GetDataPresent(typeof(MrtchildMap)))
 			{
 				e.Effects = DragDropEffects.Move;
 			}
@@ -712,7 +712,7 @@ namespace DRABELIO.Projects.Editors
 			// non-null before VisualHit is read.
 			HitTestResult hitTestResult = VisualTreeHelper.HitTest(this._tvwAllMaps, location);
 
-			if (hitTestResult.VisualHit is FrameworkElement)
+			if (hitTestResult != null && hitTestResult.VisualHit is FrameworkElement)
 			{
 				object data = ((FrameworkElement)hitTestResult.VisualHit).DataContext;
 				if (data is T)
