@@ -130,17 +130,16 @@ namespace DRABELIO.Projects.Editors
 
         private void SaveCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            // DialogResult is set before committing, so the caller sees true even when a commit
-            // fails and is only logged.
-            DialogResult = true;
             try
             {
+                var committed = true;
                 foreach (var item in Assays)
                 {
-                    // Commits stop at the first assay that throws; later assays are left
-                    // uncommitted.
-                    item.Commit();
+                    // Every assay is committed, even after one fails.
+                    committed &= item.Commit();
                 }
+                // The caller sees true only when every assay was saved.
+                DialogResult = committed;
             }
             catch (Exception ex)
             {

@@ -122,13 +122,16 @@ namespace DRABELIO.Projects.Editors
 
         private void SaveCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            DialogResult = true;
             try
             {
+                var committed = true;
                 foreach (var item in Samples)
                 {
-                    item.Commit();
+                    // Every sample is committed, even after one fails.
+                    committed &= item.Commit();
                 }
+                // The caller sees true only when every sample was saved.
+                DialogResult = committed;
             }
             catch (Exception ex)
             {
