@@ -45,8 +45,9 @@ namespace DRABELIO.ValueConverters
 
 
         /// <summary>
-        /// Searches the whole reference table and returns the first row whose description matches
-        /// exactly, or null if none does. Null input or errors give an empty string.
+        /// Searches the whole reference table and returns the code of the first row whose
+        /// description matches exactly, or null if none does. Null input or errors give an empty
+        /// string.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -60,7 +61,7 @@ namespace DRABELIO.ValueConverters
                     DRABELIO.database.DRABELIORefDataset.REF_DrillingMethodCodesDataTable theData = adapter.GetData();
                     string strDesc = value as string;
                     var row = theData.FirstOrDefault(v => v.DrillingMethodDesc == strDesc);
-                    return row;
+                    return row != null ? row.DrillingMethodCode : null;
                 }
                 catch (Exception ex)
                 {
