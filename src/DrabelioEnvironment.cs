@@ -42,10 +42,12 @@ namespace DRABELIO
             {
                 string subKeyStr = "Software\\" + ApplicationAttributes.CompanyName + "\\" + ApplicationAttributes.ProductName + "\\Projects";
                 // The key is opened read-only to test whether it exists, created if it is missing,
-                // then reopened writable.
+                // then reopened writable; the read-only and the created handles are closed.
                 RegistryKey = Registry.CurrentUser.OpenSubKey(subKeyStr);
                 if (RegistryKey == null)
-                    Registry.CurrentUser.CreateSubKey(subKeyStr);
+                    Registry.CurrentUser.CreateSubKey(subKeyStr).Close();
+                else
+                    RegistryKey.Close();
                 RegistryKey = Registry.CurrentUser.OpenSubKey(subKeyStr, true);
 
                 BackgroundWorker = new BackgroundWorker();

@@ -47,14 +47,21 @@ namespace DRABELIO
         }
 
         /// <summary>
-        /// The finalizer closes the writer if Install or Uninstall did not.
+        /// The finalizer closes the writer if Install or Uninstall did not. Its file stream may
+        /// already be finalized, so a failure here is swallowed, as in WriteLog.
         /// </summary>
         ~DrabelioInstaller()
         {
-            if (_instalStreamWriter != null)
+            try
             {
-                _instalStreamWriter.Close();
-                _instalStreamWriter.Dispose();
+                if (_instalStreamWriter != null)
+                {
+                    _instalStreamWriter.Close();
+                    _instalStreamWriter.Dispose();
+                }
+            }
+            catch (Exception)
+            {
             }
         }
 

@@ -359,6 +359,7 @@ namespace DRABELIO
                         project.Children.Add(report);
                     }
                     reportAdapter.Dispose();
+                    reportVerification.Dispose();
                     ProjectItems.Add(project);
                     // Reopens the last project and report held in DrabelioEnvironment, and caches the
                     // project dialog so selecting it does not build a second one.

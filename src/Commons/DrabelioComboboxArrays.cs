@@ -74,8 +74,8 @@ namespace DRABELIO.Commons
             {
                 if (_stats == null)
                 {
-                    // The list is created before the query, so a failed load caches an empty or
-                    // partly filled list and the query is never retried.
+                    // The list is created before the query. A failed load sets the field back to
+                    // null, so the read gives null and the query is retried on the next read.
                     _stats = new List<Tuple<string, bool>>();
                     try
                     {
@@ -93,6 +93,7 @@ namespace DRABELIO.Commons
                     catch (Exception ex)
                     {
                         log.Error(ex.Message, ex);
+                        _stats = null;
                     }
                 }
                 return _stats;
@@ -137,18 +138,16 @@ namespace DRABELIO.Commons
                         using (database.DRABELIODataSetTableAdapters.StateCodeTableAdapter stateCodeAdapter = new database.DRABELIODataSetTableAdapters.StateCodeTableAdapter())
                         {
                             // The update runs before the cache changes, so the old code is still
-                            // available to be passed to the adapter.
+                            // available to be passed to the adapter. The cache takes the new code
+                            // only once the update has succeeded.
                             stateCodeAdapter.Update(value, 1, _stateCode);
+                            _stateCode = value;
                         }
                     }
                     catch (Exception ex)
                     {
                         log.Error(ex.Message, ex);
                     }
-
-                    // The cached value changes even when the database update failed, so the
-                    // in-memory code can then differ from the stored one until restart.
-                    _stateCode = value;
                 }
             }
         }

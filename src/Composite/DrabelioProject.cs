@@ -44,12 +44,12 @@ namespace DRABELIO.Composite
             {
                 // Returns early on the same instance so its change handler is not attached twice.
                 if (ReferenceEquals(_projectEntity, value)) return;
+                // The replaced entity no longer updates this node's name.
+                if (_projectEntity != null) _projectEntity.PropertyChanged -= ProjectEntityPropertyChanged;
                 _projectEntity = value;
                 // Reads the name through the property; setting it to null throws here.
                 Name = DisplayName = ProjectEntity.ProjectNameDesc;
                 RaisePropertyChanged("ProjectEntity");
-                // The handler on an entity that is replaced is never detached, so the old entity
-                // still updates this node's name.
                 _projectEntity.PropertyChanged += ProjectEntityPropertyChanged;
             }
         }
