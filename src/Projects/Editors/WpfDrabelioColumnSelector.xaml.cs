@@ -904,8 +904,8 @@ namespace DRABELIO.Projects.Editors
                     dataColum.SortOrder = sortOrder;
                     // An Other type or unit is stored as the user's text instead of the
                     // placeholder.
-                    var colVal = OneLine(dataColum.ColumnType.ToUpper().Contains("OTHER") ? dataColum.OtherTypeInfo : dataColum.ColumnType);
-                    var colUnit = OneLine(dataColum.ColumnUnits.ToUpper().Contains("OTHER") ? dataColum.OtherUnitsInfo : dataColum.ColumnUnits);
+                    var colVal = dataColum.ColumnType.ToUpper().Contains("OTHER") ? dataColum.OtherTypeInfo : dataColum.ColumnType;
+                    var colUnit = dataColum.ColumnUnits.ToUpper().Contains("OTHER") ? dataColum.OtherUnitsInfo : dataColum.ColumnUnits;
                     dc.Insert(_reportId,_templateFilesRow.TemplateID,_configurationId,(short)_templateType, colVal,
                               dataColum.OtherTypeInfo, colUnit, dataColum.OtherUnitsInfo,
                               dataColum.Accuracy, "", (short)sortOrder, dataColum.AssayDesc, dataColum.LowerDetectLimitNum,
