@@ -89,6 +89,7 @@ namespace DRABELIO.Projects.Entities
                 ret = true;
 
                 IsNew = false;
+                IsDirty = false;
             }
             catch (Exception ex)
             {
@@ -99,9 +100,6 @@ namespace DRABELIO.Projects.Entities
                 if (tableAdapter != null) tableAdapter.Dispose();
             }
 
-            // IsDirty is cleared whether or not the save succeeded; the return value reports the
-            // outcome.
-            IsDirty = false;
             return ret;
         }
 

@@ -75,15 +75,13 @@ namespace DRABELIO.Projects.Entities
                     _sampleRow.AcceptChanges();
                     ret = true;
                     IsNew = false;
+                    IsDirty = false;
                 }
                 catch (Exception e)
                 {
                     Log.Error(e.Message, e);
                 }
             }
-            // This runs even when the save failed, so the return value is the only sign of
-            // failure.
-            IsDirty = false;
             return ret;
         }
 
