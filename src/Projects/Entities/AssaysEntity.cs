@@ -93,6 +93,9 @@ namespace DRABELIO.Projects.Entities
             }
             catch (Exception ex)
             {
+                // The row goes back to its last saved values, so Cancel reloads those and not
+                // the edits that failed to save.
+                _assaysRow.RejectChanges();
                 Log.Error(ex.Message, ex);
             }
             finally

@@ -79,6 +79,9 @@ namespace DRABELIO.Projects.Entities
                 }
                 catch (Exception e)
                 {
+                    // The row goes back to its last saved values, so Cancel() reloads those and
+                    // not the edits that failed to save.
+                    _sampleRow.RejectChanges();
                     Log.Error(e.Message, e);
                 }
             }

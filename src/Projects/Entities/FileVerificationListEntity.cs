@@ -128,6 +128,9 @@ namespace DRABELIO.Projects.Entities
                 }
                 catch (Exception ex)
                 {
+                    // The row goes back to its last saved values, so Cancel reloads those and
+                    // not the edits that failed to save.
+                    _verifListItemsRow.RejectChanges();
                     Log.Error(ex.Message,ex);
                 }
             }
