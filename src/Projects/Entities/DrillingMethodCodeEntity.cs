@@ -40,7 +40,7 @@ namespace DRABELIO.Projects.Entities
 
         /// <summary>
         /// Copies every edited field to the row, marks it as no longer new and writes it through
-        /// the table adapter.
+        /// the table adapter. A failed write throws to the caller.
         /// </summary>
         public void SaveChanges()
         {
@@ -65,11 +65,7 @@ namespace DRABELIO.Projects.Entities
             }
 
             using (DrillingMethodsTableAdapter d = new DrillingMethodsTableAdapter()) { 
-                try
-                {                    
-                    d.Update(DrillingMethodRow);
-                }
-                catch (Exception) { }
+                d.Update(DrillingMethodRow);
             }
         }
 
@@ -197,7 +193,7 @@ namespace DRABELIO.Projects.Entities
                 if (value != _otherDescription)
                 {
                     _otherDescription = value;
-                    NotifyPropertyChanged("DrillCodeOther");
+                    NotifyPropertyChanged("DrillingMethodOther");
                 }
             }
         }
