@@ -150,9 +150,8 @@ namespace DRABELIO.Projects.Entities
                     NotifyPropertyChanged("ColumnType");
 
                     // Case-insensitive substring match, so any type containing "other" shows the
-                    // extra field. A null value throws here, after the field has already been
-                    // assigned and the change raised.
-                    if (value.ToUpper().Contains("OTHER"))
+                    // extra field. A null value counts as empty.
+                    if (!string.IsNullOrEmpty(value) && value.ToUpper().Contains("OTHER"))
                     {
                         OtherTypeInfoVisibilty = Visibility.Visible;
                         // Pre-fills the free text with the column name, so ColumnName should be
@@ -163,8 +162,6 @@ namespace DRABELIO.Projects.Entities
                     {
                         OtherTypeInfoVisibilty = Visibility.Collapsed;
                     }
-                    // Only an empty string reaches the red branch, since a null has already thrown
-                    // above.
                     ColumnTypeBorder = string.IsNullOrEmpty(_columnType) ? Brushes.Red : Brushes.Black;
                 }
             }
@@ -181,11 +178,11 @@ namespace DRABELIO.Projects.Entities
                 {
                     _columnUnits = value;
                     NotifyPropertyChanged("ColumnUnits");
-                    // Same substring rule as ColumnType, and a null value throws here too.
+                    // Same substring rule as ColumnType, and a null value counts as empty here too.
                     // Accuracy is hidden for units containing "NA" or "OTHER" anywhere, so "na"
                     // and "Other ppm" both hide it.
-                    OtherUnitsInfoVisibility = (value.ToUpper().Contains("OTHER")) ? Visibility.Visible : Visibility.Collapsed;
-                    AccuracyVisibility = (value.ToUpper().Contains("NA") || value.ToUpper().Contains("OTHER")) ? Visibility.Hidden : Visibility.Visible;
+                    OtherUnitsInfoVisibility = (!string.IsNullOrEmpty(value) && value.ToUpper().Contains("OTHER")) ? Visibility.Visible : Visibility.Collapsed;
+                    AccuracyVisibility = (!string.IsNullOrEmpty(value) && (value.ToUpper().Contains("NA") || value.ToUpper().Contains("OTHER"))) ? Visibility.Hidden : Visibility.Visible;
                     ColumnUnitesBorder = string.IsNullOrEmpty(_columnUnits) ? Brushes.Red : Brushes.Black;
                 }
             }
@@ -397,10 +394,12 @@ namespace DRABELIO.Projects.Entities
         #region IEditableObject
         /// <summary>
         /// Snapshots the current values so CancelEdit can restore them. IsDirty is then cleared so
-        /// it reflects only changes made during this edit.
+        /// it reflects only changes made during this edit. A BeginEdit during an edit that has not
+        /// ended does nothing, so the first snapshot is kept.
         /// </summary>
         public void BeginEdit()
         {
+            if (_cache != null) return;
             _cache = new ColumnsMappingEntity();
             DrabelioCommonUtils.CopyObject<ColumnsMappingEntity>(this, ref _cache);
             IsDirty = false;
