@@ -52,9 +52,11 @@ namespace DRABELIO.Projects.Entities
                 {
                     activityTableAdapter = new REF_VerifListItemsTableAdapter();
                     ItemId = _verifListItemsRow.IsItemIDNull() ? 0 : _verifListItemsRow.ItemID;
-                    // An ItemId of 0 means no activity has been chosen. If the lookup throws, the
-                    // error is logged and every field after it keeps its previous value.
-                    Activity = ItemId == 0 ? "Please Select" : activityTableAdapter.GetData().FindByItemID(ItemId).Description;
+                    // An ItemId of 0 means no activity has been chosen, and an id with no activity
+                    // shows the placeholder too. If the lookup throws, the error is logged and every
+                    // field after it keeps its previous value.
+                    var activityRow = ItemId == 0 ? null : activityTableAdapter.GetData().FindByItemID(ItemId);
+                    Activity = activityRow == null ? "Please Select" : activityRow.Description;
                     FileName = _verifListItemsRow.IsFileNameDescNull() ? string.Empty : _verifListItemsRow.FileNameDesc;
                     if(!_verifListItemsRow.IsFileFormatCodeNull())
                     {
@@ -107,6 +109,7 @@ namespace DRABELIO.Projects.Entities
                 {
                     _verifListItemsRow.ItemOther = OtherAcitivity;
                     _verifListItemsRow.ItemID = ItemId;
+                    _verifListItemsRow["FileNameDesc"] = FileName;
                     // This match is case-sensitive. When the placeholder is still selected,
                     // nothing matches and the stored format code stays as it was.
                     string datafileType = FileTypes.FirstOrDefault(p => p == DataFileTypeCode);
@@ -354,12 +357,13 @@ namespace DRABELIO.Projects.Entities
         {
             int csCompare = 0;
 
-            // Entities sort by the row's ItemID. A null argument, or one of any other type, throws
-            // ArgumentException.
+            // Entities sort by the row's ItemID, a null one counting as 0 as in Update. A null
+            // argument, or one of any other type, throws ArgumentException.
             if (obj is FileVerificationListEntity)
             {
                 FileVerificationListEntity csidem = obj as FileVerificationListEntity;
-                csCompare = _verifListItemsRow.ItemID.CompareTo(csidem._verifListItemsRow.ItemID);
+                csCompare = (_verifListItemsRow.IsItemIDNull() ? 0 : _verifListItemsRow.ItemID)
+                    .CompareTo(csidem._verifListItemsRow.IsItemIDNull() ? 0 : csidem._verifListItemsRow.ItemID);
             }
             else
             {
