@@ -183,9 +183,8 @@ namespace DRABELIO.Projects.Entities
         {
             get
             {
-                // The code is compared against SampleTypeDesc, not SampleTypeCode.
                 var row = (from p in _refSampleTypeCodesDataTable
-                    where p.SampleTypeDesc == SampleTypeCode
+                    where p.SampleTypeCode == SampleTypeCode
                     select p).FirstOrDefault();
 
                 // This falls back to the free text when no row matches or the matched code
