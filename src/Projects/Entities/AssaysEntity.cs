@@ -89,9 +89,13 @@ namespace DRABELIO.Projects.Entities
                 ret = true;
 
                 IsNew = false;
+                IsDirty = false;
             }
             catch (Exception ex)
             {
+                // The row goes back to its last saved values, so Cancel reloads those and not
+                // the edits that failed to save.
+                _assaysRow.RejectChanges();
                 Log.Error(ex.Message, ex);
             }
             finally
@@ -99,9 +103,6 @@ namespace DRABELIO.Projects.Entities
                 if (tableAdapter != null) tableAdapter.Dispose();
             }
 
-            // IsDirty is cleared whether or not the save succeeded; the return value reports the
-            // outcome.
-            IsDirty = false;
             return ret;
         }
 

@@ -75,15 +75,16 @@ namespace DRABELIO.Projects.Entities
                     _sampleRow.AcceptChanges();
                     ret = true;
                     IsNew = false;
+                    IsDirty = false;
                 }
                 catch (Exception e)
                 {
+                    // The row goes back to its last saved values, so Cancel() reloads those and
+                    // not the edits that failed to save.
+                    _sampleRow.RejectChanges();
                     Log.Error(e.Message, e);
                 }
             }
-            // This runs even when the save failed, so the return value is the only sign of
-            // failure.
-            IsDirty = false;
             return ret;
         }
 
@@ -182,9 +183,8 @@ namespace DRABELIO.Projects.Entities
         {
             get
             {
-                // The code is compared against SampleTypeDesc, not SampleTypeCode.
                 var row = (from p in _refSampleTypeCodesDataTable
-                    where p.SampleTypeDesc == SampleTypeCode
+                    where p.SampleTypeCode == SampleTypeCode
                     select p).FirstOrDefault();
 
                 // This falls back to the free text when no row matches or the matched code
