@@ -48,6 +48,12 @@ namespace DRABELIO.Tests
 
                 preps.DeleteById(32);
                 Assert.Equal(31, preps.GetData().Single().SamplePrepID);
+
+                // A save the database refuses (it can be read but not written) leaves the edit pending.
+                prep.JobNumberCode = "PER12-002";
+                Properties.Settings.Default["DRABELIOConnectionString"] += ";Read Only=True";
+                Assert.False(prep.Commit());
+                Assert.True(prep.IsDirty);
             }
         }
 

@@ -8,7 +8,8 @@ using Xunit;
 namespace DRABELIO.Tests
 {
     /// <summary>
-    /// The report entity, the project's cancel, and the commits of the log and surface-analysis entities.
+    /// The report entity, the project's cancel, and the commits of the log, surface-analysis,
+    /// hole-location and downhole-analysis entities.
     /// </summary>
     public class EntityTests : IDisposable
     {
@@ -105,6 +106,33 @@ namespace DRABELIO.Tests
                 analysis.QAQCFileName = "TAN_WAQS4_SQAQC2010A_1.txt";
                 Assert.True(analysis.Commit());
                 Assert.Equal("TAN_WAQS4_SQAQC2010A_1.txt", files.GetDataByTemplateIdAndTemplateTypeId(20, 9).Single().FileName);
+            }
+        }
+
+        [Fact]
+        public void HoleLocationAndAnalysisStayDirtyWhenTheirSaveFails()
+        {
+            using (var templates = new TemplatesTableAdapter())
+            using (var files = new TemplateFilesTableAdapter())
+            using (var analyses = new DrillHoleSurfaceAnalysisTableAdapter())
+            {
+                templates.Insert(10, 1, 3, 7, 0, "Please Select", "", "", "", "", "", "Please Select", "");
+                files.Insert(11, 10, "TAN_WADL4_COLL2010A.txt", 0, null, -1, 1);
+                analyses.Insert(16, 10, "", "J100", false);
+                files.Insert(17, 16, "TAN_WADG4_ASS2010A.txt", 0, null, -1, 4);
+                files.Insert(18, 16, "TAN_WAQG4_DQAQC2010A.txt", 0, null, -1, 10);
+                var hole = new TemplateEntity(templates.GetDataByReportId(3).FindByTemplateIDTemplateTypeID(10, 1), files.GetDataByTemplateIdAndTemplateTypeId(10, 1).FindByID(11));
+                var analysis = new DownholeSurfaceEntity(analyses.GetDataByDrillHoleId(10).FindByID(16),
+                    files.GetDataByTemplateIdAndTemplateTypeId(16, 4).FindByID(17), files.GetDataByTemplateIdAndTemplateTypeId(16, 10).FindByID(18));
+                hole.CommentDesc = "RC collars";
+                analysis.JobNumber = "J101";
+
+                // The database can be read but not written, as a read-only file is.
+                Properties.Settings.Default["DRABELIOConnectionString"] += ";Read Only=True";
+                Assert.False(hole.Commit());
+                Assert.True(hole.IsDirty);
+                Assert.False(analysis.Commit());
+                Assert.True(analysis.IsDirty);
             }
         }
     }

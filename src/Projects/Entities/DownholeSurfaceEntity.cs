@@ -93,6 +93,7 @@ namespace DRABELIO.Projects.Entities
                 TemplateFilesRow.AcceptChanges();
                 _qaFileRow.AcceptChanges();
                 IsNew = false;
+                IsDirty = false;
                 returnResult = true;
                 IsValid = true;
             }
@@ -112,7 +113,6 @@ namespace DRABELIO.Projects.Entities
                 }              
 
             }
-           IsDirty = false;
            return returnResult;
         }
 

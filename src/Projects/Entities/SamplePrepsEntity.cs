@@ -55,6 +55,7 @@ namespace DRABELIO.Projects.Entities
 		            _samplePrepsRow.AcceptChanges();
 		            returnResult = true;
                     IsNew = false; 
+		            IsDirty = false;
 
 		        }
 		        catch (Exception e)
@@ -62,9 +63,6 @@ namespace DRABELIO.Projects.Entities
 		            Log.Error(e.Message, e);
 		        }
 		    }
-		    // IsDirty is cleared whether or not the save succeeded. Only the return value reports
-		    // the outcome.
-		    IsDirty = false;
 			return returnResult;
 		}
 		public bool Cancel()

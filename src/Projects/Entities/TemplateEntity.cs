@@ -95,6 +95,7 @@ namespace DRABELIO.Projects.Entities
                 // Reached only when both updates succeed.
                 this.IsNew = false;
                 this.IsValid = true;
+                _isDirty = false;
             }
             catch (Exception ex)
             {
@@ -111,7 +112,6 @@ namespace DRABELIO.Projects.Entities
                     tfa.Dispose();
                 }
             }
-            _isDirty = false;
 
             return(retSuccess);
         }
