@@ -53,6 +53,20 @@ namespace DRABELIO.Tests
         }
 
         [Fact]
+        public void ReportsSortByTheirIds()
+        {
+            using (var reports = new ReportsTableAdapter())
+            {
+                reports.Insert(7, 1, "ANNUAL_2010", new DateTime(2010, 1, 1), new DateTime(2010, 12, 31), "", false);
+                reports.Insert(7, 1, "ANNUAL_2011", new DateTime(2011, 1, 1), new DateTime(2011, 12, 31), "", false);
+                var list = reports.GetDataByProjectId(7).Select(row => new ReportEntity(row)).Reverse().ToList();
+
+                list.Sort();
+                Assert.Equal(new[] { "ANNUAL_2010", "ANNUAL_2011" }, list.Select(report => report.ReportNameDesc));
+            }
+        }
+
+        [Fact]
         public void ProjectCancelUndoesTheHolderEdits()
         {
             using (var projects = new ProjectsTableAdapter())

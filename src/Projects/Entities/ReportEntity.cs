@@ -260,20 +260,20 @@ namespace DRABELIO.Projects.Entities
 		} // NotifyPropertyChanged
 
 		/// <summary>
-		/// Only a ProjectEntity is accepted, and the two are ordered by ProjectId. Any other
+		/// Only a ReportEntity is accepted, and the two are ordered by ReportId. Any other
 		/// argument, including null, throws ArgumentException.
 		/// </summary>
 		public int CompareTo(object obj)
 		{
 			int iResult = 0;
-			if(obj is ProjectEntity)
+			if(obj is ReportEntity)
 			{
-				ProjectEntity oEntity = obj as ProjectEntity;
-				iResult = this.ProjectId.CompareTo(oEntity.ProjectId);
+				ReportEntity oEntity = obj as ReportEntity;
+				iResult = this.ReportId.CompareTo(oEntity.ReportId);
 			}
 			else
 			{
-				throw new ArgumentException("Object is not a name Project Entity");
+				throw new ArgumentException("Object is not a name Report Entity");
 			}
             return iResult;
         }
