@@ -2,13 +2,14 @@ using System;
 using System.Linq;
 using DRABELIO.Commons;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
+using DRABELIO.database.DRABELIORefDatasetTableAdapters;
 using DRABELIO.Projects.Entities;
 using Xunit;
 
 namespace DRABELIO.Tests
 {
     /// <summary>
-    /// The report entity, the project's cancel, and the commits of the log, surface-analysis,
+    /// The report entity, the project's and a map's cancel, and the commits of the log, surface-analysis,
     /// hole-location and downhole-analysis entities.
     /// </summary>
     public class EntityTests : IDisposable
@@ -86,6 +87,23 @@ namespace DRABELIO.Tests
                 Assert.True(project.Cancel());
                 Assert.Equal("Holder A", project.ProjectHoldersList.Value.Single().HolderDesc);
                 Assert.Equal("Holder A\n", project.ProjectHoldersList.Name);
+            }
+        }
+
+        [Fact]
+        public void MapCancelUndoesTheEditsAndLeavesItClean()
+        {
+            using (var maps = new REF_MapsTableAdapter())
+            {
+                var map = new MapEntity(maps.GetDataByStateCode("WA")[0]);
+                // As a bound view listens to it.
+                map.PropertyChanged += (sender, e) => { };
+                map.UseMapCode = false;
+                Assert.True(map.IsDirty);
+
+                Assert.True(map.Cancel());
+                Assert.True(map.UseMapCode);
+                Assert.False(map.IsDirty);
             }
         }
 

@@ -193,21 +193,19 @@ namespace DRABELIO.Projects.Entities
                 ParentMapCode = _mapRow.IsParentMapCodeNull() ? String.Empty : _mapRow.ParentMapCode;
 	            MapName = _mapRow.IsMapNameNull() ? String.Empty : _mapRow.MapName;
                 MapScale = _mapRow.IsMapScaleNull() ? String.Empty : _mapRow.MapScale;
-                // Setters above only mark the entity dirty when a handler is attached, so clear
-                // the flag here. UseMapCode is set after this reset, so a changed state flag
-                // leaves IsDirty true while bound.
-                IsDirty = false;
                 // First throws when no Stats entry matches the row's State. The catch then leaves
                 // UseMapCode at its previous value (true on a new entity) while the fields above
                 // keep their reloaded values.
                 UseMapCode = DrabelioComboboxArrays.Stats.Where(p => p.Item1 == _mapRow.State).First().Item2;
+                // Setters above only mark the entity dirty when a handler is attached, so clear
+                // the flag here, once every field is reloaded.
+                IsDirty = false;
 	        }
             catch (Exception exc)
             {
                 Log.Error(exc.Message, exc);
+                return false;
             }
-            // The result is true on every path, including a caught load failure, which only
-            // reaches the log.
             return true;
 	    }
 		#endregion
