@@ -81,6 +81,8 @@ namespace DRABELIO.Projects.Entities
 
         private bool _isNew;
 
+        private bool _isProjectMapsLoaded;
+
         private static readonly log4net.ILog Log = log4net.LogManager.GetLogger
             (typeof(ProjectEntity));
 
@@ -127,13 +129,17 @@ namespace DRABELIO.Projects.Entities
                 projectMapsTableAdapter = new DRABELIODataSetTableAdapters.ProjectMapsTableAdapter();
                 DRABELIODataSet.ProjectMapsDataTable projectMapsDataTable = new DRABELIODataSet.ProjectMapsDataTable();
                 // Maps are replaced wholesale: all rows for the project are deleted, then the
-                // current list is inserted as children of ProjectRow.
-                projectMapsTableAdapter.DeleteByProjectId(ProjectRow.ProjectID);
-                foreach (var mapEntity in ProjectMaps)
+                // current list is inserted as children of ProjectRow. When the maps failed to load,
+                // the list is not the stored one, so the stored maps are left as they are.
+                if (_isProjectMapsLoaded)
                 {
-                    projectMapsDataTable.AddProjectMapsRow(ProjectRow, mapEntity.MapCode);
+                    projectMapsTableAdapter.DeleteByProjectId(ProjectRow.ProjectID);
+                    foreach (var mapEntity in ProjectMaps)
+                    {
+                        projectMapsDataTable.AddProjectMapsRow(ProjectRow, mapEntity.MapCode);
+                    }
+                    projectMapsTableAdapter.Update(projectMapsDataTable);
                 }
-                projectMapsTableAdapter.Update(projectMapsDataTable);
                 // The flags are reset only after every write has succeeded.
                 IsDirty = false;
                 IsValid = true;
@@ -712,12 +718,14 @@ namespace DRABELIO.Projects.Entities
                             var mapentity = new MapEntity(map);
                             ProjectMaps.Add(mapentity);
                         }
+                        _isProjectMapsLoaded = true;
                     }
                 }
             }
             catch (Exception ex)
             {
                 Log.Error(ex.Message, ex);
+                _isProjectMapsLoaded = false;
             }
 
             // Cleared because every setter above marked the entity dirty.
