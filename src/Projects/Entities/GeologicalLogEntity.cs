@@ -65,8 +65,8 @@ namespace DRABELIO.Projects.Entities
             var retSuccess = false;
             try
             {
-                // The rows are changed before any database call. If a save throws, the rows keep
-                // these edits while the entity stays dirty.
+                // The rows are changed before any database call. If a save throws, the rows are
+                // set back to their saved values while the entity keeps the edits and stays dirty.
                 this.TemplateFilesRow.FileName = _dHgeFileName;
                 _geologicalEventRow.EventType = _eventType;
                 _geologicalEventRow.GeoPhysicalSurveyCompany = _geoPhysicalSurveyCompany;
@@ -94,6 +94,8 @@ namespace DRABELIO.Projects.Entities
             catch (Exception ex)
             {
                 Log.Error(ex.Message, ex);
+                _geologicalEventRow.RejectChanges();
+                this.TemplateFilesRow.RejectChanges();
             }
             finally
             {
