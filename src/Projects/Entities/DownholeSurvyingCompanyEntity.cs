@@ -91,7 +91,7 @@ namespace DRABELIO.Projects.Entities
 
         public bool Cancel()
         {
-            bool result = false;
+            bool result = true;
             // Reloads the fields from the row, discarding edits not yet written to it.
             Update();
             return result;
