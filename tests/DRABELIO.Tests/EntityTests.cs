@@ -2,13 +2,15 @@ using System;
 using System.Linq;
 using DRABELIO.Commons;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
+using DRABELIO.database.DRABELIORefDatasetTableAdapters;
 using DRABELIO.Projects.Entities;
 using Xunit;
 
 namespace DRABELIO.Tests
 {
     /// <summary>
-    /// The report entity, the project's cancel, and the commits of the log and surface-analysis entities.
+    /// The report entity, the project's and a map's cancel, and the commits of the log, surface-analysis,
+    /// hole-location and downhole-analysis entities.
     /// </summary>
     public class EntityTests : IDisposable
     {
@@ -52,6 +54,20 @@ namespace DRABELIO.Tests
         }
 
         [Fact]
+        public void ReportsSortByTheirIds()
+        {
+            using (var reports = new ReportsTableAdapter())
+            {
+                reports.Insert(7, 1, "ANNUAL_2010", new DateTime(2010, 1, 1), new DateTime(2010, 12, 31), "", false);
+                reports.Insert(7, 1, "ANNUAL_2011", new DateTime(2011, 1, 1), new DateTime(2011, 12, 31), "", false);
+                var list = reports.GetDataByProjectId(7).Select(row => new ReportEntity(row)).Reverse().ToList();
+
+                list.Sort();
+                Assert.Equal(new[] { "ANNUAL_2010", "ANNUAL_2011" }, list.Select(report => report.ReportNameDesc));
+            }
+        }
+
+        [Fact]
         public void ProjectCancelUndoesTheHolderEdits()
         {
             using (var projects = new ProjectsTableAdapter())
@@ -71,6 +87,23 @@ namespace DRABELIO.Tests
                 Assert.True(project.Cancel());
                 Assert.Equal("Holder A", project.ProjectHoldersList.Value.Single().HolderDesc);
                 Assert.Equal("Holder A\n", project.ProjectHoldersList.Name);
+            }
+        }
+
+        [Fact]
+        public void MapCancelUndoesTheEditsAndLeavesItClean()
+        {
+            using (var maps = new REF_MapsTableAdapter())
+            {
+                var map = new MapEntity(maps.GetDataByStateCode("WA")[0]);
+                // As a bound view listens to it.
+                map.PropertyChanged += (sender, e) => { };
+                map.UseMapCode = false;
+                Assert.True(map.IsDirty);
+
+                Assert.True(map.Cancel());
+                Assert.True(map.UseMapCode);
+                Assert.False(map.IsDirty);
             }
         }
 
@@ -105,6 +138,33 @@ namespace DRABELIO.Tests
                 analysis.QAQCFileName = "TAN_WAQS4_SQAQC2010A_1.txt";
                 Assert.True(analysis.Commit());
                 Assert.Equal("TAN_WAQS4_SQAQC2010A_1.txt", files.GetDataByTemplateIdAndTemplateTypeId(20, 9).Single().FileName);
+            }
+        }
+
+        [Fact]
+        public void HoleLocationAndAnalysisStayDirtyWhenTheirSaveFails()
+        {
+            using (var templates = new TemplatesTableAdapter())
+            using (var files = new TemplateFilesTableAdapter())
+            using (var analyses = new DrillHoleSurfaceAnalysisTableAdapter())
+            {
+                templates.Insert(10, 1, 3, 7, 0, "Please Select", "", "", "", "", "", "Please Select", "");
+                files.Insert(11, 10, "TAN_WADL4_COLL2010A.txt", 0, null, -1, 1);
+                analyses.Insert(16, 10, "", "J100", false);
+                files.Insert(17, 16, "TAN_WADG4_ASS2010A.txt", 0, null, -1, 4);
+                files.Insert(18, 16, "TAN_WAQG4_DQAQC2010A.txt", 0, null, -1, 10);
+                var hole = new TemplateEntity(templates.GetDataByReportId(3).FindByTemplateIDTemplateTypeID(10, 1), files.GetDataByTemplateIdAndTemplateTypeId(10, 1).FindByID(11));
+                var analysis = new DownholeSurfaceEntity(analyses.GetDataByDrillHoleId(10).FindByID(16),
+                    files.GetDataByTemplateIdAndTemplateTypeId(16, 4).FindByID(17), files.GetDataByTemplateIdAndTemplateTypeId(16, 10).FindByID(18));
+                hole.CommentDesc = "RC collars";
+                analysis.JobNumber = "J101";
+
+                // The database can be read but not written, as a read-only file is.
+                Properties.Settings.Default["DRABELIOConnectionString"] += ";Read Only=True";
+                Assert.False(hole.Commit());
+                Assert.True(hole.IsDirty);
+                Assert.False(analysis.Commit());
+                Assert.True(analysis.IsDirty);
             }
         }
     }
