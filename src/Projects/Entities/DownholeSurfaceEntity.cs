@@ -100,6 +100,9 @@ namespace DRABELIO.Projects.Entities
             catch (Exception e)
             {
                 Log.Error(e.Message, e);
+                // The rows go back to their saved values, so Cancel undoes the edits.
+                _drillHoleSurfaceAnalysisRow.RejectChanges();
+                TemplateFilesRow.RejectChanges();
             }
             finally
             {

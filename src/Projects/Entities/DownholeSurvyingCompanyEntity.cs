@@ -63,8 +63,8 @@ namespace DRABELIO.Projects.Entities
             {
                 DownholeSurverySurveyCompanyAdapter = new DownholeSurverySurveyCompanyTableAdapter();
 
-                // The row is changed before the database update, so if Update throws, the row
-                // keeps these values while IsDirty stays true and false is returned.
+                // The row is changed before the database update. If Update throws, the row goes
+                // back to its saved values while IsDirty stays true and false is returned.
                 downholeSurveyingCompany.IsNew = false;
                 downholeSurveyingCompany.DirectionalSurveyCompany = DirectionalSurveyCompany;
                 downholeSurveyingCompany.DirectionalSurveyInstrument = DirectionalSurveyInstrument;
@@ -80,6 +80,7 @@ namespace DRABELIO.Projects.Entities
                 // Any failure is logged and reported only through the false result; nothing is
                 // rethrown.
                 Log.Error(ex.Message, ex);
+                downholeSurveyingCompany.RejectChanges();
             }
             finally
             {

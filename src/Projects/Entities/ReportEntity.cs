@@ -90,6 +90,8 @@ namespace DRABELIO.Projects.Entities
 			catch (Exception ex)
 			{
 				Log.Error(ex.Message, ex);
+				// The row goes back to its saved values, so Cancel undoes the edits.
+				ReportsRow.RejectChanges();
 			}
 			finally
 			{

@@ -61,6 +61,8 @@ namespace DRABELIO.Projects.Entities
 		        catch (Exception e)
 		        {
 		            Log.Error(e.Message, e);
+		            // The row goes back to its saved values, IsNew included, so Cancel undoes the edits.
+		            _samplePrepsRow.RejectChanges();
 		        }
 		    }
 			return returnResult;

@@ -100,6 +100,9 @@ namespace DRABELIO.Projects.Entities
             catch (Exception ex)
             {
                 Log.Error(ex.Message, ex);
+                // The rows go back to their saved values, so Cancel undoes the edits.
+                TemplatesRow.RejectChanges();
+                TemplateFilesRow.RejectChanges();
             }
             finally
             {
