@@ -42,16 +42,8 @@ namespace DRABELIO.Validation
                         return new ValidationResult(true, null);
                     }
 
-                  
-                    var drabelioDownHoleSurfaceAnalysis =
-                        DrabelioHoleLocation.DownholeSurfaceAnalysis.FirstOrDefault(
-                            p => p.DownholeSurfaceEntity.TemplateId == GeoChemsiteryId);
-                    if (drabelioDownHoleSurfaceAnalysis != null)
-                    {
-                        // Even when the duplicate name is rejected, it is still written to the
-                        // edited entry, so the entity keeps the rejected name.
-                        drabelioDownHoleSurfaceAnalysis.DownholeSurfaceEntity.FileName = strValue;
-                    }
+                    // A rejected duplicate name is not written to the edited entry; the binding
+                    // leaves the entity with its last valid name.
                     return new ValidationResult(false, "There is another Downhole Geochemistry file with the same name, name should be unique");
                 }
 

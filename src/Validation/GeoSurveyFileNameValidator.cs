@@ -34,7 +34,7 @@ namespace DRABELIO.Validation
         /// Returns the result validating the fileName against every existing fileName
         ///    1) if the Current Entering fileName does not exists, valid it
         ///    2) if is the same object being updated, valid it
-        ///    3) others, it is not valid and also changes the already existing fileName
+        ///    3) others, it is not valid
         /// </summary>
         /// <param name="value">A string value to validate, it should be the fileName</param>
         public override ValidationResult Validate(object value, CultureInfo ultureInfo)
@@ -48,10 +48,8 @@ namespace DRABELIO.Validation
                     // own current name still passes.
                     var existing = DrabelioHoleLocation.DownholeSurveys.FirstOrDefault(p => p.DownholesurveyEntity.FileName == strValue && p.DownholesurveyEntity.TemplateId != TemplateId);
                     if (existing == null) return new ValidationResult(true, null);
-                    // On a clash the duplicate name is still written to the survey being edited,
-                    // so the entity holds the rejected name even though validation fails.
-                    var edit = DrabelioHoleLocation.DownholeSurveys.FirstOrDefault(p => p.DownholesurveyEntity.TemplateId == TemplateId);
-                    if (edit != null) edit.DownholesurveyEntity.FileName = strValue;
+                    // On a clash the duplicate name is not written to the survey being edited, so
+                    // the entity keeps its last valid name.
                     return new ValidationResult(false, "There is another Downhole Survey file with the same name, name should be unique");
                 }
             }

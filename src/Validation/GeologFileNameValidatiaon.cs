@@ -39,13 +39,8 @@ namespace DRABELIO.Validation
                     }
                     else
                     {
-                        // On a duplicate name the rejected text is still written to this rule's
-                        // own log entity, so the entity holds the duplicate even though validation
-                        // failed.
-                        var edits = DrabelioHoleLocation.GeologicalLogs.FirstOrDefault(p => p.GeologicalLogEntity.TemplateId == TemplateId);
-                        if (edits != null)
-                            edits.GeologicalLogEntity.DhgeFileName = strValue;
-
+                        // On a duplicate name the rejected text is not written to this rule's own
+                        // log entity, so the entity keeps its last valid name.
                         return new ValidationResult(false, "There is another Downhole Geological Log file with the same name, name should be unique");
                     }
                 }
