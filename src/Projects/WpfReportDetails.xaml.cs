@@ -122,8 +122,8 @@ namespace DRABELIO.Projects {
     /// <summary>
     /// Fills the report-type table and creates every command. It must run before
     /// InitializeComponent, because the XAML binds to these properties once and they raise no
-    /// change notification. The caught exception is only logged, so a failure here leaves the
-    /// remaining commands unset.
+    /// change notification. A failure to read the report types is only logged; the commands are
+    /// created all the same.
     /// </summary>
     private void IntialiseData() {
         using (REF_ReportTypesTableAdapter ta = new REF_ReportTypesTableAdapter())
@@ -132,41 +132,41 @@ namespace DRABELIO.Projects {
             RefReportTypesDataTable = new DRABELIORefDataset.REF_ReportTypesDataTable();
             ta.Fill(RefReportTypesDataTable);
             // Maps the entity's ReportTypeId to its row position for the combo box. First() throws
-            // when no row carries that id, which skips the rest of this block.
+            // when no row carries that id; the first row then stays selected.
             SelectedReportTypeIndex = RefReportTypesDataTable.Select((item, index) => new { index, item.ReportTypeId }).Where(i => i.ReportTypeId == ReportEntity.ReportTypeId).First().index;
-
-            SaveReport = new RoutedCommand();
-            KeyGesture saveKeyStroke = new KeyGesture(Key.S, ModifierKeys.Control);
-            var saveKeyBinding = new InputBinding(SaveReport, saveKeyStroke);
-            InputBindings.Add(saveKeyBinding);
-            CommandBindings.Add(new CommandBinding(SaveReport, ExecutedSaveReport, CanExecuteSaveReport));
-
-            AddDrillHoleLocationCommand = new RoutedCommand();
-            // Adding related files is allowed only while the report is valid and has no unsaved
-            // changes.
-            CommandBindings.Add(new CommandBinding(AddDrillHoleLocationCommand, AddDrillHoleFileExecuted, (e, p) => {p.CanExecute = IsValid() && !IsDirty; } ));
-
-            AddSurfaceAnalysisCommand = new RoutedCommand();
-            CommandBindings.Add(new CommandBinding(AddSurfaceAnalysisCommand, AddSurfaceAnalysisfile, (e, p) => { p.CanExecute = IsValid() && !IsDirty; } ));
-
-            CancelCommand = new RoutedCommand();
-            // Cancel reverts the entity and is offered only while there is something to revert.
-            CommandBindings.Add(new CommandBinding(CancelCommand, (e, p) => ReportEntity.Cancel(), (p, e) => { e.CanExecute = ReportEntity.IsDirty; } ));
-
-            FileVerificationCommand = new RoutedCommand();
-            AddDownholeSurveyCommand = new RoutedCommand();
-            AddDownholeGeochmeistryCommand = new RoutedCommand();
-            AddGeologicalEventCommand = new RoutedCommand();
-
-            CommandBindings.Add(new CommandBinding(FileVerificationCommand, ExecutedFileVerificationCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty; } ));
-            // These commands act on the first hole location, so they stay disabled until at least
-            // one exists.
-            CommandBindings.Add(new CommandBinding(AddDownholeSurveyCommand, ExecutedAddDownholeSurveyCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
-            CommandBindings.Add(new CommandBinding(AddDownholeGeochmeistryCommand, ExecutedAddDownholeGeochmeistryCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
-            CommandBindings.Add(new CommandBinding(AddGeologicalEventCommand, ExecutedAddGeologicalEventCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
           } catch (Exception exception) {
             Log.Error(exception.Message, exception);
           }
+
+          SaveReport = new RoutedCommand();
+          KeyGesture saveKeyStroke = new KeyGesture(Key.S, ModifierKeys.Control);
+          var saveKeyBinding = new InputBinding(SaveReport, saveKeyStroke);
+          InputBindings.Add(saveKeyBinding);
+          CommandBindings.Add(new CommandBinding(SaveReport, ExecutedSaveReport, CanExecuteSaveReport));
+
+          AddDrillHoleLocationCommand = new RoutedCommand();
+          // Adding related files is allowed only while the report is valid and has no unsaved
+          // changes.
+          CommandBindings.Add(new CommandBinding(AddDrillHoleLocationCommand, AddDrillHoleFileExecuted, (e, p) => {p.CanExecute = IsValid() && !IsDirty; } ));
+
+          AddSurfaceAnalysisCommand = new RoutedCommand();
+          CommandBindings.Add(new CommandBinding(AddSurfaceAnalysisCommand, AddSurfaceAnalysisfile, (e, p) => { p.CanExecute = IsValid() && !IsDirty; } ));
+
+          CancelCommand = new RoutedCommand();
+          // Cancel reverts the entity and is offered only while there is something to revert.
+          CommandBindings.Add(new CommandBinding(CancelCommand, (e, p) => ReportEntity.Cancel(), (p, e) => { e.CanExecute = ReportEntity.IsDirty; } ));
+
+          FileVerificationCommand = new RoutedCommand();
+          AddDownholeSurveyCommand = new RoutedCommand();
+          AddDownholeGeochmeistryCommand = new RoutedCommand();
+          AddGeologicalEventCommand = new RoutedCommand();
+
+          CommandBindings.Add(new CommandBinding(FileVerificationCommand, ExecutedFileVerificationCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty; } ));
+          // These commands act on the first hole location, so they stay disabled until at least
+          // one exists.
+          CommandBindings.Add(new CommandBinding(AddDownholeSurveyCommand, ExecutedAddDownholeSurveyCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
+          CommandBindings.Add(new CommandBinding(AddDownholeGeochmeistryCommand, ExecutedAddDownholeGeochmeistryCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
+          CommandBindings.Add(new CommandBinding(AddGeologicalEventCommand, ExecutedAddGeologicalEventCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
         }
     }
 
