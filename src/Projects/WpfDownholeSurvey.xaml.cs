@@ -180,7 +180,7 @@ namespace DRABELIO.Projects
         /// </summary>
         private void ValidationError(object sender, ValidationErrorEventArgs e)
         {
-            if (!DownholesurveyEntity.IsInvalidElements.Contains(sender))
+            if (e.Action == ValidationErrorEventAction.Added && !DownholesurveyEntity.IsInvalidElements.Contains(sender))
                 DownholesurveyEntity.IsInvalidElements.Add(sender);
         }
 

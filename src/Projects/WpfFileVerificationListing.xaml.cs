@@ -192,7 +192,7 @@ namespace DRABELIO.Projects
         /// </summary>
         private void ValidationError(object sender, ValidationErrorEventArgs e)
         {
-            if (!_isInvalidElements.Contains(sender))
+            if (e.Action == ValidationErrorEventAction.Added && !_isInvalidElements.Contains(sender))
                 _isInvalidElements.Add(sender);
         }
 

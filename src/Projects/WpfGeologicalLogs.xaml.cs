@@ -238,7 +238,7 @@ namespace DRABELIO.Projects {
         /// duplicates out; the binding update handlers below remove them again.
         /// </summary>
         private void ValidationError(object sender, ValidationErrorEventArgs e) {
-            if (!GeologicalLogEntity.IsInvalidElements.Contains(sender))
+            if (e.Action == ValidationErrorEventAction.Added && !GeologicalLogEntity.IsInvalidElements.Contains(sender))
                 GeologicalLogEntity.IsInvalidElements.Add(sender);
         }
 

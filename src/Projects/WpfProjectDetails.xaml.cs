@@ -305,7 +305,7 @@ namespace DRABELIO.Projects
         /// </summary>
         private void ValidationError(object sender, ValidationErrorEventArgs e)
         {
-            if (!IsInvalidElements.Contains (sender ))
+            if (e.Action == ValidationErrorEventAction.Added && !IsInvalidElements.Contains (sender ))
             {
                 IsInvalidElements.Add (sender);
                 ViewModel.IsDirty = true;

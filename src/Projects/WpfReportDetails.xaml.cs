@@ -252,10 +252,10 @@ namespace DRABELIO.Projects {
     private void ValidationError(object sender, ValidationErrorEventArgs e) {
       if (sender is UIElement) {
         var element = sender as UIElement;
-        // The first error event for a control adds it to the list. A later event for a control
-        // already listed removes it only when the control is disabled, so disabling the "other"
-        // box clears its pending error.
-        if (!IsInvalidElements.Contains(sender)) {
+        // A new error on a control not yet listed adds it to the list. Any other event removes a
+        // listed control only when the control is disabled, so disabling the "other" box clears
+        // its pending error.
+        if (e.Action == ValidationErrorEventAction.Added && !IsInvalidElements.Contains(sender)) {
           IsInvalidElements.Add(sender);
         }
         else {

@@ -279,7 +279,7 @@ namespace DRABELIO.Projects
         private void ValidationError(object sender, ValidationErrorEventArgs e)
         {
             
-                    if (!DownholeSurfaceEntity.IsInvalidElements.Contains(sender))
+                    if (e.Action == ValidationErrorEventAction.Added && !DownholeSurfaceEntity.IsInvalidElements.Contains(sender))
                     {
                         DownholeSurfaceEntity.IsInvalidElements.Add(sender);
                         Log.Debug("Added: " + sender.ToString());
