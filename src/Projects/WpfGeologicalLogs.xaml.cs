@@ -28,7 +28,7 @@ using Validation = System.Windows.Controls.Validation;
 namespace DRABELIO.Projects {
     public partial class WpfGeologicalLogs : UserControl {
         
-        private static readonly ILog Log = LogManager.GetLogger(typeof (WpfFileVerificationListing));
+        private static readonly ILog Log = LogManager.GetLogger(typeof (WpfGeologicalLogs));
 
         public static readonly DependencyProperty IsGeologyEventProperty =
             DependencyProperty.Register("IsGeologyEvent", typeof (bool), typeof (WpfGeologicalLogs), new PropertyMetadata(default(bool)));

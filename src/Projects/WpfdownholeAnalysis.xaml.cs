@@ -24,7 +24,7 @@ namespace DRABELIO.Projects
     /// </summary>
     public partial class WpfdownholeAnalysis
     {
-        private static readonly ILog Log = LogManager.GetLogger(typeof(WpfDownholeSurvey));
+        private static readonly ILog Log = LogManager.GetLogger(typeof(WpfdownholeAnalysis));
         private readonly DrabelioDownHoleSurfaceAnalysis _drabelioDownHoleSurfaceAnalysis;
         public static readonly DependencyProperty FileNameEditorVisibilityProperty =
                 DependencyProperty.Register("FileNameEditorVisibility", typeof(Visibility), typeof(WpfdownholeAnalysis),
