@@ -450,6 +450,17 @@ namespace DRABELIO.Projects
                     ViewModel.Cancel();
                     IsValid();
                     UpdateObjects();
+                    // The index properties do not notify, so each combo's selection is refreshed
+                    // explicitly. _started is cleared meanwhile, as during construction, so the
+                    // selection events do not replace the reverted projection and zone with
+                    // datum defaults.
+                    _started = false;
+                    _cmboProjectionCode.GetBindingExpression(System.Windows.Controls.ComboBox.SelectedIndexProperty).UpdateTarget();
+                    _cmboCoordSys.GetBindingExpression(System.Windows.Controls.ComboBox.SelectedIndexProperty).UpdateTarget();
+                    _txtDatum.GetBindingExpression(System.Windows.Controls.ComboBox.SelectedIndexProperty).UpdateTarget();
+                    _cmboZoneCode.GetBindingExpression(System.Windows.Controls.ComboBox.SelectedIndexProperty).UpdateTarget();
+                    _cmboVertDatum.GetBindingExpression(System.Windows.Controls.ComboBox.SelectedIndexProperty).UpdateTarget();
+                    _started = true;
                     if (ViewModel.IsValid)
                     {
                         IsInvalidElements.Clear();
