@@ -28,7 +28,7 @@ using Validation = System.Windows.Controls.Validation;
 namespace DRABELIO.Projects {
     public partial class WpfGeologicalLogs : UserControl {
         
-        private static readonly ILog Log = LogManager.GetLogger(typeof (WpfFileVerificationListing));
+        private static readonly ILog Log = LogManager.GetLogger(typeof (WpfGeologicalLogs));
 
         public static readonly DependencyProperty IsGeologyEventProperty =
             DependencyProperty.Register("IsGeologyEvent", typeof (bool), typeof (WpfGeologicalLogs), new PropertyMetadata(default(bool)));
@@ -238,7 +238,7 @@ namespace DRABELIO.Projects {
         /// duplicates out; the binding update handlers below remove them again.
         /// </summary>
         private void ValidationError(object sender, ValidationErrorEventArgs e) {
-            if (!GeologicalLogEntity.IsInvalidElements.Contains(sender))
+            if (e.Action == ValidationErrorEventAction.Added && !GeologicalLogEntity.IsInvalidElements.Contains(sender))
                 GeologicalLogEntity.IsInvalidElements.Add(sender);
         }
 

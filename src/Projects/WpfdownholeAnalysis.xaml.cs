@@ -24,7 +24,7 @@ namespace DRABELIO.Projects
     /// </summary>
     public partial class WpfdownholeAnalysis
     {
-        private static readonly ILog Log = LogManager.GetLogger(typeof(WpfDownholeSurvey));
+        private static readonly ILog Log = LogManager.GetLogger(typeof(WpfdownholeAnalysis));
         private readonly DrabelioDownHoleSurfaceAnalysis _drabelioDownHoleSurfaceAnalysis;
         public static readonly DependencyProperty FileNameEditorVisibilityProperty =
                 DependencyProperty.Register("FileNameEditorVisibility", typeof(Visibility), typeof(WpfdownholeAnalysis),
@@ -279,7 +279,7 @@ namespace DRABELIO.Projects
         private void ValidationError(object sender, ValidationErrorEventArgs e)
         {
             
-                    if (!DownholeSurfaceEntity.IsInvalidElements.Contains(sender))
+                    if (e.Action == ValidationErrorEventAction.Added && !DownholeSurfaceEntity.IsInvalidElements.Contains(sender))
                     {
                         DownholeSurfaceEntity.IsInvalidElements.Add(sender);
                         Log.Debug("Added: " + sender.ToString());
