@@ -668,7 +668,7 @@ namespace DRABELIO.Projects.Editors
                         // Choosing a known type clears the Other text and applies the code's
                         // default unit. Applying the unit raises ColumnUnits, which reruns the
                         // units check.
-                        if (!colEntity.ColumnType.ToUpper().Contains("OTHER"))
+                        if (colEntity.ColumnType != null && !colEntity.ColumnType.ToUpper().Contains("OTHER"))
                         {
                             colEntity.OtherTypeInfo = "";
                             parentRow = _dataColumnsCodes.FirstOrDefault(p => p.DataColumnCode == colEntity.ColumnType);
