@@ -999,18 +999,11 @@ namespace DRABELIO.Projects.Editors
             return retVal;
         }
 
-        /// <summary>
-        /// The stored lines are tab-separated, one record a line, so a tab or line break inside a
-        /// cell (a multi-line spreadsheet cell) becomes a space; otherwise it would split the line.
-        /// </summary>
-        private static string OneLine(string text)
-        {
-            return text.Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ');
-        }
-
         private string GetNiceValue(string orignal)
         {
-            string retVal = OneLine(orignal);
+            // The stored lines are tab-separated, one record a line, so a tab or line break inside a
+            // cell (a multi-line spreadsheet cell) becomes a space; otherwise it would split the line.
+            string retVal = orignal.Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ');
             try
             {
                 double vl ;
