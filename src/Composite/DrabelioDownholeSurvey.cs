@@ -23,10 +23,10 @@ namespace DRABELIO.Composite
             DialogType = DrabelioDialogTypes.DownholeSurvey;
             // The subscription is never removed, so the entity keeps this item reachable for as
             // long as it lives.
-            DownholesurveyEntity.PropertyChanged += TemplateEntityPropertyChanged;
+            DownholesurveyEntity.PropertyChanged += DownholesurveyEntityPropertyChanged;
         }
         
-        void TemplateEntityPropertyChanged(object sender, PropertyChangedEventArgs e)
+        void DownholesurveyEntityPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "FileName")
             {

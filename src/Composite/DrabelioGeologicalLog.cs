@@ -18,12 +18,11 @@ namespace DRABELIO.Composite
             DisplayName = Name = GeologicalLogEntity.DhgeFileName;
             Icon = @"pack://application:,,,/DRABELIO;component/Resources/Graphics/TreeItems/GeoEvent.PNG";
             DialogType = DrabelioDialogTypes.GeologicalLog;
-            // The handler is named after the template entity but is attached to the log entity,
-            // and it is never detached.
-            GeologicalLogEntity.PropertyChanged += TemplateEntityPropertyChanged;
+            // The handler is never detached.
+            GeologicalLogEntity.PropertyChanged += GeologicalLogEntityPropertyChanged;
         }
 
-        private void TemplateEntityPropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void GeologicalLogEntityPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // The item is renamed only when DhgeFileName changes.
             if (e.PropertyName == "DhgeFileName")
