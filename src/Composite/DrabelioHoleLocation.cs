@@ -73,8 +73,8 @@ namespace DRABELIO.Composite
                 {
                     foreach (DRABELIODataSet.DrillHoleSurfaceAnalysisRow drillHoleSurfaceAnalysisRow in drillHoleSurfaceAnalysisDataTable)
                     {
-                        DRABELIODataSet.TemplateFilesDataTable surfaceFilesDataTable = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(drillHoleSurfaceAnalysisRow.ID, 4);
-                        DRABELIODataSet.TemplateFilesDataTable qFilesDataTable = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(drillHoleSurfaceAnalysisRow.ID, 10);
+                        DRABELIODataSet.TemplateFilesDataTable surfaceFilesDataTable = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(drillHoleSurfaceAnalysisRow.ID, (short)DrabelioTemplateTypes.DownholeAnalysis);
+                        DRABELIODataSet.TemplateFilesDataTable qFilesDataTable = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(drillHoleSurfaceAnalysisRow.ID, (short)DrabelioTemplateTypes.DSurfaceAnalysisQa);
                         // Each surface file with a name gets its own child, so two named type 4
                         // files yield two children for the same analysis row.
                         foreach (DRABELIODataSet.TemplateFilesRow surfaceFileRow in surfaceFilesDataTable.Where(p => !p.IsFileNameNull()))
@@ -126,7 +126,7 @@ namespace DRABELIO.Composite
                 {
                     foreach (DRABELIODataSet.DrillholeLocationDownholSurveyRow downholSurveyRow in drillholeLocationDownholSurveyDataTable)
                     {
-                        DRABELIODataSet.TemplateFilesDataTable templateFilesDataTable = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(downholSurveyRow.ID, 2);
+                        DRABELIODataSet.TemplateFilesDataTable templateFilesDataTable = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(downholSurveyRow.ID, (short)DrabelioTemplateTypes.DownholeSurvey);
                         // The break after the first match keeps one survey child per row even when
                         // several named files exist.
                         foreach (DRABELIODataSet.TemplateFilesRow templateFilesRow in templateFilesDataTable.Where(p => !p.IsFileNameNull()))
@@ -171,7 +171,7 @@ namespace DRABELIO.Composite
                 {
                     foreach (var reportGeologicalEventsRow in reportGeologicalEventsDataTable)
                     {
-                        DRABELIODataSet.TemplateFilesDataTable templateFilesDataTable = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(reportGeologicalEventsRow.ID, 3);
+                        DRABELIODataSet.TemplateFilesDataTable templateFilesDataTable = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(reportGeologicalEventsRow.ID, (short)DrabelioTemplateTypes.GeologicalLog);
                         // The first type 3 file with a name is taken and the rest are ignored, so
                         // each event row gives at most one log.
                         foreach (DRABELIODataSet.TemplateFilesRow templateFilesRow in templateFilesDataTable.Where(p => !p.IsFileNameNull()))
