@@ -74,14 +74,14 @@ namespace DRABELIO.Composite
                     foreach (DRABELIODataSet.DrillHoleSurfaceAnalysisRow drillHoleSurfaceAnalysisRow in drillHoleSurfaceAnalysisDataTable)
                     {
                         DRABELIODataSet.TemplateFilesDataTable surfaceFilesDataTable = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(drillHoleSurfaceAnalysisRow.ID, (short)DrabelioTemplateTypes.DownholeAnalysis);
-                        DRABELIODataSet.TemplateFilesDataTable qFilesDataTable = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(drillHoleSurfaceAnalysisRow.ID, (short)DrabelioTemplateTypes.DSurfaceAnalysisQa);
+                        DRABELIODataSet.TemplateFilesDataTable qaFilesDataTable = templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(drillHoleSurfaceAnalysisRow.ID, (short)DrabelioTemplateTypes.DSurfaceAnalysisQa);
                         // Each surface file with a name gets its own child, so two named type 4
                         // files yield two children for the same analysis row.
                         foreach (DRABELIODataSet.TemplateFilesRow surfaceFileRow in surfaceFilesDataTable.Where(p => !p.IsFileNameNull()))
                         {
                             // Only the first type 10 row is used, and its file name is not checked
                             // for null; the break stops after one pairing.
-                            foreach (DRABELIODataSet.TemplateFilesRow qaRow in qFilesDataTable)
+                            foreach (DRABELIODataSet.TemplateFilesRow qaRow in qaFilesDataTable)
                             {
                                 AddDownholeAnalysis(drillHoleSurfaceAnalysisRow, surfaceFileRow, qaRow);
                                 break;
