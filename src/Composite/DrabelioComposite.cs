@@ -38,11 +38,11 @@ namespace DRABELIO.Composite
                 // "C:\data\Run1.txt" displays as "Run1". The value must not be null.
                 if (value.ToUpper().Contains(".TXT"))
                 {
-                    string n = Path.GetFileNameWithoutExtension(value);
+                    string nameWithoutExtension = Path.GetFileNameWithoutExtension(value);
                     // Notification is raised only when the stored name actually changes.
-                    if (this._displayName != n)
+                    if (this._displayName != nameWithoutExtension)
                     {
-                        this._displayName = n;
+                        this._displayName = nameWithoutExtension;
                         this.RaisePropertyChanged("DisplayName");
                     }
                 }
