@@ -24,10 +24,10 @@ namespace DRABELIO.Dlg
         {
             // Only projects that are saved and have no pending changes are offered; new or
             // modified ones never appear in the list.
-            var myItems = items.Where(m=>m.IsNew == false && m.IsDirty == false);          
+            var savedProjects = items.Where(m=>m.IsNew == false && m.IsDirty == false);          
             // Filled before InitializeComponent so the combo box binding sees the filtered list
             // when the XAML loads.
-            ProjectItems = new List<DrabelioProject>(myItems);
+            ProjectItems = new List<DrabelioProject>(savedProjects);
             Owner = DrabelioEnvironment.Instance.MainWindow;
             // OK only sets DialogResult; callers read the choice from SelectedProject after
             // ShowDialog returns true.
