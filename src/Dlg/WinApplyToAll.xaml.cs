@@ -47,7 +47,7 @@ namespace DRABELIO.Dlg
             }
         }
 
-        public WinApplyToAll(string strMessage, string tag, bool showCancel, string applyToAlltext, string okText, string canText)
+        public WinApplyToAll(string strMessage, string tag, bool showCancel, string applyToAlltext, string okText, string cancelText)
         {
             key = tag;
             if (ApplyToAll == null)
@@ -73,7 +73,7 @@ namespace DRABELIO.Dlg
             // These replace the XAML captions; Cancel's text is set even when it is hidden.
             _btnApplyToAll.Content = applyToAlltext;
             _btnOk.Content = okText;
-            _btnCancel.Content = canText;
+            _btnCancel.Content = cancelText;
         }
 
 
