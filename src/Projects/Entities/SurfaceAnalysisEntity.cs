@@ -6,6 +6,7 @@ using DRABELIO.database.DRABELIODataSetTableAdapters;
 using DRABELIO.database.DRABELIORefDatasetTableAdapters;
 using System.ComponentModel;
 using System.Data;
+using DRABELIO.enums;
 namespace DRABELIO.Projects.Entities
 {
     /// <summary>
@@ -98,7 +99,7 @@ namespace DRABELIO.Projects.Entities
                     // and skips the rest of Update, including the enabled flags.
                     using (var reftableAdapter = new REF_LocationMethodCodesTableAdapter())
                     {
-                        RefLocationMethodCodes = reftableAdapter.GetDataByTemplateTypeId(5);
+                        RefLocationMethodCodes = reftableAdapter.GetDataByTemplateTypeId((short)DrabelioTemplateTypes.SurfaceAnalysis);
                     }
                 }
 
