@@ -64,10 +64,10 @@ namespace DRABELIO.Projects.Entities
                         // from FileTypes is kept, so a stored "csv" becomes "CSV" when FileTypes
                         // lists "CSV". A code that is missing or not in the list shows the "Please
                         // Select" placeholder.
-                        string fileTypeCodeExist = FileTypes.FirstOrDefault(p => p.ToUpper() == (_verifListItemsRow.FileFormatCode.ToUpper()));
-                        if (fileTypeCodeExist != null)
+                        string matchedFileType = FileTypes.FirstOrDefault(p => p.ToUpper() == (_verifListItemsRow.FileFormatCode.ToUpper()));
+                        if (matchedFileType != null)
                         {
-                            DataFileTypeCode = fileTypeCodeExist;    
+                            DataFileTypeCode = matchedFileType;    
                         }
                         else
                         {
@@ -101,7 +101,7 @@ namespace DRABELIO.Projects.Entities
 
         public bool Commit()
         {
-            bool hasChanges = false;
+            bool committed = false;
             VerifListItemsTableAdapter verifListitemsAdapter = null;
             try
             {
@@ -127,7 +127,7 @@ namespace DRABELIO.Projects.Entities
                     // Setting IsValid raises a change notification, which marks the entity dirty
                     // again, so the flag has to be cleared after it.
                     _isDirty = false;
-                    hasChanges = true;
+                    committed = true;
                 }
                 catch (Exception ex)
                 {
@@ -146,7 +146,7 @@ namespace DRABELIO.Projects.Entities
             }
             // This is true only when the database update succeeded. On failure, the dirty and new
             // flags stay as they were.
-            return hasChanges;
+            return committed;
         }
 
         public bool Cancel()
@@ -355,22 +355,22 @@ namespace DRABELIO.Projects.Entities
 
         public int CompareTo(object obj)
         {
-            int csCompare = 0;
+            int result = 0;
 
             // Entities sort by the row's ItemID, a null one counting as 0 as in Update. A null
             // argument, or one of any other type, throws ArgumentException.
             if (obj is FileVerificationListEntity)
             {
-                FileVerificationListEntity csidem = obj as FileVerificationListEntity;
-                csCompare = (_verifListItemsRow.IsItemIDNull() ? 0 : _verifListItemsRow.ItemID)
-                    .CompareTo(csidem._verifListItemsRow.IsItemIDNull() ? 0 : csidem._verifListItemsRow.ItemID);
+                FileVerificationListEntity other = obj as FileVerificationListEntity;
+                result = (_verifListItemsRow.IsItemIDNull() ? 0 : _verifListItemsRow.ItemID)
+                    .CompareTo(other._verifListItemsRow.IsItemIDNull() ? 0 : other._verifListItemsRow.ItemID);
             }
             else
             {
                 throw new ArgumentException("Object is not a name FileVerificationListEntity");
             }
 
-            return csCompare;
+            return result;
         }
     }
 
