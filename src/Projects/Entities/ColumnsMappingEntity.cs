@@ -413,8 +413,8 @@ namespace DRABELIO.Projects.Entities
             {
                 // this cannot be passed by ref, so a local holding the same reference is used and
                 // the copy lands in this instance.
-                var cachedCopy = this;
-                DrabelioCommonUtils.CopyObject<ColumnsMappingEntity>(_cache, ref  cachedCopy);
+                var target = this;
+                DrabelioCommonUtils.CopyObject<ColumnsMappingEntity>(_cache, ref  target);
                 _cache = null;
             }
             IsDirty = false;
