@@ -256,9 +256,9 @@ namespace DRABELIO.Projects.Entities
 
             if (obj is DownholeSurfaceEntity)
             {
-                DownholeSurfaceEntity colEnt = obj as DownholeSurfaceEntity;
+                DownholeSurfaceEntity other = obj as DownholeSurfaceEntity;
 
-                returnValue = TemplateId.CompareTo(colEnt.TemplateId);
+                returnValue = TemplateId.CompareTo(other.TemplateId);
 
             }
             else

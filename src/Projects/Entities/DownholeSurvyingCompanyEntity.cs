@@ -194,9 +194,9 @@ namespace DRABELIO.Projects.Entities
             // A null argument fails this test, so it throws rather than sorting first.
             if (obj is DownholeSurvyingCompanyEntity)
             {
-                DownholeSurvyingCompanyEntity p = obj as DownholeSurvyingCompanyEntity;
+                DownholeSurvyingCompanyEntity other = obj as DownholeSurvyingCompanyEntity;
                 // Entities are ordered by database row ID, not by company or instrument.
-                result = downholeSurveyingCompany.ID.CompareTo(p.downholeSurveyingCompany.ID);
+                result = downholeSurveyingCompany.ID.CompareTo(other.downholeSurveyingCompany.ID);
             }
             else
             {

@@ -204,8 +204,8 @@ namespace DRABELIO.Projects.Entities
             // Entities sort by the survey row ID. Null or any other type throws ArgumentException.
             if (obj is DownholesurveyEntity)
             {
-                DownholesurveyEntity tmp = obj as DownholesurveyEntity;
-                compareResult = _downholSurveyRow.ID.CompareTo(tmp._downholSurveyRow.ID);
+                DownholesurveyEntity other = obj as DownholesurveyEntity;
+                compareResult = _downholSurveyRow.ID.CompareTo(other._downholSurveyRow.ID);
             }
             else
             {

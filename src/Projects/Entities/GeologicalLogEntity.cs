@@ -366,8 +366,8 @@ namespace DRABELIO.Projects.Entities
             int retCode = 0;
             if (obj is GeologicalLogEntity)
             {
-                GeologicalLogEntity b = (obj as GeologicalLogEntity);
-                retCode = this._geologicalEventRow.ID.CompareTo(b._geologicalEventRow.ID) ;
+                GeologicalLogEntity other = (obj as GeologicalLogEntity);
+                retCode = this._geologicalEventRow.ID.CompareTo(other._geologicalEventRow.ID) ;
             }
             else
             {

@@ -223,18 +223,18 @@ namespace DRABELIO.Projects.Entities
 			int iRet = 0;
 			if (obj is MapEntity)
 			{
-				MapEntity p = obj as MapEntity;
+				MapEntity other = obj as MapEntity;
 			    // The default is false, so maps sort by name unless the flag is set on the
 			    // instance doing the comparing.
 			    if (CompareUsingMapCode)
 			    {
                     // String.CompareTo is culture-sensitive; a null code on this instance throws,
                     // while a null on the other sorts it first.
-                    iRet = MapCode.CompareTo(p.MapCode);
+                    iRet = MapCode.CompareTo(other.MapCode);
 			    }
 			    else
 			    {
-                    iRet = MapName.CompareTo(p.MapName);
+                    iRet = MapName.CompareTo(other.MapName);
 			    }
 			}
 			else

@@ -173,8 +173,8 @@ namespace DRABELIO.Projects.Entities
 			int returnValue =0;
 			if(obj is SamplePrepsEntity)
 			{
-				SamplePrepsEntity tmpObj = obj as SamplePrepsEntity;
-				returnValue = SamplePrepId.CompareTo(tmpObj.SamplePrepId);
+				SamplePrepsEntity other = obj as SamplePrepsEntity;
+				returnValue = SamplePrepId.CompareTo(other.SamplePrepId);
  			} 
 			else  
 				throw new ArgumentException("Object is not a name DownholesurveyEntity");

@@ -597,8 +597,8 @@ namespace DRABELIO.Projects.Entities
             int iCompare = 0;
             if (obj is SurfaceAnalysisEntity)
             {
-                SurfaceAnalysisEntity ds = obj as SurfaceAnalysisEntity;
-                iCompare = this.TemplateId.CompareTo(ds.TemplateId);
+                SurfaceAnalysisEntity other = obj as SurfaceAnalysisEntity;
+                iCompare = this.TemplateId.CompareTo(other.TemplateId);
 
             }
             else

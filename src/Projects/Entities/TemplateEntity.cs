@@ -462,8 +462,8 @@ namespace DRABELIO.Projects.Entities
             int retCode = 0;
             if (obj is TemplateEntity)
             {
-                TemplateEntity b = (obj as TemplateEntity);
-                retCode = this.TemplateId.CompareTo(b.TemplateId);
+                TemplateEntity other = (obj as TemplateEntity);
+                retCode = this.TemplateId.CompareTo(other.TemplateId);
             }
             else
             {
