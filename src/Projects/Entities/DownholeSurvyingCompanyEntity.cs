@@ -92,10 +92,9 @@ namespace DRABELIO.Projects.Entities
 
         public bool Cancel()
         {
-            bool result = true;
             // Reloads the fields from the row, discarding edits not yet written to it.
             Update();
-            return result;
+            return true;
         }
 
         public bool IsNew
