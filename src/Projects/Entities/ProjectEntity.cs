@@ -438,8 +438,7 @@ namespace DRABELIO.Projects.Entities
                     // and "Free text".
                     ProjectMaps.Clear();
 
-                    var tenTable = DrabelioComboboxArrays.StateTenementTable;
-                    var refStateTenCode = tenTable.FirstOrDefault(p => p.StateCode == _stateCode);
+                    var refStateTenCode = DrabelioComboboxArrays.StateTenementTable.FirstOrDefault(p => p.StateCode == _stateCode);
                     if (refStateTenCode != null)
                     {
                         DrabelioComboboxArrays.StateCode = value;
