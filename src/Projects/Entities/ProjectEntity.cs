@@ -705,17 +705,16 @@ namespace DRABELIO.Projects.Entities
                     {
                         ProjectMaps.Clear();
                         var allMaps = refMapsTableAdapter.GetDataByStateCode(StateCode);
-                        var pm = projectMapsTableAdapter.GetDataByProjectId(ProjectId);
+                        var projectMapRows = projectMapsTableAdapter.GetDataByProjectId(ProjectId);
                         // Keeps only project maps whose code is among this state's reference maps,
                         // ordered by descending scale. For example, scales 250000 and 100000 give
                         // -250000 < -100000, so 250000 comes first. A non-numeric MapScale makes
                         // Convert.ToInt32 throw partway through the loop, leaving the maps added
                         // so far.
-                        var mapsRows = pm.SelectMany(p => allMaps, (p, m) => new {p, m}).Where(c => c.m.MapCode == c.p.MapCode).OrderBy(c => -Convert.ToInt32(c.m.MapScale));
+                        var mapsRows = projectMapRows.SelectMany(p => allMaps, (p, m) => new {p, m}).Where(c => c.m.MapCode == c.p.MapCode).OrderBy(c => -Convert.ToInt32(c.m.MapScale));
                         foreach (var map in mapsRows.Select(c=>c.m))
                         {
-                            var mapentity = new MapEntity(map);
-                            ProjectMaps.Add(mapentity);
+                            ProjectMaps.Add(new MapEntity(map));
                         }
                         _isProjectMapsLoaded = true;
                     }
