@@ -280,10 +280,10 @@ namespace DRABELIO.Projects.Entities
         {
             // The handler is copied to a local so an unsubscribe between the check and the call
             // cannot leave it null.
-            var ea = PropertyChanged;
-            if (ea != null)
+            var propertyChanged = PropertyChanged;
+            if (propertyChanged != null)
             {
-                ea(this, new PropertyChangedEventArgs(sProp));
+                propertyChanged(this, new PropertyChangedEventArgs(sProp));
             }
             // Every notification marks the entity dirty, even when no handler is attached.
             IsDirty = true;
