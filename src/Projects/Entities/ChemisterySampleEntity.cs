@@ -46,9 +46,9 @@ namespace DRABELIO.Projects.Entities
                     {
                         _refSampleTypeCodesDataTable = refSampleTypeCodeAdapter.GetData();
                     }
-                    catch (Exception fatal)
+                    catch (Exception ex)
                     {
-                        Log.Error(fatal.Message, fatal);
+                        Log.Error(ex.Message, ex);
                     }
                 }
             }
