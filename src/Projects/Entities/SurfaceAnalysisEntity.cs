@@ -154,7 +154,7 @@ namespace DRABELIO.Projects.Entities
         {
             ReportSurfaceAnalysisTableAdapter tableAdapter = null;
             TemplateFilesTableAdapter templateFilesTableAdapter = null;
-            var bTemplateCommit = false;
+            var committed = false;
 
             try
             {
@@ -185,7 +185,7 @@ namespace DRABELIO.Projects.Entities
                 _isDirty = false;
                 _isValid = true;
 
-                bTemplateCommit = true;
+                committed = true;
                 IsNew = false;
 
             }
@@ -199,7 +199,7 @@ namespace DRABELIO.Projects.Entities
                 if (tableAdapter != null) tableAdapter.Dispose();
             }
 
-            return bTemplateCommit;
+            return committed;
         }
 
         /// <summary>
