@@ -64,8 +64,8 @@ namespace DRABELIO.Projects.Entities
                 DrillingMethodRow.Description = _drillDescription;
             }
 
-            using (DrillingMethodsTableAdapter d = new DrillingMethodsTableAdapter()) { 
-                d.Update(DrillingMethodRow);
+            using (DrillingMethodsTableAdapter adapter = new DrillingMethodsTableAdapter()) { 
+                adapter.Update(DrillingMethodRow);
             }
         }
 
