@@ -16,7 +16,7 @@ namespace DRABELIO.Projects.Entities
         private static readonly ILog Log = LogManager.GetLogger(typeof(DownholeSurvyingCompanyEntity));
         private String _survingCompany;
         private String _survingInstrument;
-        private readonly DRABELIODataSet.DownholeSurverySurveyCompanyRow downholeSurveyingCompany;
+        private readonly DRABELIODataSet.DownholeSurverySurveyCompanyRow _downholeSurveyCompanyRow;
         private bool _isSelected;
 
         #endregion // Private Fields
@@ -25,7 +25,7 @@ namespace DRABELIO.Projects.Entities
 
         public DownholeSurvyingCompanyEntity(DRABELIODataSet.DownholeSurverySurveyCompanyRow row)
         {
-            downholeSurveyingCompany = row;
+            _downholeSurveyCompanyRow = row;
             Update();
         }
         #endregion // Constructors
@@ -39,11 +39,11 @@ namespace DRABELIO.Projects.Entities
         {
             // A null column becomes an empty string, so IsValid treats a stored null the same as a
             // blank entry.
-            DirectionalSurveyCompany = downholeSurveyingCompany.IsDirectionalSurveyCompanyNull() ? string.Empty : downholeSurveyingCompany.DirectionalSurveyCompany;
-            DirectionalSurveyInstrument = downholeSurveyingCompany.IsDirectionalSurveyInstrumentNull() ? string.Empty : downholeSurveyingCompany.DirectionalSurveyInstrument;
+            DirectionalSurveyCompany = _downholeSurveyCompanyRow.IsDirectionalSurveyCompanyNull() ? string.Empty : _downholeSurveyCompanyRow.DirectionalSurveyCompany;
+            DirectionalSurveyInstrument = _downholeSurveyCompanyRow.IsDirectionalSurveyInstrumentNull() ? string.Empty : _downholeSurveyCompanyRow.DirectionalSurveyInstrument;
 
             // A null IsNew column counts as not new.
-            IsNew = !downholeSurveyingCompany.IsIsNewNull() && downholeSurveyingCompany.IsNew;
+            IsNew = !_downholeSurveyCompanyRow.IsIsNewNull() && _downholeSurveyCompanyRow.IsNew;
 
             // Must stay last: the property setters above raise NotifyPropertyChanged, which marks
             // the entity dirty, so a fresh load would otherwise look edited.
@@ -65,11 +65,11 @@ namespace DRABELIO.Projects.Entities
 
                 // The row is changed before the database update. If Update throws, the row goes
                 // back to its saved values while IsDirty stays true and false is returned.
-                downholeSurveyingCompany.IsNew = false;
-                downholeSurveyingCompany.DirectionalSurveyCompany = DirectionalSurveyCompany;
-                downholeSurveyingCompany.DirectionalSurveyInstrument = DirectionalSurveyInstrument;
+                _downholeSurveyCompanyRow.IsNew = false;
+                _downholeSurveyCompanyRow.DirectionalSurveyCompany = DirectionalSurveyCompany;
+                _downholeSurveyCompanyRow.DirectionalSurveyInstrument = DirectionalSurveyInstrument;
 
-                DownholeSurverySurveyCompanyAdapter.Update(downholeSurveyingCompany);
+                DownholeSurverySurveyCompanyAdapter.Update(_downholeSurveyCompanyRow);
 
                 IsNew = false;
                 IsDirty = false;
@@ -80,7 +80,7 @@ namespace DRABELIO.Projects.Entities
                 // Any failure is logged and reported only through the false result; nothing is
                 // rethrown.
                 Log.Error(ex.Message, ex);
-                downholeSurveyingCompany.RejectChanges();
+                _downholeSurveyCompanyRow.RejectChanges();
             }
             finally
             {
@@ -111,7 +111,7 @@ namespace DRABELIO.Projects.Entities
 
         public DRABELIODataSet.DownholeSurverySurveyCompanyRow DownholeSurverySurveyCompanyRow
         {
-            get { return downholeSurveyingCompany; }
+            get { return _downholeSurveyCompanyRow; }
         }
 
         public Boolean IsSelected
@@ -169,7 +169,7 @@ namespace DRABELIO.Projects.Entities
 
         public int Id
         {
-            get { return downholeSurveyingCompany.ID; }
+            get { return _downholeSurveyCompanyRow.ID; }
         }
         #endregion // Public properties
 
@@ -195,7 +195,7 @@ namespace DRABELIO.Projects.Entities
             {
                 DownholeSurvyingCompanyEntity other = obj as DownholeSurvyingCompanyEntity;
                 // Entities are ordered by database row ID, not by company or instrument.
-                result = downholeSurveyingCompany.ID.CompareTo(other.downholeSurveyingCompany.ID);
+                result = _downholeSurveyCompanyRow.ID.CompareTo(other._downholeSurveyCompanyRow.ID);
             }
             else
             {
