@@ -6,6 +6,7 @@ using DRABELIO.database.DRABELIODataSetTableAdapters;
 using DRABELIO.database.DRABELIORefDatasetTableAdapters;
 using System.ComponentModel;
 using System.Data;
+using DRABELIO.enums;
 namespace DRABELIO.Projects.Entities
 {
     /// <summary>
@@ -98,7 +99,7 @@ namespace DRABELIO.Projects.Entities
                     // and skips the rest of Update, including the enabled flags.
                     using (var reftableAdapter = new REF_LocationMethodCodesTableAdapter())
                     {
-                        RefLocationMethodCodes = reftableAdapter.GetDataByTemplateTypeId(5);
+                        RefLocationMethodCodes = reftableAdapter.GetDataByTemplateTypeId((short)DrabelioTemplateTypes.SurfaceAnalysis);
                     }
                 }
 
@@ -153,7 +154,7 @@ namespace DRABELIO.Projects.Entities
         {
             ReportSurfaceAnalysisTableAdapter tableAdapter = null;
             TemplateFilesTableAdapter templateFilesTableAdapter = null;
-            var bTemplateCommit = false;
+            var committed = false;
 
             try
             {
@@ -184,7 +185,7 @@ namespace DRABELIO.Projects.Entities
                 _isDirty = false;
                 _isValid = true;
 
-                bTemplateCommit = true;
+                committed = true;
                 IsNew = false;
 
             }
@@ -198,7 +199,7 @@ namespace DRABELIO.Projects.Entities
                 if (tableAdapter != null) tableAdapter.Dispose();
             }
 
-            return bTemplateCommit;
+            return committed;
         }
 
         /// <summary>
@@ -596,8 +597,8 @@ namespace DRABELIO.Projects.Entities
             int iCompare = 0;
             if (obj is SurfaceAnalysisEntity)
             {
-                SurfaceAnalysisEntity ds = obj as SurfaceAnalysisEntity;
-                iCompare = this.TemplateId.CompareTo(ds.TemplateId);
+                SurfaceAnalysisEntity other = obj as SurfaceAnalysisEntity;
+                iCompare = this.TemplateId.CompareTo(other.TemplateId);
 
             }
             else
