@@ -119,10 +119,10 @@ namespace DRABELIO
                     Log.Debug("CreateNewReport - Creating a new report in project: " + projectEntity.ProjectNameDesc);
                     adapterReports = new ReportsTableAdapter();
                     adapterVerification = new ReportFileVerificationTableAdapter();
-                    const short templtaeType = 1;
+                    const short reportTypeId = 1;
                     DateTime today = DrabelioConstants.OldDate;
                     string reportName = "ANNUAL_" + today.Year;
-                    adapterReports.Insert(projectEntity.ProjectId, templtaeType, reportName, today, today, "", true);
+                    adapterReports.Insert(projectEntity.ProjectId, reportTypeId, reportName, today, today, "", true);
                     // The new report id is read back as the highest id in the project, so this
                     // relies on no other report being inserted for the project between the two
                     // calls.
