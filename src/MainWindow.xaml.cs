@@ -120,16 +120,16 @@ namespace DRABELIO
                     adapterReports = new ReportsTableAdapter();
                     adapterVerification = new ReportFileVerificationTableAdapter();
                     const short reportTypeId = 1;
-                    DateTime today = DrabelioConstants.OldDate;
-                    string reportName = "ANNUAL_" + today.Year;
-                    adapterReports.Insert(projectEntity.ProjectId, reportTypeId, reportName, today, today, "", true);
+                    DateTime unsetDate = DrabelioConstants.OldDate;
+                    string reportName = "ANNUAL_" + unsetDate.Year;
+                    adapterReports.Insert(projectEntity.ProjectId, reportTypeId, reportName, unsetDate, unsetDate, "", true);
                     // The new report id is read back as the highest id in the project, so this
                     // relies on no other report being inserted for the project between the two
                     // calls.
                     int reportId = Convert.ToInt32(adapterReports.GetMaxReportId(projectEntity.ProjectId));
                     // The verification file name is built from the project code and the year of
                     // DrabelioConstants.OldDate.
-                    adapterVerification.Insert(reportId, projectItem.ProjectEntity.ProjectCode + "_Verification_List_" + today.Year + ".txt", false);
+                    adapterVerification.Insert(reportId, projectItem.ProjectEntity.ProjectCode + "_Verification_List_" + unsetDate.Year + ".txt", false);
                     DRABELIODataSet.ReportsDataTable reportsDataTable = adapterReports.GetDataByReportId(reportId);
                     if (reportsDataTable != null && reportsDataTable.Count != 0)
                     {
