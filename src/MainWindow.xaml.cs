@@ -187,8 +187,7 @@ namespace DRABELIO
         {
             if (Controls.FirstOrDefault(p => p.Item1 == key) == null)
             {
-                var t = new Tuple<long, ProjectItemsComposite, string, UserControl>(key, projectItemsComposite, dialogName, userControl);
-                Controls.Add(t);
+                Controls.Add(new Tuple<long, ProjectItemsComposite, string, UserControl>(key, projectItemsComposite, dialogName, userControl));
             }
             else
             {
