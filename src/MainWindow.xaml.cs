@@ -327,12 +327,12 @@ namespace DRABELIO
                     var disclaimerWindow = new WpfDisclaimer();
                     StartUserControl(disclaimerWindow.DialogTitle, disclaimerWindow);
                 }
-                foreach (DrabelioProject project in rows.Select(project => new DrabelioProject
+                foreach (DrabelioProject project in rows.Select(projectRow => new DrabelioProject
                                         {
-                                            ProjectEntity = new ProjectEntity(project.ProjectID, project),
+                                            ProjectEntity = new ProjectEntity(projectRow.ProjectID, projectRow),
                                             DialogType = DrabelioDialogTypes.DrabelioProject,
-                                            DisplayName = project.IsProjectNameDescNull() ? "Unnamed Project" : project.ProjectNameDesc,
-                                            Name = project.IsProjectNameDescNull() ? "Unnamed Project" : project.ProjectNameDesc
+                                            DisplayName = projectRow.IsProjectNameDescNull() ? "Unnamed Project" : projectRow.ProjectNameDesc,
+                                            Name = projectRow.IsProjectNameDescNull() ? "Unnamed Project" : projectRow.ProjectNameDesc
                                         }))
                 {
                     IEnumerable<string> fileList = DrabelioCommonUtils.GetFileTypes(project.ProjectEntity.StateCode);
@@ -340,18 +340,18 @@ namespace DRABELIO
                     var reportVerification = new ReportFileVerificationTableAdapter();
                     project.Children = new BindingList<ProjectItemsComposite>();
                     IEnumerable<DRABELIODataSet.ReportsRow> allRows = reportAdapter.GetDataByProjectId(project.ProjectEntity.ProjectId).Where(p => !p.IsNew);
-                    foreach (DrabelioReport report in allRows.Select(report =>
+                    foreach (DrabelioReport report in allRows.Select(reportRow =>
                                                             {
-                                                                var reportEntity = new ReportEntity(report) {IsNew = false};
+                                                                var reportEntity = new ReportEntity(reportRow) {IsNew = false};
                                                                 // Every report needs a verification row; First()
                                                                 // throws if none exists, which ends loading of all
                                                                 // later projects.
-                                                                return new DrabelioReport(reportEntity, new ReportFileVerificationEntity(reportVerification.GetDataByReportId(report.ReportId).First(), fileList))
+                                                                return new DrabelioReport(reportEntity, new ReportFileVerificationEntity(reportVerification.GetDataByReportId(reportRow.ReportId).First(), fileList))
                                                                 {
-                                                                    Name = report.IsReportNameDescNull() ? "Unnamed Report" : report.ReportNameDesc,
+                                                                    Name = reportRow.IsReportNameDescNull() ? "Unnamed Report" : reportRow.ReportNameDesc,
                                                                     DialogType = DrabelioDialogTypes.DrabelioReport,
-                                                                    IsExpanded = DrabelioEnvironment.Instance.ProjectsReportId == report.ReportId,
-                                                                    DisplayName = report.IsReportNameDescNull() ? "Unnamed Report" : report.ReportNameDesc
+                                                                    IsExpanded = DrabelioEnvironment.Instance.ProjectsReportId == reportRow.ReportId,
+                                                                    DisplayName = reportRow.IsReportNameDescNull() ? "Unnamed Report" : reportRow.ReportNameDesc
                                                                 };
                                                             }))
                     {
