@@ -339,8 +339,8 @@ namespace DRABELIO
                     var reportAdapter = new ReportsTableAdapter();
                     var reportVerification = new ReportFileVerificationTableAdapter();
                     project.Children = new BindingList<ProjectItemsComposite>();
-                    IEnumerable<DRABELIODataSet.ReportsRow> allRows = reportAdapter.GetDataByProjectId(project.ProjectEntity.ProjectId).Where(p => !p.IsNew);
-                    foreach (DrabelioReport report in allRows.Select(reportRow =>
+                    IEnumerable<DRABELIODataSet.ReportsRow> reportRows = reportAdapter.GetDataByProjectId(project.ProjectEntity.ProjectId).Where(p => !p.IsNew);
+                    foreach (DrabelioReport report in reportRows.Select(reportRow =>
                                                             {
                                                                 var reportEntity = new ReportEntity(reportRow) {IsNew = false};
                                                                 // Every report needs a verification row; First()
