@@ -552,7 +552,7 @@ namespace DRABELIO
                 {
                     {
                         var oldControl = e.OldValue as ProjectItemsComposite;
-                        bool deleteOldControl = true;
+                        bool returnToOldControl = true;
                         var newControl = e.NewValue as ProjectItemsComposite;
                         // The user is prompted only when leaving an item that is new, invalid or
                         // has unsaved edits.
@@ -567,7 +567,7 @@ namespace DRABELIO
                         if (promptForOldControl)
                         {
                             // A new item is either committed, deleted or, if the user refuses
-                            // both, kept selected through deleteOldControl.
+                            // both, kept selected through returnToOldControl.
                             if (oldControl.IsNew)
                             {
                                 if (oldControl.IsValid)
@@ -576,7 +576,7 @@ namespace DRABELIO
                                     if (answer == MessageBoxResult.Yes)
                                     {
                                         oldControl.Commit();
-                                        deleteOldControl = false;
+                                        returnToOldControl = false;
                                     }
                                     else
                                     {
@@ -584,7 +584,7 @@ namespace DRABELIO
                                         if (answer == MessageBoxResult.Yes)
                                         {
                                             DeleteItem(oldControl);
-                                            deleteOldControl = false;
+                                            returnToOldControl = false;
                                         }
                                     }
                                 }
@@ -594,7 +594,7 @@ namespace DRABELIO
                                     if (answer == MessageBoxResult.Yes)
                                     {
                                         DeleteItem(oldControl);
-                                        deleteOldControl = false;
+                                        returnToOldControl = false;
                                     }
                                 }
                             }
@@ -604,7 +604,7 @@ namespace DRABELIO
                                 if (answer == MessageBoxResult.Yes)
                                 {
                                     oldControl.Cancel();
-                                    deleteOldControl = false;
+                                    returnToOldControl = false;
                                 }
                             }
                             else if (oldControl.IsValid)
@@ -613,19 +613,19 @@ namespace DRABELIO
                                 if (answer == MessageBoxResult.Yes)
                                 {
                                     oldControl.Commit();
-                                    deleteOldControl = false;
+                                    returnToOldControl = false;
                                 }
                                 else
                                 {
                                     oldControl.Cancel();
-                                    deleteOldControl = false;
+                                    returnToOldControl = false;
                                 }
                             }
                             // Reached only when the user declined every option for a new item, so
                             // it is neither saved nor deleted. Selection is sent back to the old
                             // item after the current selection change finishes, and the new item
                             // is not activated.
-                            if (deleteOldControl)
+                            if (returnToOldControl)
                             {
                                 // Runs at Background priority so the tree completes its own
                                 // selection change first; setting IsSelected inside this handler
