@@ -763,12 +763,12 @@ namespace DRABELIO
                 {
                     // The children are copied first because each recursive delete removes the
                     // child from the collection being enumerated.
-                    var lst = item.Children.ToList<ProjectItemsComposite>();
-                    foreach (ProjectItemsComposite comp in lst)
+                    var children = item.Children.ToList<ProjectItemsComposite>();
+                    foreach (ProjectItemsComposite comp in children)
                     {
                         DeleteItem(comp);
                     }
-                    lst.Clear();
+                    children.Clear();
                 }
                 var filesAdapter = new TemplateFilesTableAdapter();
                 item.IsSelected = false;
