@@ -961,8 +961,8 @@ namespace DRABELIO
                                     IEnumerable<DrabelioReport> parent = project.Children.Select(n => new {item = n, report = n as DrabelioReport}).Where(c => c.report.ReportEntity.ReportId == drabelioGeologicalLog.TemplateEntity.ReportId).Select(c => c.report);
                                     foreach (DrabelioReport rept in parent)
                                     {
-                                        List<DrabelioHoleLocation> parent2 = rept.HoleLocations;
-                                        foreach (DrabelioHoleLocation holeLocation in parent2.Where(n => n.Children.Contains(drabelioGeologicalLog)))
+                                        List<DrabelioHoleLocation> holeLocations = rept.HoleLocations;
+                                        foreach (DrabelioHoleLocation holeLocation in holeLocations.Where(n => n.Children.Contains(drabelioGeologicalLog)))
                                         {
                                             holeLocation.GeologicalLogs.Remove(drabelioGeologicalLog);
                                             holeLocation.Children.Remove(drabelioGeologicalLog);
@@ -1003,8 +1003,8 @@ namespace DRABELIO
                                     IEnumerable<DrabelioReport> parent = project.Children.Select(n => new {item = n, report = n as DrabelioReport}).Where(c => c.report.ReportEntity.ReportId == drabelioDownholeSurvey.ReportEntity.ReportId).Select(c => c.report);
                                     foreach (DrabelioReport rept in parent)
                                     {
-                                        List<DrabelioHoleLocation> parent2 = rept.HoleLocations;
-                                        foreach (DrabelioHoleLocation holeLocation in parent2.Where(n => n.Children.Contains(drabelioDownholeSurvey)))
+                                        List<DrabelioHoleLocation> holeLocations = rept.HoleLocations;
+                                        foreach (DrabelioHoleLocation holeLocation in holeLocations.Where(n => n.Children.Contains(drabelioDownholeSurvey)))
                                         {
                                             holeLocation.DownholeSurveys.Remove(drabelioDownholeSurvey);
                                             holeLocation.Children.Remove(drabelioDownholeSurvey);
@@ -1045,8 +1045,8 @@ namespace DRABELIO
                                     IEnumerable<DrabelioReport> parent = project.Children.Select(n => new {item = n, report = n as DrabelioReport}).Where(c => c.report.ReportEntity.ReportId == drabelioDownholeAnalysis.TemplateEntity.ReportId).Select(c => c.report);
                                     foreach (DrabelioReport rept in parent)
                                     {
-                                        List<DrabelioHoleLocation> parent2 = rept.HoleLocations;
-                                        foreach (DrabelioHoleLocation holeLocation in parent2.Where(n => n.Children.Contains(drabelioDownholeAnalysis)))
+                                        List<DrabelioHoleLocation> holeLocations = rept.HoleLocations;
+                                        foreach (DrabelioHoleLocation holeLocation in holeLocations.Where(n => n.Children.Contains(drabelioDownholeAnalysis)))
                                         {
                                             holeLocation.DownholeSurfaceAnalysis.Remove(drabelioDownholeAnalysis);
                                             holeLocation.Children.Remove(drabelioDownholeAnalysis);
