@@ -831,18 +831,18 @@ namespace DRABELIO
                         break;
 
                     case DrabelioDialogTypes.DrabelioReport:
-                        var rpttReport = item as DrabelioReport;
-                        if (rpttReport != null)
+                        var drabelioReport = item as DrabelioReport;
+                        if (drabelioReport != null)
                         {
                             ReportsTableAdapter reports = null;
                             try
                             {
                                 reports = new ReportsTableAdapter();
-                                reports.DeleteById(rpttReport.ReportEntity.ReportId);
-                                DrabelioProject project = DrabelioEnvironment.Instance.GetProject(rpttReport.ReportEntity.ProjectId);
+                                reports.DeleteById(drabelioReport.ReportEntity.ReportId);
+                                DrabelioProject project = DrabelioEnvironment.Instance.GetProject(drabelioReport.ReportEntity.ProjectId);
                                 if (project != null)
                                 {
-                                    project.Children.Remove(rpttReport);
+                                    project.Children.Remove(drabelioReport);
                                     project.IsSelected = true;
                                     DrabelioEnvironment.Instance.MainWindow.ActivateComposite(project);
                                 }
