@@ -66,25 +66,25 @@ namespace DRABELIO
                 if (Assembly != null)
                 {
                     // Get the Assembly attribute objects
-                    object[] mArray = Assembly.GetCustomAttributes(false);
+                    object[] attributes = Assembly.GetCustomAttributes(false);
 
                     // Find out which attributes are which
-                    Type mType;
+                    Type attributeType;
                     // Exact type comparison is used, so subclasses of these attributes are not
                     // picked up; if an attribute occurs twice, the last one wins.
-                    foreach (object mO in mArray)
+                    foreach (object attribute in attributes)
                     {
-                        mType = mO.GetType();
-                        if (mType == typeof(AssemblyTitleAttribute))
-                            _Title = (AssemblyTitleAttribute) mO;
-                        if (mType == typeof (AssemblyCompanyAttribute))
-                            _Company = (AssemblyCompanyAttribute) mO;
-                        if (mType == typeof (AssemblyCopyrightAttribute))
-                            _Copyright = (AssemblyCopyrightAttribute) mO;
-                        if (mType == typeof (AssemblyProductAttribute))
-                            _Product = (AssemblyProductAttribute) mO;
-                        if (mType == typeof (AssemblyDescriptionAttribute))
-                            _description = (AssemblyDescriptionAttribute) mO;
+                        attributeType = attribute.GetType();
+                        if (attributeType == typeof(AssemblyTitleAttribute))
+                            _Title = (AssemblyTitleAttribute) attribute;
+                        if (attributeType == typeof (AssemblyCompanyAttribute))
+                            _Company = (AssemblyCompanyAttribute) attribute;
+                        if (attributeType == typeof (AssemblyCopyrightAttribute))
+                            _Copyright = (AssemblyCopyrightAttribute) attribute;
+                        if (attributeType == typeof (AssemblyProductAttribute))
+                            _Product = (AssemblyProductAttribute) attribute;
+                        if (attributeType == typeof (AssemblyDescriptionAttribute))
+                            _description = (AssemblyDescriptionAttribute) attribute;
                     }
                     // Get the Version Number
                     _Version = Assembly.GetName().Version;
