@@ -79,19 +79,19 @@ namespace DRABELIO
 
         #region methods
         /// <summary>
-        /// Returns df when the key is unavailable, the value is absent, or the conversion fails.
+        /// Returns defaultValue when the key is unavailable, the value is absent, or the conversion fails.
         /// Conversion failures are logged.
         /// </summary>
-        private int GetRegIntValue(String subKey, int df)
+        private int GetRegIntValue(String subKey, int defaultValue)
         {
-            int result = df;
+            int result = defaultValue;
             try
             {
                 if (RegistryKey != null)
                 {
-                    object obj = RegistryKey.GetValue(subKey, df);
-                    if(obj != null)
-                        result = Convert.ToInt32(RegistryKey.GetValue(subKey, df));
+                    object value = RegistryKey.GetValue(subKey, defaultValue);
+                    if(value != null)
+                        result = Convert.ToInt32(RegistryKey.GetValue(subKey, defaultValue));
                 }
             }
             catch (Exception e)
