@@ -82,16 +82,16 @@ namespace DRABELIO
         /// Returns defaultValue when the key is unavailable, the value is absent, or the conversion fails.
         /// Conversion failures are logged.
         /// </summary>
-        private int GetRegIntValue(String subKey, int defaultValue)
+        private int GetRegIntValue(String valueName, int defaultValue)
         {
             int result = defaultValue;
             try
             {
                 if (RegistryKey != null)
                 {
-                    object value = RegistryKey.GetValue(subKey, defaultValue);
+                    object value = RegistryKey.GetValue(valueName, defaultValue);
                     if(value != null)
-                        result = Convert.ToInt32(RegistryKey.GetValue(subKey, defaultValue));
+                        result = Convert.ToInt32(RegistryKey.GetValue(valueName, defaultValue));
                 }
             }
             catch (Exception e)
@@ -100,12 +100,12 @@ namespace DRABELIO
             }
             return result;
         }
-        private void SetRegIntValue(String subKey, int value)
+        private void SetRegIntValue(String valueName, int value)
         {
             try
             {
                 if (RegistryKey != null)
-                    RegistryKey.SetValue(subKey, value);
+                    RegistryKey.SetValue(valueName, value);
             }
             catch (Exception e)
             {
