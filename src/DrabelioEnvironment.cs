@@ -185,15 +185,12 @@ namespace DRABELIO
         /// </summary>
         public DrabelioProject GetProject(int projectId)
         {
-            DrabelioProject drabelioProject = DrabelioEnvironment.Instance.MainWindow.ProjectItems.FirstOrDefault(p => p.ProjectEntity.ProjectId == projectId);
-            return drabelioProject;
+            return DrabelioEnvironment.Instance.MainWindow.ProjectItems.FirstOrDefault(p => p.ProjectEntity.ProjectId == projectId);
         }
         public DrabelioReport GetReport(DrabelioProject drabelioProject, int reportId)
         {
             // Every child is cast to DrabelioReport. Returns null when no report has the id.
-            DrabelioReport drabelioReport = drabelioProject.Children.FirstOrDefault(p => ((DrabelioReport)p).ReportEntity.ReportId == reportId) as DrabelioReport;
-
-            return drabelioReport;
+            return drabelioProject.Children.FirstOrDefault(p => ((DrabelioReport)p).ReportEntity.ReportId == reportId) as DrabelioReport;
         }
 
     }
