@@ -24,9 +24,7 @@ namespace DRABELIO
         {
             try
             {
-                // The "?? null" has no effect; a null constant just leaves the link without a
-                // target.
-                DepartmentUri = DrabelioConstants.DepartmentUri ?? null;
+                DepartmentUri = DrabelioConstants.DepartmentUri;
 
                 var version = Assembly.GetExecutingAssembly().GetName().Version;
                 TextAbout = ApplicationAttributes.Title + " " + version + "\n" + ApplicationAttributes.Description;
