@@ -77,8 +77,7 @@ namespace DRABELIO
         {
             try
             {
-                var value = ApplicationAttributes.Copyright;
-                _txtCopyright.Text = value;
+                _txtCopyright.Text = ApplicationAttributes.Copyright;
                 // The title is set at Initialized, after the XAML Title "About" has been applied,
                 // so it overrides that value.
                 Title = "About " + ApplicationAttributes.Title;
