@@ -100,8 +100,8 @@ namespace DRABELIO
                 var licenceAgreement = DrabelioCommonUtils.GetFullPath(DrabelioCommonUtils.ApplicationPath, ConfigurationManager.AppSettings.Get("LicenceAgreement"));
                 if (!string.IsNullOrEmpty(licenceAgreement) && File.Exists(licenceAgreement))
                 {
-                    var directoryName = new Uri(licenceAgreement);
-                    Process.Start(new ProcessStartInfo { FileName = directoryName.AbsoluteUri });
+                    var licenceUri = new Uri(licenceAgreement);
+                    Process.Start(new ProcessStartInfo { FileName = licenceUri.AbsoluteUri });
                 }
             }
             catch (Exception ex)
