@@ -30,7 +30,7 @@ namespace DRABELIO.Commons
             Win32Point mouse = new Win32Point();
             // The return value is ignored. If the call fails, the point stays at 0,0.
             GetCursorPos(ref mouse);
-            return relativeTo.PointFromScreen(new Point((double)mouse.X, (double)mouse.Y));
+            return relativeTo.PointFromScreen(new Point(mouse.X, mouse.Y));
         }
     }
 }
