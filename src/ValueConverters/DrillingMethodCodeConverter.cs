@@ -21,14 +21,14 @@ namespace DRABELIO.ValueConverters
             if (value != null && value is string)
             {
 
-                string desc = value as string;
+                string code = value as string;
                 QueriesTableAdapter adapter = null;
                 try
                 {
                     // A new adapter is created per call and disposed in finally, so every
                     // conversion queries the database.
                     adapter = new QueriesTableAdapter();
-                    return adapter.GetDrillingCodeDescription(desc);
+                    return adapter.GetDrillingCodeDescription(code);
                 }
                 catch (Exception ex)
                 {
