@@ -58,9 +58,9 @@ namespace DRABELIO.ValueConverters
                 {
                     adapter = new REF_DrillingMethodCodesTableAdapter();
 
-                    DRABELIO.database.DRABELIORefDataset.REF_DrillingMethodCodesDataTable theData = adapter.GetData();
+                    DRABELIO.database.DRABELIORefDataset.REF_DrillingMethodCodesDataTable drillingMethodCodes = adapter.GetData();
                     string strDesc = value as string;
-                    var row = theData.FirstOrDefault(v => v.DrillingMethodDesc == strDesc);
+                    var row = drillingMethodCodes.FirstOrDefault(v => v.DrillingMethodDesc == strDesc);
                     return row != null ? row.DrillingMethodCode : null;
                 }
                 catch (Exception ex)
