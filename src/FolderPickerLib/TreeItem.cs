@@ -70,16 +70,16 @@ namespace FolderPickerLib
 
             // Calling this on the root leaves the stack empty, and Pop throws
             // InvalidOperationException.
-            string retVal = nameStack.Pop();
+            string fullPath = nameStack.Pop();
 
             while (nameStack.Count > 0)
             {
                 // Path.Combine adds a separator only when the left part lacks one, so a drive name
                 // ending in a backslash is not doubled.
-                retVal = Path.Combine(retVal, nameStack.Pop());
+                fullPath = Path.Combine(fullPath, nameStack.Pop());
             }
 
-            return retVal;
+            return fullPath;
         }
     }
 }
