@@ -103,9 +103,9 @@ namespace DRABELIO.Utils
 
         private void Swap<T>(T[] arr, int i, int j)
         {
-            T a = arr[i];
+            T temp = arr[i];
             arr[i] = arr[j];
-            arr[j] = a;
+            arr[j] = temp;
         }
 
         /// <summary>
