@@ -79,19 +79,19 @@ namespace DRABELIO
 
         #region methods
         /// <summary>
-        /// Returns df when the key is unavailable, the value is absent, or the conversion fails.
+        /// Returns defaultValue when the key is unavailable, the value is absent, or the conversion fails.
         /// Conversion failures are logged.
         /// </summary>
-        private int GetRegIntValue(String subKey, int df)
+        private int GetRegIntValue(String valueName, int defaultValue)
         {
-            int result = df;
+            int result = defaultValue;
             try
             {
                 if (RegistryKey != null)
                 {
-                    object obj = RegistryKey.GetValue(subKey, df);
-                    if(obj != null)
-                        result = Convert.ToInt32(RegistryKey.GetValue(subKey, df));
+                    object value = RegistryKey.GetValue(valueName, defaultValue);
+                    if(value != null)
+                        result = Convert.ToInt32(RegistryKey.GetValue(valueName, defaultValue));
                 }
             }
             catch (Exception e)
@@ -100,12 +100,12 @@ namespace DRABELIO
             }
             return result;
         }
-        private void SetRegIntValue(String subKey, int value)
+        private void SetRegIntValue(String valueName, int value)
         {
             try
             {
                 if (RegistryKey != null)
-                    RegistryKey.SetValue(subKey, value);
+                    RegistryKey.SetValue(valueName, value);
             }
             catch (Exception e)
             {
@@ -185,15 +185,12 @@ namespace DRABELIO
         /// </summary>
         public DrabelioProject GetProject(int projectId)
         {
-            DrabelioProject drabelioProject = DrabelioEnvironment.Instance.MainWindow.ProjectItems.FirstOrDefault(p => p.ProjectEntity.ProjectId == projectId);
-            return drabelioProject;
+            return DrabelioEnvironment.Instance.MainWindow.ProjectItems.FirstOrDefault(p => p.ProjectEntity.ProjectId == projectId);
         }
         public DrabelioReport GetReport(DrabelioProject drabelioProject, int reportId)
         {
             // Every child is cast to DrabelioReport. Returns null when no report has the id.
-            DrabelioReport drabelioReport = drabelioProject.Children.FirstOrDefault(p => ((DrabelioReport)p).ReportEntity.ReportId == reportId) as DrabelioReport;
-
-            return drabelioReport;
+            return drabelioProject.Children.FirstOrDefault(p => ((DrabelioReport)p).ReportEntity.ReportId == reportId) as DrabelioReport;
         }
 
     }

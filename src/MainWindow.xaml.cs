@@ -119,17 +119,17 @@ namespace DRABELIO
                     Log.Debug("CreateNewReport - Creating a new report in project: " + projectEntity.ProjectNameDesc);
                     adapterReports = new ReportsTableAdapter();
                     adapterVerification = new ReportFileVerificationTableAdapter();
-                    const short templtaeType = 1;
-                    DateTime today = DrabelioConstants.OldDate;
-                    string reportName = "ANNUAL_" + today.Year;
-                    adapterReports.Insert(projectEntity.ProjectId, templtaeType, reportName, today, today, "", true);
+                    const short reportTypeId = 1;
+                    DateTime unsetDate = DrabelioConstants.OldDate;
+                    string reportName = "ANNUAL_" + unsetDate.Year;
+                    adapterReports.Insert(projectEntity.ProjectId, reportTypeId, reportName, unsetDate, unsetDate, "", true);
                     // The new report id is read back as the highest id in the project, so this
                     // relies on no other report being inserted for the project between the two
                     // calls.
                     int reportId = Convert.ToInt32(adapterReports.GetMaxReportId(projectEntity.ProjectId));
                     // The verification file name is built from the project code and the year of
                     // DrabelioConstants.OldDate.
-                    adapterVerification.Insert(reportId, projectItem.ProjectEntity.ProjectCode + "_Verification_List_" + today.Year + ".txt", false);
+                    adapterVerification.Insert(reportId, projectItem.ProjectEntity.ProjectCode + "_Verification_List_" + unsetDate.Year + ".txt", false);
                     DRABELIODataSet.ReportsDataTable reportsDataTable = adapterReports.GetDataByReportId(reportId);
                     if (reportsDataTable != null && reportsDataTable.Count != 0)
                     {
@@ -187,8 +187,7 @@ namespace DRABELIO
         {
             if (Controls.FirstOrDefault(p => p.Item1 == key) == null)
             {
-                var t = new Tuple<long, ProjectItemsComposite, string, UserControl>(key, projectItemsComposite, dialogName, userControl);
-                Controls.Add(t);
+                Controls.Add(new Tuple<long, ProjectItemsComposite, string, UserControl>(key, projectItemsComposite, dialogName, userControl));
             }
             else
             {
@@ -328,31 +327,31 @@ namespace DRABELIO
                     var disclaimerWindow = new WpfDisclaimer();
                     StartUserControl(disclaimerWindow.DialogTitle, disclaimerWindow);
                 }
-                foreach (DrabelioProject project in rows.Select(project => new DrabelioProject
+                foreach (DrabelioProject project in rows.Select(projectRow => new DrabelioProject
                                         {
-                                            ProjectEntity = new ProjectEntity(project.ProjectID, project),
+                                            ProjectEntity = new ProjectEntity(projectRow.ProjectID, projectRow),
                                             DialogType = DrabelioDialogTypes.DrabelioProject,
-                                            DisplayName = project.IsProjectNameDescNull() ? "Unnamed Project" : project.ProjectNameDesc,
-                                            Name = project.IsProjectNameDescNull() ? "Unnamed Project" : project.ProjectNameDesc
+                                            DisplayName = projectRow.IsProjectNameDescNull() ? "Unnamed Project" : projectRow.ProjectNameDesc,
+                                            Name = projectRow.IsProjectNameDescNull() ? "Unnamed Project" : projectRow.ProjectNameDesc
                                         }))
                 {
                     IEnumerable<string> fileList = DrabelioCommonUtils.GetFileTypes(project.ProjectEntity.StateCode);
                     var reportAdapter = new ReportsTableAdapter();
                     var reportVerification = new ReportFileVerificationTableAdapter();
                     project.Children = new BindingList<ProjectItemsComposite>();
-                    IEnumerable<DRABELIODataSet.ReportsRow> allRows = reportAdapter.GetDataByProjectId(project.ProjectEntity.ProjectId).Where(p => !p.IsNew);
-                    foreach (DrabelioReport report in allRows.Select(report =>
+                    IEnumerable<DRABELIODataSet.ReportsRow> reportRows = reportAdapter.GetDataByProjectId(project.ProjectEntity.ProjectId).Where(p => !p.IsNew);
+                    foreach (DrabelioReport report in reportRows.Select(reportRow =>
                                                             {
-                                                                var reportEntity = new ReportEntity(report) {IsNew = false};
+                                                                var reportEntity = new ReportEntity(reportRow) {IsNew = false};
                                                                 // Every report needs a verification row; First()
                                                                 // throws if none exists, which ends loading of all
                                                                 // later projects.
-                                                                return new DrabelioReport(reportEntity, new ReportFileVerificationEntity(reportVerification.GetDataByReportId(report.ReportId).First(), fileList))
+                                                                return new DrabelioReport(reportEntity, new ReportFileVerificationEntity(reportVerification.GetDataByReportId(reportRow.ReportId).First(), fileList))
                                                                 {
-                                                                    Name = report.IsReportNameDescNull() ? "Unnamed Report" : report.ReportNameDesc,
+                                                                    Name = reportRow.IsReportNameDescNull() ? "Unnamed Report" : reportRow.ReportNameDesc,
                                                                     DialogType = DrabelioDialogTypes.DrabelioReport,
-                                                                    IsExpanded = DrabelioEnvironment.Instance.ProjectsReportId == report.ReportId,
-                                                                    DisplayName = report.IsReportNameDescNull() ? "Unnamed Report" : report.ReportNameDesc
+                                                                    IsExpanded = DrabelioEnvironment.Instance.ProjectsReportId == reportRow.ReportId,
+                                                                    DisplayName = reportRow.IsReportNameDescNull() ? "Unnamed Report" : reportRow.ReportNameDesc
                                                                 };
                                                             }))
                     {
@@ -553,7 +552,7 @@ namespace DRABELIO
                 {
                     {
                         var oldControl = e.OldValue as ProjectItemsComposite;
-                        bool deleteOldControl = true;
+                        bool returnToOldControl = true;
                         var newControl = e.NewValue as ProjectItemsComposite;
                         // The user is prompted only when leaving an item that is new, invalid or
                         // has unsaved edits.
@@ -568,7 +567,7 @@ namespace DRABELIO
                         if (promptForOldControl)
                         {
                             // A new item is either committed, deleted or, if the user refuses
-                            // both, kept selected through deleteOldControl.
+                            // both, kept selected through returnToOldControl.
                             if (oldControl.IsNew)
                             {
                                 if (oldControl.IsValid)
@@ -577,7 +576,7 @@ namespace DRABELIO
                                     if (answer == MessageBoxResult.Yes)
                                     {
                                         oldControl.Commit();
-                                        deleteOldControl = false;
+                                        returnToOldControl = false;
                                     }
                                     else
                                     {
@@ -585,7 +584,7 @@ namespace DRABELIO
                                         if (answer == MessageBoxResult.Yes)
                                         {
                                             DeleteItem(oldControl);
-                                            deleteOldControl = false;
+                                            returnToOldControl = false;
                                         }
                                     }
                                 }
@@ -595,7 +594,7 @@ namespace DRABELIO
                                     if (answer == MessageBoxResult.Yes)
                                     {
                                         DeleteItem(oldControl);
-                                        deleteOldControl = false;
+                                        returnToOldControl = false;
                                     }
                                 }
                             }
@@ -605,7 +604,7 @@ namespace DRABELIO
                                 if (answer == MessageBoxResult.Yes)
                                 {
                                     oldControl.Cancel();
-                                    deleteOldControl = false;
+                                    returnToOldControl = false;
                                 }
                             }
                             else if (oldControl.IsValid)
@@ -614,19 +613,19 @@ namespace DRABELIO
                                 if (answer == MessageBoxResult.Yes)
                                 {
                                     oldControl.Commit();
-                                    deleteOldControl = false;
+                                    returnToOldControl = false;
                                 }
                                 else
                                 {
                                     oldControl.Cancel();
-                                    deleteOldControl = false;
+                                    returnToOldControl = false;
                                 }
                             }
                             // Reached only when the user declined every option for a new item, so
                             // it is neither saved nor deleted. Selection is sent back to the old
                             // item after the current selection change finishes, and the new item
                             // is not activated.
-                            if (deleteOldControl)
+                            if (returnToOldControl)
                             {
                                 // Runs at Background priority so the tree completes its own
                                 // selection change first; setting IsSelected inside this handler
@@ -764,12 +763,12 @@ namespace DRABELIO
                 {
                     // The children are copied first because each recursive delete removes the
                     // child from the collection being enumerated.
-                    var lst = item.Children.ToList<ProjectItemsComposite>();
-                    foreach (ProjectItemsComposite comp in lst)
+                    var children = item.Children.ToList<ProjectItemsComposite>();
+                    foreach (ProjectItemsComposite comp in children)
                     {
                         DeleteItem(comp);
                     }
-                    lst.Clear();
+                    children.Clear();
                 }
                 var filesAdapter = new TemplateFilesTableAdapter();
                 item.IsSelected = false;
@@ -832,18 +831,18 @@ namespace DRABELIO
                         break;
 
                     case DrabelioDialogTypes.DrabelioReport:
-                        var rpttReport = item as DrabelioReport;
-                        if (rpttReport != null)
+                        var drabelioReport = item as DrabelioReport;
+                        if (drabelioReport != null)
                         {
                             ReportsTableAdapter reports = null;
                             try
                             {
                                 reports = new ReportsTableAdapter();
-                                reports.DeleteById(rpttReport.ReportEntity.ReportId);
-                                DrabelioProject project = DrabelioEnvironment.Instance.GetProject(rpttReport.ReportEntity.ProjectId);
+                                reports.DeleteById(drabelioReport.ReportEntity.ReportId);
+                                DrabelioProject project = DrabelioEnvironment.Instance.GetProject(drabelioReport.ReportEntity.ProjectId);
                                 if (project != null)
                                 {
-                                    project.Children.Remove(rpttReport);
+                                    project.Children.Remove(drabelioReport);
                                     project.IsSelected = true;
                                     DrabelioEnvironment.Instance.MainWindow.ActivateComposite(project);
                                 }
@@ -962,8 +961,8 @@ namespace DRABELIO
                                     IEnumerable<DrabelioReport> parent = project.Children.Select(n => new {item = n, report = n as DrabelioReport}).Where(c => c.report.ReportEntity.ReportId == drabelioGeologicalLog.TemplateEntity.ReportId).Select(c => c.report);
                                     foreach (DrabelioReport rept in parent)
                                     {
-                                        List<DrabelioHoleLocation> parent2 = rept.HoleLocations;
-                                        foreach (DrabelioHoleLocation holeLocation in parent2.Where(n => n.Children.Contains(drabelioGeologicalLog)))
+                                        List<DrabelioHoleLocation> holeLocations = rept.HoleLocations;
+                                        foreach (DrabelioHoleLocation holeLocation in holeLocations.Where(n => n.Children.Contains(drabelioGeologicalLog)))
                                         {
                                             holeLocation.GeologicalLogs.Remove(drabelioGeologicalLog);
                                             holeLocation.Children.Remove(drabelioGeologicalLog);
@@ -1004,8 +1003,8 @@ namespace DRABELIO
                                     IEnumerable<DrabelioReport> parent = project.Children.Select(n => new {item = n, report = n as DrabelioReport}).Where(c => c.report.ReportEntity.ReportId == drabelioDownholeSurvey.ReportEntity.ReportId).Select(c => c.report);
                                     foreach (DrabelioReport rept in parent)
                                     {
-                                        List<DrabelioHoleLocation> parent2 = rept.HoleLocations;
-                                        foreach (DrabelioHoleLocation holeLocation in parent2.Where(n => n.Children.Contains(drabelioDownholeSurvey)))
+                                        List<DrabelioHoleLocation> holeLocations = rept.HoleLocations;
+                                        foreach (DrabelioHoleLocation holeLocation in holeLocations.Where(n => n.Children.Contains(drabelioDownholeSurvey)))
                                         {
                                             holeLocation.DownholeSurveys.Remove(drabelioDownholeSurvey);
                                             holeLocation.Children.Remove(drabelioDownholeSurvey);
@@ -1046,8 +1045,8 @@ namespace DRABELIO
                                     IEnumerable<DrabelioReport> parent = project.Children.Select(n => new {item = n, report = n as DrabelioReport}).Where(c => c.report.ReportEntity.ReportId == drabelioDownholeAnalysis.TemplateEntity.ReportId).Select(c => c.report);
                                     foreach (DrabelioReport rept in parent)
                                     {
-                                        List<DrabelioHoleLocation> parent2 = rept.HoleLocations;
-                                        foreach (DrabelioHoleLocation holeLocation in parent2.Where(n => n.Children.Contains(drabelioDownholeAnalysis)))
+                                        List<DrabelioHoleLocation> holeLocations = rept.HoleLocations;
+                                        foreach (DrabelioHoleLocation holeLocation in holeLocations.Where(n => n.Children.Contains(drabelioDownholeAnalysis)))
                                         {
                                             holeLocation.DownholeSurfaceAnalysis.Remove(drabelioDownholeAnalysis);
                                             holeLocation.Children.Remove(drabelioDownholeAnalysis);

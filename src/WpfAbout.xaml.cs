@@ -24,9 +24,7 @@ namespace DRABELIO
         {
             try
             {
-                // The "?? null" has no effect; a null constant just leaves the link without a
-                // target.
-                DepartmentUri = DrabelioConstants.DepartmentUri ?? null;
+                DepartmentUri = DrabelioConstants.DepartmentUri;
 
                 var version = Assembly.GetExecutingAssembly().GetName().Version;
                 TextAbout = ApplicationAttributes.Title + " " + version + "\n" + ApplicationAttributes.Description;
@@ -79,8 +77,7 @@ namespace DRABELIO
         {
             try
             {
-                var value = ApplicationAttributes.Copyright;
-                _txtCopyright.Text = value;
+                _txtCopyright.Text = ApplicationAttributes.Copyright;
                 // The title is set at Initialized, after the XAML Title "About" has been applied,
                 // so it overrides that value.
                 Title = "About " + ApplicationAttributes.Title;
@@ -103,8 +100,8 @@ namespace DRABELIO
                 var licenceAgreement = DrabelioCommonUtils.GetFullPath(DrabelioCommonUtils.ApplicationPath, ConfigurationManager.AppSettings.Get("LicenceAgreement"));
                 if (!string.IsNullOrEmpty(licenceAgreement) && File.Exists(licenceAgreement))
                 {
-                    var directoryName = new Uri(licenceAgreement);
-                    Process.Start(new ProcessStartInfo { FileName = directoryName.AbsoluteUri });
+                    var licenceUri = new Uri(licenceAgreement);
+                    Process.Start(new ProcessStartInfo { FileName = licenceUri.AbsoluteUri });
                 }
             }
             catch (Exception ex)

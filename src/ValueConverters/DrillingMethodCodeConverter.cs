@@ -21,14 +21,14 @@ namespace DRABELIO.ValueConverters
             if (value != null && value is string)
             {
 
-                string desc = value as string;
+                string code = value as string;
                 QueriesTableAdapter adapter = null;
                 try
                 {
                     // A new adapter is created per call and disposed in finally, so every
                     // conversion queries the database.
                     adapter = new QueriesTableAdapter();
-                    return adapter.GetDrillingCodeDescription(desc);
+                    return adapter.GetDrillingCodeDescription(code);
                 }
                 catch (Exception ex)
                 {
@@ -58,9 +58,9 @@ namespace DRABELIO.ValueConverters
                 {
                     adapter = new REF_DrillingMethodCodesTableAdapter();
 
-                    DRABELIO.database.DRABELIORefDataset.REF_DrillingMethodCodesDataTable theData = adapter.GetData();
+                    DRABELIO.database.DRABELIORefDataset.REF_DrillingMethodCodesDataTable drillingMethodCodes = adapter.GetData();
                     string strDesc = value as string;
-                    var row = theData.FirstOrDefault(v => v.DrillingMethodDesc == strDesc);
+                    var row = drillingMethodCodes.FirstOrDefault(v => v.DrillingMethodDesc == strDesc);
                     return row != null ? row.DrillingMethodCode : null;
                 }
                 catch (Exception ex)
