@@ -882,16 +882,16 @@ namespace DRABELIO.Projects.Editors
                 // get sort orders above the highest level, in Identity order. Example: highest
                 // level 5 and three such columns gives 6, 7 and 8. Required codes keep their own
                 // level as their sort order.
-                var max = (short)_dataColumnsCodes.Max(w => w.RequirementLevel);
+                var max = _dataColumnsCodes.Max(w => w.RequirementLevel);
                 //first find all the none required columns and update the sort ordering, so they will appear in the right order
                 foreach (var dataColum in ColumnsMappingEntities.OrderBy(p => p.Identity))
                 {
-                    var q = _dataColumnsCodes.Where(c => c.DataColumnCode == dataColum.ColumnType).Select(c => c.RequirementLevel).ToList();
+                    var requirementLevels = _dataColumnsCodes.Where(c => c.DataColumnCode == dataColum.ColumnType).Select(c => c.RequirementLevel).ToList();
                     int sortOrder;
-                    if (q.Count() > 0)
+                    if (requirementLevels.Count() > 0)
                     {
 
-                        sortOrder = (short)q[0];
+                        sortOrder = requirementLevels[0];
                         if (sortOrder == 0)
                         {
                             sortOrder = ++max;
