@@ -1263,20 +1263,20 @@ namespace DRABELIO.Projects.Editors
 
         private void ExecutedFillRemaingFields(object sender, ExecutedRoutedEventArgs e)
         {
-            foreach (var max in ColumnsMappingEntities.Where(p => string.IsNullOrEmpty(p.ColumnType) || string.IsNullOrEmpty(p.ColumnUnits)))
+            foreach (var column in ColumnsMappingEntities.Where(p => string.IsNullOrEmpty(p.ColumnType) || string.IsNullOrEmpty(p.ColumnUnits)))
             {
-                if (string.IsNullOrEmpty(max.ColumnType))
+                if (string.IsNullOrEmpty(column.ColumnType))
                 {
-                    max.ColumnType = "Other? - define:"; 
+                    column.ColumnType = "Other? - define:"; 
                     // The column name from the imported file becomes the Other type text.
-                    max.OtherTypeInfo = max.ColumnName; //the name of the column as described in the imported file
+                    column.OtherTypeInfo = column.ColumnName; //the name of the column as described in the imported file
                 }
-                if (string.IsNullOrEmpty(max.ColumnUnits))
+                if (string.IsNullOrEmpty(column.ColumnUnits))
                 {
-                    max.ColumnUnits = "Other? - define:"; 
+                    column.ColumnUnits = "Other? - define:"; 
                     // Remaining units are set to Other with "NA", which satisfies the Other-text
                     // check in Save.
-                    max.OtherUnitsInfo = "NA";
+                    column.OtherUnitsInfo = "NA";
                 }
             }
             e.Handled = true;
