@@ -240,10 +240,10 @@ namespace DRABELIO.Projects.Editors
                         DrabelioProject projectById = DrabelioEnvironment.Instance.GetProject(_projectId);
                         if (projectById != null)
                         {
-                            var project = DrabelioComboboxArrays.Datums.FirstOrDefault(p => p.DatumCode == projectById.ProjectEntity.DatumCode);
-                            if (project != null)
+                            var datum = DrabelioComboboxArrays.Datums.FirstOrDefault(p => p.DatumCode == projectById.ProjectEntity.DatumCode);
+                            if (datum != null)
                             {
-                                var datumColumns = _dataColumnsCodes.Where(p => !p.IsDatumIdNull() && p.DatumId == project.Id);
+                                var datumColumns = _dataColumnsCodes.Where(p => !p.IsDatumIdNull() && p.DatumId == datum.Id);
                                 _requiredDataColumns.AddRange(datumColumns);
                             }
                         }
