@@ -1469,9 +1469,9 @@ namespace DRABELIO.Projects.Editors
         }
 
         /// <summary>
-        /// IsCsvFile dependency property.
+        /// IsTextFile dependency property.
         /// </summary>
-        public static readonly DependencyProperty IsCsvFileProperty =
+        public static readonly DependencyProperty IsTextFileProperty =
             DependencyProperty.Register("IsTextFile", typeof(bool), typeof(WpfDrabelioColumnSelector),
                 new PropertyMetadata(false));
 
@@ -1481,8 +1481,8 @@ namespace DRABELIO.Projects.Editors
         /// </summary>
         public bool IsTextFile
         {
-            get { return (bool)GetValue(IsCsvFileProperty); }
-            set { SetValue(IsCsvFileProperty, value); }
+            get { return (bool)GetValue(IsTextFileProperty); }
+            set { SetValue(IsTextFileProperty, value); }
         }
 
         /// <summary>
