@@ -323,8 +323,7 @@ namespace DRABELIO.Projects.Editors
                                 if(!string.IsNullOrEmpty(part))
                                 {
                                     ColumnsMappingEntity column = new ColumnsMappingEntity();
-                                    List<string> rows = new List<string>();
-                                    _coumnValues.Add(column.Identity,rows);
+                                    _coumnValues.Add(column.Identity, new List<string>());
                                     ColumnsMappingEntities.Add(column);
                                     column.ColumnName = part;
                                     // A header that is not a known column code falls back to the
@@ -499,8 +498,7 @@ namespace DRABELIO.Projects.Editors
                                 foreach (string column1 in columns)
                                 {
                                     ColumnsMappingEntity column = new ColumnsMappingEntity();
-                                    List<string> rows = new List<string>();
-                                    _coumnValues.Add(column.Identity, rows);
+                                    _coumnValues.Add(column.Identity, new List<string>());
                                     ColumnsMappingEntities.Add(column);
                                     column.ColumnName = column1;
                                     column.SampleValues = string.Empty;
@@ -516,8 +514,7 @@ namespace DRABELIO.Projects.Editors
                             for (int c = 0; c < columns.Count(); c++)
                             {
                                 ColumnsMappingEntity column = new ColumnsMappingEntity();
-                                List<string> rows = new List<string>();
-                                _coumnValues.Add(column.Identity, rows);
+                                _coumnValues.Add(column.Identity, new List<string>());
                                 ColumnsMappingEntities.Add(column);
                                 column.ColumnName = "Column" + c;
                                 column.SampleValues = string.Empty;
