@@ -494,17 +494,15 @@ namespace DRABELIO.Projects.Editors
                             //if there is an headers, take them for the data, otherwise, insert generic headers.
                             if (HasHeaders)
                             {
-                                int count = 0;
-                                foreach (string column1 in columns)
+                                foreach (string header in columns)
                                 {
                                     ColumnsMappingEntity column = new ColumnsMappingEntity();
                                     _coumnValues.Add(column.Identity, new List<string>());
                                     ColumnsMappingEntities.Add(column);
-                                    column.ColumnName = column1;
+                                    column.ColumnName = header;
                                     column.SampleValues = string.Empty;
-                                    column.OtherUnitsInfo = column1;
-                                    column.OtherTypeInfo = column1;
-                                    count++;
+                                    column.OtherUnitsInfo = header;
+                                    column.OtherTypeInfo = header;
                                 }
                                 //skip read next line, its the header
                                 i++;
