@@ -590,12 +590,12 @@ namespace DRABELIO.Projects.Editors
                                 reader.IsFirstRowAsColumnNames = HasHeaders;
                                 DataSet result = reader.AsDataSet();
                                 ColumnsMappingEntities.Clear();
-                                var resultSet = result.Tables[SelectedWorksheet];
-                                foreach (DataColumn column in resultSet.Columns)
+                                var worksheet = result.Tables[SelectedWorksheet];
+                                foreach (DataColumn column in worksheet.Columns)
                                 {
                                     ColumnsMappingEntity tableColumn = new ColumnsMappingEntity();
-                                    List<string> value = new List<string>();
-                                    _coumnValues.Add(tableColumn.Identity, value);
+                                    List<string> values = new List<string>();
+                                    _coumnValues.Add(tableColumn.Identity, values);
                                     ColumnsMappingEntities.Add(tableColumn);
                                     tableColumn.ColumnName = column.ToString();
                                     tableColumn.SampleValues = string.Empty;
@@ -605,8 +605,8 @@ namespace DRABELIO.Projects.Editors
                                     for (int i = 0; i < column.Table.Rows.Count; i++)
                                     {
                                         if (tableColumn.SampleValues.Length < CharacterForSampleData)
-                                            tableColumn.SampleValues += resultSet.Rows[i][tableColumn.ColumnName] + ",";
-                                        value.Add(resultSet.Rows[i][tableColumn.ColumnName].ToString());
+                                            tableColumn.SampleValues += worksheet.Rows[i][tableColumn.ColumnName] + ",";
+                                        values.Add(worksheet.Rows[i][tableColumn.ColumnName].ToString());
                                     }
                                     if (tableColumn.SampleValues.Length > CharacterForSampleData)
                                         tableColumn.SampleValues = tableColumn.SampleValues.Substring(0, CharacterForSampleData);
@@ -787,9 +787,9 @@ namespace DRABELIO.Projects.Editors
                                 reader.IsFirstRowAsColumnNames = HasHeaders;
                                 DataSet result = reader.AsDataSet();
                                 Worksheets.Clear();
-                                foreach (DataTable resourceSet in result.Tables)
+                                foreach (DataTable worksheet in result.Tables)
                                 {
-                                    Worksheets.Add(resourceSet.TableName);
+                                    Worksheets.Add(worksheet.TableName);
                                 }
                                 // The first worksheet is selected by default.
                                 SelectedWorksheet = Worksheets.First();
