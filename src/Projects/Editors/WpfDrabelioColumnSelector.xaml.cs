@@ -957,8 +957,7 @@ namespace DRABELIO.Projects.Editors
                     valuesCount = _coumnValues[ColumnsMappingEntities.First().Identity].Count;
                     for (int i = 0; i < valuesCount; i++)
                     {
-                        var i1 = i;
-                        line = orderedColumnMappings.Aggregate("D", (current, column) => current + ("\t" + GetNiceValue(_coumnValues[column.Identity][i1])));
+                        line = orderedColumnMappings.Aggregate("D", (current, column) => current + ("\t" + GetNiceValue(_coumnValues[column.Identity][i])));
                         textWriter.WriteLine(line);
                     }
                 }
