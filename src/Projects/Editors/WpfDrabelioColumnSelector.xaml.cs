@@ -371,10 +371,10 @@ namespace DRABELIO.Projects.Editors
                             for (int i = 1; i <= count; i++)
                             {
                                 var column = holdColumns[i];
-                                double acc = 0;
+                                double accuracy = 0;
                                 // A cell that does not parse leaves accuracy at 0.
-                                double.TryParse(columns[i], out acc);
-                                column.Accuracy = acc;
+                                double.TryParse(columns[i], out accuracy);
+                                column.Accuracy = accuracy;
                             }
                             break;
                         case "H1005":
@@ -1000,13 +1000,13 @@ namespace DRABELIO.Projects.Editors
             string retVal = orignal.Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ');
             try
             {
-                double vl ;
-                if(double.TryParse(orignal,out vl))
+                double number ;
+                if(double.TryParse(orignal,out number))
                 {
                     // Numeric cells are rewritten in the current culture's default format.
                     // Example: "1.50" becomes "1.5". Text that does not parse is kept as is,
                     // but for tabs and line breaks.
-                    retVal = vl.ToString();
+                    retVal = number.ToString();
                 }
             }
             catch (Exception)
