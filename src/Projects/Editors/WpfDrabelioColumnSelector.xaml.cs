@@ -844,8 +844,7 @@ namespace DRABELIO.Projects.Editors
         /// <returns></returns>
         private bool IsMappingdirty()
         {
-            var retVal = ColumnsMappingEntities.FirstOrDefault(p => p.IsDirty);
-            return !(retVal == null);
+            return ColumnsMappingEntities.FirstOrDefault(p => p.IsDirty) != null;
         }
 
         /// <summary>
