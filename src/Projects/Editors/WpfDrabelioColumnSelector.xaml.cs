@@ -705,33 +705,33 @@ namespace DRABELIO.Projects.Editors
                         // ColumnType otherwise. Both are compared in upper case. Example: two
                         // "Other? - define:" columns with "au" and "AU" collide. Empty keys never
                         // count as duplicates.
-                        var grouped = ColumnsMappingEntities.Select(m => new System.Tuple<string, string>(string.IsNullOrEmpty(m.ColumnType) ? string.Empty : m.ColumnType.ToUpper(),
+                        var typeKeys = ColumnsMappingEntities.Select(m => new System.Tuple<string, string>(string.IsNullOrEmpty(m.ColumnType) ? string.Empty : m.ColumnType.ToUpper(),
                                                                  (string.IsNullOrEmpty(m.OtherTypeInfo) ? string.Empty : m.OtherTypeInfo.ToUpper()))).Select(n => n.Item1.Contains("OTHER") ? n.Item2 : n.Item1);
-                        var repeated = grouped.GroupBy(c => c).Where(g => g.Count() > 1 && !string.IsNullOrEmpty(g.Key)).Select(g => g.Key);
+                        var repeated = typeKeys.GroupBy(c => c).Where(g => g.Count() > 1 && !string.IsNullOrEmpty(g.Key)).Select(g => g.Key);
                         #endregion
                         _isDuplicates = repeated.Count() > 0;
-                        foreach (var f in ColumnsMappingEntities)
+                        foreach (var column in ColumnsMappingEntities)
                         {
                             if (_isDuplicates == false)
                             {
-                                f.ColumnTypeColor = Brushes.Black;
-                                f.OtherColumnTypeColor = Brushes.Black;
+                                column.ColumnTypeColor = Brushes.Black;
+                                column.OtherColumnTypeColor = Brushes.Black;
                                 continue;
                             }
                             
                             // A column with no type is treated like an Other column, so only its
                             // OtherTypeInfo box can turn red.
-                            bool other = string.IsNullOrEmpty(f.ColumnType) || f.ColumnType.ToUpper().Contains("OTHER");
+                            bool other = string.IsNullOrEmpty(column.ColumnType) || column.ColumnType.ToUpper().Contains("OTHER");
                             // If other ...
-                            if (other || (String.IsNullOrEmpty(f.ColumnType) && !String.IsNullOrEmpty(f.OtherTypeInfo)))
+                            if (other || (String.IsNullOrEmpty(column.ColumnType) && !String.IsNullOrEmpty(column.OtherTypeInfo)))
                             {
-                                f.OtherColumnTypeColor = repeated.Contains(f.OtherTypeInfo.ToUpper()) ? Brushes.Red : Brushes.Black;
-                                f.ColumnTypeColor = Brushes.Black;
+                                column.OtherColumnTypeColor = repeated.Contains(column.OtherTypeInfo.ToUpper()) ? Brushes.Red : Brushes.Black;
+                                column.ColumnTypeColor = Brushes.Black;
                             }
-                            else if (!String.IsNullOrEmpty(f.ColumnType))
+                            else if (!String.IsNullOrEmpty(column.ColumnType))
                             {
-                                f.ColumnTypeColor = repeated.Contains(f.ColumnType.ToUpper()) ? Brushes.Red : Brushes.Black;
-                                f.OtherColumnTypeColor = Brushes.Black;
+                                column.ColumnTypeColor = repeated.Contains(column.ColumnType.ToUpper()) ? Brushes.Red : Brushes.Black;
+                                column.OtherColumnTypeColor = Brushes.Black;
                             }
                         }
                     }
