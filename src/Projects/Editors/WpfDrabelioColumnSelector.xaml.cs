@@ -1208,8 +1208,8 @@ namespace DRABELIO.Projects.Editors
                 var match = assays.FirstOrDefault(p => p.Item2 != "NA" && p.Item3 != "NA");
                 if(match == null && EditAssaysCommand.IsEnabled)
                 {
-                    var r = DrabelioCommonUtils.MessageBoxQuestionYesNo("Do all your assays have a unit of measure?");
-                    if(r == MessageBoxResult.No)
+                    var answer = DrabelioCommonUtils.MessageBoxQuestionYesNo("Do all your assays have a unit of measure?");
+                    if(answer == MessageBoxResult.No)
                     {
                         e.Handled = false;
                         return;
