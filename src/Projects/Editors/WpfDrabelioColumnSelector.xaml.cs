@@ -136,7 +136,6 @@ namespace DRABELIO.Projects.Editors
             _projectId = projectId;
             _templateFilesRow = templateFilesRow;
             _templateType = (DrabelioTemplateTypes)templateFilesRow.TemplateTypeId;
-            _fieldsWithMissingUnits = new List<DRABELIORefDataset.REF_DataColumnCodesRow>();
             _originalRequiredDataColumns = new List<DRABELIORefDataset.REF_DataColumnCodesRow>();
             SelectDataCommand = new RoutedCommand();
             HasHeadersCommand = new RelayCommand(ExecutedHasHeaders, null) { IsEnabled = true };
