@@ -282,13 +282,9 @@ namespace DRABELIO.Projects.Editors
 					// with no matching parent is never listed.
 					foreach (DRABELIORefDataset.REF_MapsRow map in mapsTable.Where(map => map.MapScale == "250"))
 					{
-						// The loop variable is copied so the lambda below captures this
-						// iteration's row; under the C# rules before version 5, a foreach variable
-						// was shared by every closure.
-						DRABELIORefDataset.REF_MapsRow map1 = map;
 						// This query is lazy and is enumerated once by the loop that fills
 						// Children.
-						IEnumerable<ProjectItemsComposite> maps100K = mapsTable.Where(m => !m.IsParentMapCodeNull() && m.ParentMapCode == map1.MapCode).Select(m =>
+						IEnumerable<ProjectItemsComposite> maps100K = mapsTable.Where(m => !m.IsParentMapCodeNull() && m.ParentMapCode == map.MapCode).Select(m =>
 																															  new MrtchildMap(new MapEntity(m)) { DisplayName = m.MapName });
 						Maps250K map250K = new Maps250K(new MapEntity(map))
 						{
