@@ -405,8 +405,7 @@ namespace DRABELIO.Projects.Editors
 
 			try
 			{
-				ProjectItemsComposite isSelectedlistBoxItem = this.StateSelectedMaps.FirstOrDefault(m => m.IsSelected);
-				canExecute = isSelectedlistBoxItem != null;
+				canExecute = this.StateSelectedMaps.FirstOrDefault(m => m.IsSelected) != null;
 			}
 			catch (Exception ex)
 			{
@@ -444,8 +443,7 @@ namespace DRABELIO.Projects.Editors
 		{
 			// The add command is enabled when any 250K node or any of its children is selected in
 			// the available tree.
-			var isMapSelected = this.StateMaps.FirstOrDefault(map => map.Children.FirstOrDefault(m => m.IsSelected) != null || map.IsSelected);
-			e.CanExecute = isMapSelected != null;
+			e.CanExecute = this.StateMaps.FirstOrDefault(map => map.Children.FirstOrDefault(m => m.IsSelected) != null || map.IsSelected) != null;
 		}
 		#endregion CanExecuteCommands
 
