@@ -483,15 +483,15 @@ namespace DRABELIO.Projects.Editors
 				// First pass: for each parent with a selected child, add the parent if its MapCode
 				// is not already present, then add only the selected children that are not already
 				// present.
-				var mapsSelected = this.StateMaps.Where(p => p.Children.FirstOrDefault(m => m.IsSelected) != null);
-				foreach (Maps250K map in mapsSelected)
+				var mapsWithSelectedChildren = this.StateMaps.Where(p => p.Children.FirstOrDefault(m => m.IsSelected) != null);
+				foreach (Maps250K map in mapsWithSelectedChildren)
 				{
 					// The copy added to the selected list gets its label from the current
 					// ShowMapName setting, for example "A12 (Name)" when codes are shown.
-					Maps250K temp = new Maps250K(map.MapEntity) { DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")" };
+					Maps250K mapCopy = new Maps250K(map.MapEntity) { DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")" };
 					if (this.StateSelectedMaps.FirstOrDefault(s => s is Maps250K && ((Maps250K)s).MapEntity.MapCode == map.MapEntity.MapCode) == null)
 					{
-						this.StateSelectedMaps.Add(temp);
+						this.StateSelectedMaps.Add(mapCopy);
 					}
 
 					IEnumerable<ProjectItemsComposite> childMaps = map.Children.Where(m2 => m2.IsSelected);
@@ -509,13 +509,13 @@ namespace DRABELIO.Projects.Editors
 				}
 				// Second pass: a selected 250K node brings all of its children, not only the
 				// selected ones.
-				var stateMaps = this.StateMaps.Where(p => p.IsSelected);
-				foreach (Maps250K stateMap in stateMaps)
+				var selectedStateMaps = this.StateMaps.Where(p => p.IsSelected);
+				foreach (Maps250K stateMap in selectedStateMaps)
 				{
-					Maps250K temp = new Maps250K(stateMap.MapEntity) { DisplayName = this.ShowMapName ? stateMap.MapEntity.MapName : stateMap.MapEntity.MapCode + " (" + stateMap.MapEntity.MapName + ")" };
+					Maps250K mapCopy = new Maps250K(stateMap.MapEntity) { DisplayName = this.ShowMapName ? stateMap.MapEntity.MapName : stateMap.MapEntity.MapCode + " (" + stateMap.MapEntity.MapName + ")" };
 					if (this.StateSelectedMaps.FirstOrDefault(s => s is Maps250K && ((Maps250K)s).MapEntity.MapCode == stateMap.MapEntity.MapCode) == null)
 					{
-						this.StateSelectedMaps.Add(temp);
+						this.StateSelectedMaps.Add(mapCopy);
 					}
 
 					var childMaps = stateMap.Children;
