@@ -590,17 +590,17 @@ namespace DRABELIO.Projects.Editors
 			// and code.
 			if (this.ShouldSortAlphabetically)
 			{
-				List<Maps250K> stateMapEnumerable = this.StateMaps.OrderBy(map => map.DisplayName).ToList();
+				List<Maps250K> sortedStateMaps = this.StateMaps.OrderBy(map => map.DisplayName).ToList();
 				// The lists are rebuilt by Clear and re-add to keep the same collection instances
 				// that the trees are bound to.
 				this.StateMaps.Clear();
-				foreach (Maps250K map in stateMapEnumerable)
+				foreach (Maps250K map in sortedStateMaps)
 					this.StateMaps.Add(map);
-				stateMapEnumerable.Clear();
+				sortedStateMaps.Clear();
 
-				List<ProjectItemsComposite> stateSelectedMaps = this.StateSelectedMaps.OrderBy(map => map.DisplayName).ToList();
+				List<ProjectItemsComposite> sortedSelectedMaps = this.StateSelectedMaps.OrderBy(map => map.DisplayName).ToList();
 				this.StateSelectedMaps.Clear();
-				foreach (ProjectItemsComposite projectItemsComposite in stateSelectedMaps)
+				foreach (ProjectItemsComposite projectItemsComposite in sortedSelectedMaps)
 					this.StateSelectedMaps.Add(projectItemsComposite);
 			}
 		}
