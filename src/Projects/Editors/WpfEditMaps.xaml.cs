@@ -624,18 +624,18 @@ namespace DRABELIO.Projects.Editors
 				}
 			}
 
-			foreach (ProjectItemsComposite map100K in this.StateSelectedMaps)
+			foreach (ProjectItemsComposite selectedMap in this.StateSelectedMaps)
 			{
-				if (map100K is MrtchildMap)
+				if (selectedMap is MrtchildMap)
 				{
-					MrtchildMap map = map100K as MrtchildMap;
-					map100K.DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")";
+					MrtchildMap map = selectedMap as MrtchildMap;
+					selectedMap.DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")";
 					continue;
 				}
-				if (map100K is Maps250K)
+				if (selectedMap is Maps250K)
 				{
-					Maps250K map = map100K as Maps250K;
-					map100K.DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")";
+					Maps250K map = selectedMap as Maps250K;
+					selectedMap.DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")";
 				}
 			}
 
