@@ -45,7 +45,7 @@ namespace DRABELIO.Projects.Editors {
             // bindings see them at load time.
             this.InitializeComponent();
 
-            Owner = (Window)DrabelioEnvironment.Instance.MainWindow;
+            Owner = DrabelioEnvironment.Instance.MainWindow;
 
             // An empty list gets one new row immediately, so the dialog never opens with nothing
             // to edit.
