@@ -63,11 +63,8 @@ namespace DRABELIO.Projects.Editors {
                     tableadapter.Insert(id, downholeSurvingId, "", "", true);
 
                     // Reloads the whole table to fetch the inserted row by id.
-                    var dataWindowRow = tableadapter.GetData().FindByID(id);
-                    var newDataWindow = new DownholeSurvyingCompanyEntity(dataWindowRow);
-                   
-
-                    DownholeSurvyingCompanyEntities.Add(newDataWindow);
+                    var companyRow = tableadapter.GetData().FindByID(id);
+                    DownholeSurvyingCompanyEntities.Add(new DownholeSurvyingCompanyEntity(companyRow));
 
                 }
 
