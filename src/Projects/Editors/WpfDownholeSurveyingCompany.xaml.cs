@@ -82,14 +82,14 @@ namespace DRABELIO.Projects.Editors {
             try {
                 using (var tableadapter = new database.DRABELIODataSetTableAdapters.DownholeSurverySurveyCompanyTableAdapter()) {
 
-                    var selectedfields = DownholeSurvyingCompanyEntities.Where(m => m.IsSelected);
+                    var selectedCompanies = DownholeSurvyingCompanyEntities.Where(m => m.IsSelected);
 
                     // ToList snapshots the lazy Where query, since removing from the collection
                     // while enumerating it would throw.
-                    foreach (var selectedfield in selectedfields.ToList()) {
-                        tableadapter.DeleteById(selectedfield.Id);
+                    foreach (var company in selectedCompanies.ToList()) {
+                        tableadapter.DeleteById(company.Id);
 
-                        DownholeSurvyingCompanyEntities.Remove(selectedfield);
+                        DownholeSurvyingCompanyEntities.Remove(company);
                     }
                 }
             }
@@ -104,8 +104,8 @@ namespace DRABELIO.Projects.Editors {
             // run first.
             DialogResult = true;
 
-            foreach (var downholesurvey in DownholeSurvyingCompanyEntities) {
-                downholesurvey.Commit();
+            foreach (var company in DownholeSurvyingCompanyEntities) {
+                company.Commit();
             }
             this.Close();
         }
