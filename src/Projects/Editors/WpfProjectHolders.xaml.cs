@@ -21,7 +21,7 @@ namespace DRABELIO.Projects.Editors
         #region Constructor
         public WpfProjectHolders(DRABELIODataSet.ProjectsRow project, DRABELIODataSet.ProjectHoldersDataTable projectHoldersDataTable)
         {
-            ProjectsDataTable = project;
+            Project = project;
             ProjectHoldersDataTable = projectHoldersDataTable;
             AddHolder = new RoutedCommand();
             // Only the target is passed on, so the handler ignores the command parameter.
@@ -35,7 +35,7 @@ namespace DRABELIO.Projects.Editors
         #region Properties
 
 
-        private DRABELIODataSet.ProjectsRow ProjectsDataTable { get; set; }
+        private DRABELIODataSet.ProjectsRow Project { get; set; }
 
         public string HolderName { get; set; }
 
@@ -93,7 +93,7 @@ namespace DRABELIO.Projects.Editors
             {
                 // The new row is linked to this project and goes into the shared table, so the
                 // grid shows it at once through its binding.
-                ProjectHoldersDataTable.AddProjectHoldersRow(ProjectsDataTable, HolderName);
+                ProjectHoldersDataTable.AddProjectHoldersRow(Project, HolderName);
                 // The property raises no change notice, so the text box is refreshed by hand on
                 // the next line.
                 HolderName = "";
