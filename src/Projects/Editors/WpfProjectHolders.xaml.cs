@@ -138,8 +138,8 @@ namespace DRABELIO.Projects.Editors
                 // The grid binds to a DataTable, so each selected item is a DataRowView that wraps
                 // the typed row.
                 if (!(_dgHolders.SelectedValue is DataRowView)) return;
-                var value = _dgHolders.SelectedValue as DataRowView;
-                var row = value.Row;
+                var rowView = _dgHolders.SelectedValue as DataRowView;
+                var row = rowView.Row;
                 if (!(row is DRABELIODataSet.ProjectHoldersRow)) return;
                 var holder = row as DRABELIODataSet.ProjectHoldersRow;
                 // Marks the row deleted (an unsaved one simply goes), so saving the project deletes
