@@ -80,12 +80,12 @@ namespace DRABELIO.Projects.Editors
             {
                 using (var assaysTableAdapter = new AssaysTableAdapter())
                 {
-                    var lst = from entity in Assays
-                              where entity.IsSelected
-                              select entity;
+                    var selectedAssays = from entity in Assays
+                                         where entity.IsSelected
+                                         select entity;
                     // The query is copied to a list first because removing items from Assays while
                     // enumerating it directly would throw.
-                    foreach (AssaysEntity assaysEntity in lst.ToList())
+                    foreach (AssaysEntity assaysEntity in selectedAssays.ToList())
                     {
                         // Each row is deleted in the database before it leaves the collection; if
                         // a delete throws, that assay and the ones after it stay in the list.

@@ -80,10 +80,10 @@ namespace DRABELIO.Projects.Editors
             {
                 using (var samplePrepsTableAdapter = new SamplePrepsTableAdapter())
                 {
-                    var lst = from entity in SamplePreps
-                              where entity.IsSelected
-                              select entity;
-                    foreach (SamplePrepsEntity samplePrepsEntity in lst.ToList())
+                    var selectedPreps = from entity in SamplePreps
+                                        where entity.IsSelected
+                                        select entity;
+                    foreach (SamplePrepsEntity samplePrepsEntity in selectedPreps.ToList())
                     {
                         samplePrepsTableAdapter.DeleteById(samplePrepsEntity.SamplePrepId);
                         SamplePreps.Remove(samplePrepsEntity);

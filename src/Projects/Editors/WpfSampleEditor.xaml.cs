@@ -80,10 +80,10 @@ namespace DRABELIO.Projects.Editors
             {
                 using (var samplesTableAdapter = new SamplesTableAdapter())
                 {
-                    var lst = from entity in Samples
-                              where entity.IsSelected
-                              select entity;
-                    foreach (ChemisterySampleEntity sampleEntity in lst.ToList())
+                    var selectedSamples = from entity in Samples
+                                          where entity.IsSelected
+                                          select entity;
+                    foreach (ChemisterySampleEntity sampleEntity in selectedSamples.ToList())
                     {
                         samplesTableAdapter.DeleteById(sampleEntity.SampleId);
                         Samples.Remove(sampleEntity);
