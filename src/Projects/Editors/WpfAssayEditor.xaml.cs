@@ -117,8 +117,7 @@ namespace DRABELIO.Projects.Editors
                     var row = adapter.GetData().FindByAssayID(id);
                     if (row != null)
                     {
-                        var rep = new AssaysEntity(row);
-                        Assays.Add(rep);
+                        Assays.Add(new AssaysEntity(row));
                     }
                 }
             }
