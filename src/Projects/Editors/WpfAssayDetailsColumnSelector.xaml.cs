@@ -21,9 +21,9 @@ namespace DRABELIO.Projects.Editors
 
         #region Constructor
 
-        public WpfAssayDetailsColumnSelector(ObservableCollection<ColumnsMappingEntity> columns1)
+        public WpfAssayDetailsColumnSelector(ObservableCollection<ColumnsMappingEntity> columns)
         {
-            ColumnsMappingEntities = columns1;
+            ColumnsMappingEntities = columns;
             SaveCommand = new RoutedCommand();
             CancelCommand = new RoutedCommand();
             // Bindings are added before InitializeComponent so the OK and Cancel buttons created
