@@ -158,7 +158,7 @@ namespace DRABELIO.Projects.Editors
                 try
                 {
                     _dataColumnsDataTable = dc.GetDataByTemplateIdAndTemplateTypeId(_templateFilesRow.TemplateID,
-                                                                                   (short)_templateFilesRow.TemplateTypeId);
+                                                                                   _templateFilesRow.TemplateTypeId);
                     FillStaticData();
                     UpdateData();
                 }
