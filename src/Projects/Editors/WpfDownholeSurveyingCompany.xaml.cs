@@ -45,7 +45,7 @@ namespace DRABELIO.Projects.Editors {
             // bindings see them at load time.
             this.InitializeComponent();
 
-            Owner = (Window)DrabelioEnvironment.Instance.MainWindow;
+            Owner = DrabelioEnvironment.Instance.MainWindow;
 
             // An empty list gets one new row immediately, so the dialog never opens with nothing
             // to edit.
@@ -63,11 +63,8 @@ namespace DRABELIO.Projects.Editors {
                     tableadapter.Insert(id, downholeSurvingId, "", "", true);
 
                     // Reloads the whole table to fetch the inserted row by id.
-                    var dataWindowRow = tableadapter.GetData().FindByID(id);
-                    var newDataWindow = new DownholeSurvyingCompanyEntity(dataWindowRow);
-                   
-
-                    DownholeSurvyingCompanyEntities.Add(newDataWindow);
+                    var companyRow = tableadapter.GetData().FindByID(id);
+                    DownholeSurvyingCompanyEntities.Add(new DownholeSurvyingCompanyEntity(companyRow));
 
                 }
 
@@ -85,14 +82,14 @@ namespace DRABELIO.Projects.Editors {
             try {
                 using (var tableadapter = new database.DRABELIODataSetTableAdapters.DownholeSurverySurveyCompanyTableAdapter()) {
 
-                    var selectedfields = DownholeSurvyingCompanyEntities.Where(m => m.IsSelected);
+                    var selectedCompanies = DownholeSurvyingCompanyEntities.Where(m => m.IsSelected);
 
                     // ToList snapshots the lazy Where query, since removing from the collection
                     // while enumerating it would throw.
-                    foreach (var selectedfield in selectedfields.ToList()) {
-                        tableadapter.DeleteById(selectedfield.Id);
+                    foreach (var company in selectedCompanies.ToList()) {
+                        tableadapter.DeleteById(company.Id);
 
-                        DownholeSurvyingCompanyEntities.Remove(selectedfield);
+                        DownholeSurvyingCompanyEntities.Remove(company);
                     }
                 }
             }
@@ -107,8 +104,8 @@ namespace DRABELIO.Projects.Editors {
             // run first.
             DialogResult = true;
 
-            foreach (var downholesurvey in DownholeSurvyingCompanyEntities) {
-                downholesurvey.Commit();
+            foreach (var company in DownholeSurvyingCompanyEntities) {
+                company.Commit();
             }
             this.Close();
         }

@@ -136,7 +136,6 @@ namespace DRABELIO.Projects.Editors
             _projectId = projectId;
             _templateFilesRow = templateFilesRow;
             _templateType = (DrabelioTemplateTypes)templateFilesRow.TemplateTypeId;
-            _fieldsWithMissingUnits = new List<DRABELIORefDataset.REF_DataColumnCodesRow>();
             _originalRequiredDataColumns = new List<DRABELIORefDataset.REF_DataColumnCodesRow>();
             SelectDataCommand = new RoutedCommand();
             HasHeadersCommand = new RelayCommand(ExecutedHasHeaders, null) { IsEnabled = true };
@@ -159,7 +158,7 @@ namespace DRABELIO.Projects.Editors
                 try
                 {
                     _dataColumnsDataTable = dc.GetDataByTemplateIdAndTemplateTypeId(_templateFilesRow.TemplateID,
-                                                                                   (short)_templateFilesRow.TemplateTypeId);
+                                                                                   _templateFilesRow.TemplateTypeId);
                     FillStaticData();
                     UpdateData();
                 }
@@ -240,10 +239,10 @@ namespace DRABELIO.Projects.Editors
                         DrabelioProject projectById = DrabelioEnvironment.Instance.GetProject(_projectId);
                         if (projectById != null)
                         {
-                            var project = DrabelioComboboxArrays.Datums.FirstOrDefault(p => p.DatumCode == projectById.ProjectEntity.DatumCode);
-                            if (project != null)
+                            var datum = DrabelioComboboxArrays.Datums.FirstOrDefault(p => p.DatumCode == projectById.ProjectEntity.DatumCode);
+                            if (datum != null)
                             {
-                                var datumColumns = _dataColumnsCodes.Where(p => !p.IsDatumIdNull() && p.DatumId == project.Id);
+                                var datumColumns = _dataColumnsCodes.Where(p => !p.IsDatumIdNull() && p.DatumId == datum.Id);
                                 _requiredDataColumns.AddRange(datumColumns);
                             }
                         }
@@ -323,8 +322,7 @@ namespace DRABELIO.Projects.Editors
                                 if(!string.IsNullOrEmpty(part))
                                 {
                                     ColumnsMappingEntity column = new ColumnsMappingEntity();
-                                    List<string> rows = new List<string>();
-                                    _coumnValues.Add(column.Identity,rows);
+                                    _coumnValues.Add(column.Identity, new List<string>());
                                     ColumnsMappingEntities.Add(column);
                                     column.ColumnName = part;
                                     // A header that is not a known column code falls back to the
@@ -372,10 +370,10 @@ namespace DRABELIO.Projects.Editors
                             for (int i = 1; i <= count; i++)
                             {
                                 var column = holdColumns[i];
-                                double acc = 0;
+                                double accuracy = 0;
                                 // A cell that does not parse leaves accuracy at 0.
-                                double.TryParse(columns[i], out acc);
-                                column.Accuracy = acc;
+                                double.TryParse(columns[i], out accuracy);
+                                column.Accuracy = accuracy;
                             }
                             break;
                         case "H1005":
@@ -495,18 +493,15 @@ namespace DRABELIO.Projects.Editors
                             //if there is an headers, take them for the data, otherwise, insert generic headers.
                             if (HasHeaders)
                             {
-                                int count = 0;
-                                foreach (string column1 in columns)
+                                foreach (string header in columns)
                                 {
                                     ColumnsMappingEntity column = new ColumnsMappingEntity();
-                                    List<string> rows = new List<string>();
-                                    _coumnValues.Add(column.Identity, rows);
+                                    _coumnValues.Add(column.Identity, new List<string>());
                                     ColumnsMappingEntities.Add(column);
-                                    column.ColumnName = column1;
+                                    column.ColumnName = header;
                                     column.SampleValues = string.Empty;
-                                    column.OtherUnitsInfo = column1;
-                                    column.OtherTypeInfo = column1;
-                                    count++;
+                                    column.OtherUnitsInfo = header;
+                                    column.OtherTypeInfo = header;
                                 }
                                 //skip read next line, its the header
                                 i++;
@@ -516,8 +511,7 @@ namespace DRABELIO.Projects.Editors
                             for (int c = 0; c < columns.Count(); c++)
                             {
                                 ColumnsMappingEntity column = new ColumnsMappingEntity();
-                                List<string> rows = new List<string>();
-                                _coumnValues.Add(column.Identity, rows);
+                                _coumnValues.Add(column.Identity, new List<string>());
                                 ColumnsMappingEntities.Add(column);
                                 column.ColumnName = "Column" + c;
                                 column.SampleValues = string.Empty;
@@ -595,12 +589,12 @@ namespace DRABELIO.Projects.Editors
                                 reader.IsFirstRowAsColumnNames = HasHeaders;
                                 DataSet result = reader.AsDataSet();
                                 ColumnsMappingEntities.Clear();
-                                var resultSet = result.Tables[SelectedWorksheet];
-                                foreach (DataColumn column in resultSet.Columns)
+                                var worksheet = result.Tables[SelectedWorksheet];
+                                foreach (DataColumn column in worksheet.Columns)
                                 {
                                     ColumnsMappingEntity tableColumn = new ColumnsMappingEntity();
-                                    List<string> value = new List<string>();
-                                    _coumnValues.Add(tableColumn.Identity, value);
+                                    List<string> values = new List<string>();
+                                    _coumnValues.Add(tableColumn.Identity, values);
                                     ColumnsMappingEntities.Add(tableColumn);
                                     tableColumn.ColumnName = column.ToString();
                                     tableColumn.SampleValues = string.Empty;
@@ -610,8 +604,8 @@ namespace DRABELIO.Projects.Editors
                                     for (int i = 0; i < column.Table.Rows.Count; i++)
                                     {
                                         if (tableColumn.SampleValues.Length < CharacterForSampleData)
-                                            tableColumn.SampleValues += resultSet.Rows[i][tableColumn.ColumnName] + ",";
-                                        value.Add(resultSet.Rows[i][tableColumn.ColumnName].ToString());
+                                            tableColumn.SampleValues += worksheet.Rows[i][tableColumn.ColumnName] + ",";
+                                        values.Add(worksheet.Rows[i][tableColumn.ColumnName].ToString());
                                     }
                                     if (tableColumn.SampleValues.Length > CharacterForSampleData)
                                         tableColumn.SampleValues = tableColumn.SampleValues.Substring(0, CharacterForSampleData);
@@ -710,33 +704,33 @@ namespace DRABELIO.Projects.Editors
                         // ColumnType otherwise. Both are compared in upper case. Example: two
                         // "Other? - define:" columns with "au" and "AU" collide. Empty keys never
                         // count as duplicates.
-                        var grouped = ColumnsMappingEntities.Select(m => new System.Tuple<string, string>(string.IsNullOrEmpty(m.ColumnType) ? string.Empty : m.ColumnType.ToUpper(),
+                        var typeKeys = ColumnsMappingEntities.Select(m => new System.Tuple<string, string>(string.IsNullOrEmpty(m.ColumnType) ? string.Empty : m.ColumnType.ToUpper(),
                                                                  (string.IsNullOrEmpty(m.OtherTypeInfo) ? string.Empty : m.OtherTypeInfo.ToUpper()))).Select(n => n.Item1.Contains("OTHER") ? n.Item2 : n.Item1);
-                        var repeated = grouped.GroupBy(c => c).Where(g => g.Count() > 1 && !string.IsNullOrEmpty(g.Key)).Select(g => g.Key);
+                        var repeated = typeKeys.GroupBy(c => c).Where(g => g.Count() > 1 && !string.IsNullOrEmpty(g.Key)).Select(g => g.Key);
                         #endregion
                         _isDuplicates = repeated.Count() > 0;
-                        foreach (var f in ColumnsMappingEntities)
+                        foreach (var column in ColumnsMappingEntities)
                         {
                             if (_isDuplicates == false)
                             {
-                                f.ColumnTypeColor = Brushes.Black;
-                                f.OtherColumnTypeColor = Brushes.Black;
+                                column.ColumnTypeColor = Brushes.Black;
+                                column.OtherColumnTypeColor = Brushes.Black;
                                 continue;
                             }
                             
                             // A column with no type is treated like an Other column, so only its
                             // OtherTypeInfo box can turn red.
-                            bool other = string.IsNullOrEmpty(f.ColumnType) || f.ColumnType.ToUpper().Contains("OTHER");
+                            bool other = string.IsNullOrEmpty(column.ColumnType) || column.ColumnType.ToUpper().Contains("OTHER");
                             // If other ...
-                            if (other || (String.IsNullOrEmpty(f.ColumnType) && !String.IsNullOrEmpty(f.OtherTypeInfo)))
+                            if (other || (String.IsNullOrEmpty(column.ColumnType) && !String.IsNullOrEmpty(column.OtherTypeInfo)))
                             {
-                                f.OtherColumnTypeColor = repeated.Contains(f.OtherTypeInfo.ToUpper()) ? Brushes.Red : Brushes.Black;
-                                f.ColumnTypeColor = Brushes.Black;
+                                column.OtherColumnTypeColor = repeated.Contains(column.OtherTypeInfo.ToUpper()) ? Brushes.Red : Brushes.Black;
+                                column.ColumnTypeColor = Brushes.Black;
                             }
-                            else if (!String.IsNullOrEmpty(f.ColumnType))
+                            else if (!String.IsNullOrEmpty(column.ColumnType))
                             {
-                                f.ColumnTypeColor = repeated.Contains(f.ColumnType.ToUpper()) ? Brushes.Red : Brushes.Black;
-                                f.OtherColumnTypeColor = Brushes.Black;
+                                column.ColumnTypeColor = repeated.Contains(column.ColumnType.ToUpper()) ? Brushes.Red : Brushes.Black;
+                                column.OtherColumnTypeColor = Brushes.Black;
                             }
                         }
                     }
@@ -792,9 +786,9 @@ namespace DRABELIO.Projects.Editors
                                 reader.IsFirstRowAsColumnNames = HasHeaders;
                                 DataSet result = reader.AsDataSet();
                                 Worksheets.Clear();
-                                foreach (DataTable resourceSet in result.Tables)
+                                foreach (DataTable worksheet in result.Tables)
                                 {
-                                    Worksheets.Add(resourceSet.TableName);
+                                    Worksheets.Add(worksheet.TableName);
                                 }
                                 // The first worksheet is selected by default.
                                 SelectedWorksheet = Worksheets.First();
@@ -849,8 +843,7 @@ namespace DRABELIO.Projects.Editors
         /// <returns></returns>
         private bool IsMappingdirty()
         {
-            var retVal = ColumnsMappingEntities.FirstOrDefault(p => p.IsDirty);
-            return !(retVal == null);
+            return ColumnsMappingEntities.FirstOrDefault(p => p.IsDirty) != null;
         }
 
         /// <summary>
@@ -882,16 +875,16 @@ namespace DRABELIO.Projects.Editors
                 // get sort orders above the highest level, in Identity order. Example: highest
                 // level 5 and three such columns gives 6, 7 and 8. Required codes keep their own
                 // level as their sort order.
-                var max = (short)_dataColumnsCodes.Max(w => w.RequirementLevel);
+                var max = _dataColumnsCodes.Max(w => w.RequirementLevel);
                 //first find all the none required columns and update the sort ordering, so they will appear in the right order
                 foreach (var dataColum in ColumnsMappingEntities.OrderBy(p => p.Identity))
                 {
-                    var q = _dataColumnsCodes.Where(c => c.DataColumnCode == dataColum.ColumnType).Select(c => c.RequirementLevel).ToList();
+                    var requirementLevels = _dataColumnsCodes.Where(c => c.DataColumnCode == dataColum.ColumnType).Select(c => c.RequirementLevel).ToList();
                     int sortOrder;
-                    if (q.Count() > 0)
+                    if (requirementLevels.Count() > 0)
                     {
 
-                        sortOrder = (short)q[0];
+                        sortOrder = requirementLevels[0];
                         if (sortOrder == 0)
                         {
                             sortOrder = ++max;
@@ -962,8 +955,7 @@ namespace DRABELIO.Projects.Editors
                     valuesCount = _coumnValues[ColumnsMappingEntities.First().Identity].Count;
                     for (int i = 0; i < valuesCount; i++)
                     {
-                        var i1 = i;
-                        line = orderedColumnMappings.Aggregate("D", (current, column) => current + ("\t" + GetNiceValue(_coumnValues[column.Identity][i1])));
+                        line = orderedColumnMappings.Aggregate("D", (current, column) => current + ("\t" + GetNiceValue(_coumnValues[column.Identity][i])));
                         textWriter.WriteLine(line);
                     }
                 }
@@ -1006,13 +998,13 @@ namespace DRABELIO.Projects.Editors
             string retVal = orignal.Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ');
             try
             {
-                double vl ;
-                if(double.TryParse(orignal,out vl))
+                double number ;
+                if(double.TryParse(orignal,out number))
                 {
                     // Numeric cells are rewritten in the current culture's default format.
                     // Example: "1.50" becomes "1.5". Text that does not parse is kept as is,
                     // but for tabs and line breaks.
-                    retVal = vl.ToString();
+                    retVal = number.ToString();
                 }
             }
             catch (Exception)
@@ -1215,8 +1207,8 @@ namespace DRABELIO.Projects.Editors
                 var match = assays.FirstOrDefault(p => p.Item2 != "NA" && p.Item3 != "NA");
                 if(match == null && EditAssaysCommand.IsEnabled)
                 {
-                    var r = DrabelioCommonUtils.MessageBoxQuestionYesNo("Do all your assays have a unit of measure?");
-                    if(r == MessageBoxResult.No)
+                    var answer = DrabelioCommonUtils.MessageBoxQuestionYesNo("Do all your assays have a unit of measure?");
+                    if(answer == MessageBoxResult.No)
                     {
                         e.Handled = false;
                         return;
@@ -1263,20 +1255,20 @@ namespace DRABELIO.Projects.Editors
 
         private void ExecutedFillRemaingFields(object sender, ExecutedRoutedEventArgs e)
         {
-            foreach (var max in ColumnsMappingEntities.Where(p => string.IsNullOrEmpty(p.ColumnType) || string.IsNullOrEmpty(p.ColumnUnits)))
+            foreach (var column in ColumnsMappingEntities.Where(p => string.IsNullOrEmpty(p.ColumnType) || string.IsNullOrEmpty(p.ColumnUnits)))
             {
-                if (string.IsNullOrEmpty(max.ColumnType))
+                if (string.IsNullOrEmpty(column.ColumnType))
                 {
-                    max.ColumnType = "Other? - define:"; 
+                    column.ColumnType = "Other? - define:"; 
                     // The column name from the imported file becomes the Other type text.
-                    max.OtherTypeInfo = max.ColumnName; //the name of the column as described in the imported file
+                    column.OtherTypeInfo = column.ColumnName; //the name of the column as described in the imported file
                 }
-                if (string.IsNullOrEmpty(max.ColumnUnits))
+                if (string.IsNullOrEmpty(column.ColumnUnits))
                 {
-                    max.ColumnUnits = "Other? - define:"; 
+                    column.ColumnUnits = "Other? - define:"; 
                     // Remaining units are set to Other with "NA", which satisfies the Other-text
                     // check in Save.
-                    max.OtherUnitsInfo = "NA";
+                    column.OtherUnitsInfo = "NA";
                 }
             }
             e.Handled = true;
@@ -1469,9 +1461,9 @@ namespace DRABELIO.Projects.Editors
         }
 
         /// <summary>
-        /// IsCsvFile dependency property.
+        /// IsTextFile dependency property.
         /// </summary>
-        public static readonly DependencyProperty IsCsvFileProperty =
+        public static readonly DependencyProperty IsTextFileProperty =
             DependencyProperty.Register("IsTextFile", typeof(bool), typeof(WpfDrabelioColumnSelector),
                 new PropertyMetadata(false));
 
@@ -1481,8 +1473,8 @@ namespace DRABELIO.Projects.Editors
         /// </summary>
         public bool IsTextFile
         {
-            get { return (bool)GetValue(IsCsvFileProperty); }
-            set { SetValue(IsCsvFileProperty, value); }
+            get { return (bool)GetValue(IsTextFileProperty); }
+            set { SetValue(IsTextFileProperty, value); }
         }
 
         /// <summary>

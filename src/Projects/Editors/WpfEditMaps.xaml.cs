@@ -282,13 +282,9 @@ namespace DRABELIO.Projects.Editors
 					// with no matching parent is never listed.
 					foreach (DRABELIORefDataset.REF_MapsRow map in mapsTable.Where(map => map.MapScale == "250"))
 					{
-						// The loop variable is copied so the lambda below captures this
-						// iteration's row; under the C# rules before version 5, a foreach variable
-						// was shared by every closure.
-						DRABELIORefDataset.REF_MapsRow map1 = map;
 						// This query is lazy and is enumerated once by the loop that fills
 						// Children.
-						IEnumerable<ProjectItemsComposite> maps100K = mapsTable.Where(m => !m.IsParentMapCodeNull() && m.ParentMapCode == map1.MapCode).Select(m =>
+						IEnumerable<ProjectItemsComposite> maps100K = mapsTable.Where(m => !m.IsParentMapCodeNull() && m.ParentMapCode == map.MapCode).Select(m =>
 																															  new MrtchildMap(new MapEntity(m)) { DisplayName = m.MapName });
 						Maps250K map250K = new Maps250K(new MapEntity(map))
 						{
@@ -409,8 +405,7 @@ namespace DRABELIO.Projects.Editors
 
 			try
 			{
-				ProjectItemsComposite isSelectedlistBoxItem = this.StateSelectedMaps.FirstOrDefault(m => m.IsSelected);
-				canExecute = isSelectedlistBoxItem != null;
+				canExecute = this.StateSelectedMaps.FirstOrDefault(m => m.IsSelected) != null;
 			}
 			catch (Exception ex)
 			{
@@ -448,8 +443,7 @@ namespace DRABELIO.Projects.Editors
 		{
 			// The add command is enabled when any 250K node or any of its children is selected in
 			// the available tree.
-			var isMapSelected = this.StateMaps.FirstOrDefault(map => map.Children.FirstOrDefault(m => m.IsSelected) != null || map.IsSelected);
-			e.CanExecute = isMapSelected != null;
+			e.CanExecute = this.StateMaps.FirstOrDefault(map => map.Children.FirstOrDefault(m => m.IsSelected) != null || map.IsSelected) != null;
 		}
 		#endregion CanExecuteCommands
 
@@ -489,15 +483,15 @@ namespace DRABELIO.Projects.Editors
 				// First pass: for each parent with a selected child, add the parent if its MapCode
 				// is not already present, then add only the selected children that are not already
 				// present.
-				var mapsSelected = this.StateMaps.Where(p => p.Children.FirstOrDefault(m => m.IsSelected) != null);
-				foreach (Maps250K map in mapsSelected)
+				var mapsWithSelectedChildren = this.StateMaps.Where(p => p.Children.FirstOrDefault(m => m.IsSelected) != null);
+				foreach (Maps250K map in mapsWithSelectedChildren)
 				{
 					// The copy added to the selected list gets its label from the current
 					// ShowMapName setting, for example "A12 (Name)" when codes are shown.
-					Maps250K temp = new Maps250K(map.MapEntity) { DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")" };
+					Maps250K mapCopy = new Maps250K(map.MapEntity) { DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")" };
 					if (this.StateSelectedMaps.FirstOrDefault(s => s is Maps250K && ((Maps250K)s).MapEntity.MapCode == map.MapEntity.MapCode) == null)
 					{
-						this.StateSelectedMaps.Add(temp);
+						this.StateSelectedMaps.Add(mapCopy);
 					}
 
 					IEnumerable<ProjectItemsComposite> childMaps = map.Children.Where(m2 => m2.IsSelected);
@@ -515,13 +509,13 @@ namespace DRABELIO.Projects.Editors
 				}
 				// Second pass: a selected 250K node brings all of its children, not only the
 				// selected ones.
-				var stateMaps = this.StateMaps.Where(p => p.IsSelected);
-				foreach (Maps250K stateMap in stateMaps)
+				var selectedStateMaps = this.StateMaps.Where(p => p.IsSelected);
+				foreach (Maps250K stateMap in selectedStateMaps)
 				{
-					Maps250K temp = new Maps250K(stateMap.MapEntity) { DisplayName = this.ShowMapName ? stateMap.MapEntity.MapName : stateMap.MapEntity.MapCode + " (" + stateMap.MapEntity.MapName + ")" };
+					Maps250K mapCopy = new Maps250K(stateMap.MapEntity) { DisplayName = this.ShowMapName ? stateMap.MapEntity.MapName : stateMap.MapEntity.MapCode + " (" + stateMap.MapEntity.MapName + ")" };
 					if (this.StateSelectedMaps.FirstOrDefault(s => s is Maps250K && ((Maps250K)s).MapEntity.MapCode == stateMap.MapEntity.MapCode) == null)
 					{
-						this.StateSelectedMaps.Add(temp);
+						this.StateSelectedMaps.Add(mapCopy);
 					}
 
 					var childMaps = stateMap.Children;
@@ -596,17 +590,17 @@ namespace DRABELIO.Projects.Editors
 			// and code.
 			if (this.ShouldSortAlphabetically)
 			{
-				List<Maps250K> stateMapEnumerable = this.StateMaps.OrderBy(map => map.DisplayName).ToList();
+				List<Maps250K> sortedStateMaps = this.StateMaps.OrderBy(map => map.DisplayName).ToList();
 				// The lists are rebuilt by Clear and re-add to keep the same collection instances
 				// that the trees are bound to.
 				this.StateMaps.Clear();
-				foreach (Maps250K map in stateMapEnumerable)
+				foreach (Maps250K map in sortedStateMaps)
 					this.StateMaps.Add(map);
-				stateMapEnumerable.Clear();
+				sortedStateMaps.Clear();
 
-				List<ProjectItemsComposite> stateSelectedMaps = this.StateSelectedMaps.OrderBy(map => map.DisplayName).ToList();
+				List<ProjectItemsComposite> sortedSelectedMaps = this.StateSelectedMaps.OrderBy(map => map.DisplayName).ToList();
 				this.StateSelectedMaps.Clear();
-				foreach (ProjectItemsComposite projectItemsComposite in stateSelectedMaps)
+				foreach (ProjectItemsComposite projectItemsComposite in sortedSelectedMaps)
 					this.StateSelectedMaps.Add(projectItemsComposite);
 			}
 		}
@@ -630,18 +624,18 @@ namespace DRABELIO.Projects.Editors
 				}
 			}
 
-			foreach (ProjectItemsComposite map100K in this.StateSelectedMaps)
+			foreach (ProjectItemsComposite selectedMap in this.StateSelectedMaps)
 			{
-				if (map100K is MrtchildMap)
+				if (selectedMap is MrtchildMap)
 				{
-					MrtchildMap map = map100K as MrtchildMap;
-					map100K.DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")";
+					MrtchildMap map = selectedMap as MrtchildMap;
+					selectedMap.DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")";
 					continue;
 				}
-				if (map100K is Maps250K)
+				if (selectedMap is Maps250K)
 				{
-					Maps250K map = map100K as Maps250K;
-					map100K.DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")";
+					Maps250K map = selectedMap as Maps250K;
+					selectedMap.DisplayName = this.ShowMapName ? map.MapEntity.MapName : map.MapEntity.MapCode + " (" + map.MapEntity.MapName + ")";
 				}
 			}
 
