@@ -121,11 +121,11 @@ namespace DRABELIO.Validation
                 //validate The children
                 for (int i = 0; i != VisualTreeHelper.GetChildrenCount(parent); i++)
                 {
-                    DependencyObject obj = VisualTreeHelper.GetChild(parent, i);
+                    DependencyObject child = VisualTreeHelper.GetChild(parent, i);
 
                     // Children are always checked with the cache, whatever doNotuseCache was for
                     // the parent.
-                    if (!IsValid(obj))
+                    if (!IsValid(child))
                     {
                         returnValue = false;
                     }
