@@ -18,11 +18,11 @@ namespace DRABELIO.Validation
 
             if (value is string)
             {
-                double num;
+                double number;
 
                 // Parsing uses the current thread culture, not the culture argument, so "1,5" may
                 // pass or fail depending on the machine's regional settings.
-                if (double.TryParse((string)value, out num))
+                if (double.TryParse((string)value, out number))
                 {
                     // value convert to double successfullY
                     return new ValidationResult(true, null);
