@@ -30,9 +30,9 @@ namespace DRABELIO.Validation
                     var strValue = value as string;
                     // Both DrabelioHoleLocation and TemplateId must be set before validation runs; a
                     // null DrabelioHoleLocation throws, is logged below and gives a failed result.
-                    var reporterFileWithAnotherName = DrabelioHoleLocation.GeologicalLogs.FirstOrDefault(p => p.GeologicalLogEntity.DhgeFileName == strValue &&
+                    var logWithSameName = DrabelioHoleLocation.GeologicalLogs.FirstOrDefault(p => p.GeologicalLogEntity.DhgeFileName == strValue &&
                                                                                                     p.GeologicalLogEntity.TemplateId != TemplateId);
-                    if (reporterFileWithAnotherName == null)
+                    if (logWithSameName == null)
                     {
                         //value convert to string successfully
                         return new ValidationResult(true, null);
