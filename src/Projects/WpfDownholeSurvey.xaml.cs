@@ -29,11 +29,11 @@ namespace DRABELIO.Projects
         /// The commands must be created and bound before InitializeComponent, because the XAML
         /// binds buttons to these properties by element name.
         /// </summary>
-        public WpfDownholeSurvey(DrabelioDownholeSurvey reportFile)
+        public WpfDownholeSurvey(DrabelioDownholeSurvey downholeSurvey)
         {
-            _drabelioDownholeSurvey = reportFile;
+            _drabelioDownholeSurvey = downholeSurvey;
 
-            DownholesurveyEntity = reportFile.DownholesurveyEntity;
+            DownholesurveyEntity = downholeSurvey.DownholesurveyEntity;
             DialogTitle = "Downhole surveys";
             DownholeSurvyingCompanyEntities = new ObservableCollection<DownholeSurvyingCompanyEntity>();
             FileNameVisibility = Visibility.Visible;
