@@ -15,6 +15,7 @@ using DRABELIO.Projects.Entities;
 using DRABELIO.Validation;
 using DRABELIO.database;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
+using DRABELIO.enums;
 
 namespace DRABELIO.Projects
 {
@@ -126,9 +127,8 @@ namespace DRABELIO.Projects
             {
                 DataColumns = new DRABELIODataSet.DataColumnsDataTable();
                 dataColumnsTableAdapter = new DataColumnsTableAdapter();
-                // The value 2 is passed as the template type id for the column lookup.
                 dataColumnsTableAdapter.FillByTemplateIdAndTemplateTypeId(
-                    DataColumns, DownholesurveyEntity.TemplateId, (short) 2);
+                    DataColumns, DownholesurveyEntity.TemplateId, (short)DrabelioTemplateTypes.DownholeSurvey);
 
                 downholeSurverySurveyCompanyTableAdapter = new DownholeSurverySurveyCompanyTableAdapter();
                 // The survey's TemplateId is passed as the downhole survey id.
