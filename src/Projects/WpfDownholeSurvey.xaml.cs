@@ -226,12 +226,12 @@ namespace DRABELIO.Projects
                                                                                   DownholesurveyEntity.TemplateId);
                 if (wpfDownholeSurveyingCompany.ShowDialog() == true)
                 {
-                    using (var atble = new DownholeSurverySurveyCompanyTableAdapter())
+                    using (var tableAdapter = new DownholeSurverySurveyCompanyTableAdapter())
                     {
                         // Reloaded from the database after the dialog closes with OK, so the list
                         // shows what that dialog stored.
                         DownholeSurvyingCompanyEntities.Clear();
-                        var downholeCompEntities = atble.GetDataByDownholeSurveyId(DownholesurveyEntity.TemplateId).Select(
+                        var downholeCompEntities = tableAdapter.GetDataByDownholeSurveyId(DownholesurveyEntity.TemplateId).Select(
                             m => new DownholeSurvyingCompanyEntity(m));
                         foreach (var entity in downholeCompEntities)
                         {
