@@ -48,9 +48,9 @@ namespace DRABELIO.Projects {
 
         private bool _started;
 
-        public WpfGeologicalLogs(DrabelioGeologicalLog drabelioReportFile) {
-            GeologicalLogEntity = drabelioReportFile.GeologicalLogEntity;
-            _drabelioGeologicalLog = drabelioReportFile;
+        public WpfGeologicalLogs(DrabelioGeologicalLog drabelioGeologicalLog) {
+            GeologicalLogEntity = drabelioGeologicalLog.GeologicalLogEntity;
+            _drabelioGeologicalLog = drabelioGeologicalLog;
             DialogTitle = "Downhole Geological Events Including Geological Logs";
             FileNameVisibility = Visibility.Visible;
             FileNameEditorVisibility = Visibility.Collapsed;
