@@ -62,9 +62,9 @@ namespace DRABELIO.Projects
         public ObservableCollection<SamplePrepsEntity> SamplesPreps { get; set; }
         public ObservableCollection<AssaysEntity> AssaysEntities { get; set; }
         public DownholeSurfaceEntity DownholeSurfaceEntity { get; set; }
-        public WpfdownholeAnalysis(DrabelioDownHoleSurfaceAnalysis reportFile)
+        public WpfdownholeAnalysis(DrabelioDownHoleSurfaceAnalysis drabelioDownHoleSurfaceAnalysis)
         {
-            _drabelioDownHoleSurfaceAnalysis = reportFile;
+            _drabelioDownHoleSurfaceAnalysis = drabelioDownHoleSurfaceAnalysis;
             DownholeSurfaceEntity = _drabelioDownHoleSurfaceAnalysis.DownholeSurfaceEntity;
             DialogTitle = "Down hole Analysis/ Geochemistry";
             FileNameVisibility = Visibility.Visible;
