@@ -89,20 +89,20 @@ namespace DRABELIO.Projects
             InitializeComponent();
             // The validation rules are declared in the XAML resources, so they can only be looked
             // up after InitializeComponent. They are then given the context they check against.
-            object obj = Resources["_labJobNumberValidation"];
-            if (obj is RegexValidationRule)
+            object resource = Resources["_labJobNumberValidation"];
+            if (resource is RegexValidationRule)
             {
-                var regexValidationRule = obj as RegexValidationRule;
+                var regexValidationRule = resource as RegexValidationRule;
                 if (regexValidationRule != null)
                 {
                     regexValidationRule.ParentControl = _txtLabJobNumber;
                 }
             }
 
-            obj = Resources["_geoChemValidator"];
-            if (obj is GeoChemistryFileNameVerification)
+            resource = Resources["_geoChemValidator"];
+            if (resource is GeoChemistryFileNameVerification)
             {
-                var geoChemistryFileNameVerification = obj as GeoChemistryFileNameVerification;
+                var geoChemistryFileNameVerification = resource as GeoChemistryFileNameVerification;
                 if (geoChemistryFileNameVerification != null)
                 {
                     // The file name validator checks against the hole location that owns this
