@@ -159,13 +159,13 @@ namespace DRABELIO.Projects
                         ChemistreySamples.Add(sample);
                     }
                 }
-                using (var samplePrepsEtities = new SamplePrepsTableAdapter())
+                using (var samplePrepsTableAdapter = new SamplePrepsTableAdapter())
                 {
                     SamplesPreps.Clear();
-                    var samples = from p in samplePrepsEtities.GetData() where p.TemplateID == DownholeSurfaceEntity.TemplateId && !p.IsNew && p.TemplateTypeID == (int)enums.DrabelioTemplateTypes.DownholeAnalysis select p;
-                    foreach (SamplePrepsEntity samplesList in from sample in samples select new SamplePrepsEntity(sample))
+                    var samplePreps = from p in samplePrepsTableAdapter.GetData() where p.TemplateID == DownholeSurfaceEntity.TemplateId && !p.IsNew && p.TemplateTypeID == (int)enums.DrabelioTemplateTypes.DownholeAnalysis select p;
+                    foreach (SamplePrepsEntity samplePrep in from samplePrep in samplePreps select new SamplePrepsEntity(samplePrep))
                     {
-                        SamplesPreps.Add(samplesList);
+                        SamplesPreps.Add(samplePrep);
                     }
                 }
                 using (var assayEntitiesTableAdapter = new AssaysTableAdapter())
