@@ -168,12 +168,12 @@ namespace DRABELIO.Projects
                         SamplesPreps.Add(samplePrep);
                     }
                 }
-                using (var assayEntitiesTableAdapter = new AssaysTableAdapter())
+                using (var assaysTableAdapter = new AssaysTableAdapter())
                 {
                     AssaysEntities.Clear();
 
-                    var assays = from p in assayEntitiesTableAdapter.GetData() where !p.IsNew && p.TemplateID == DownholeSurfaceEntity.TemplateId && p.TemplateTypeID == (int)enums.DrabelioTemplateTypes.DownholeAnalysis select p;
-                    foreach (AssaysEntity assaysEntity in from sample in assays select new AssaysEntity(sample))
+                    var assays = from p in assaysTableAdapter.GetData() where !p.IsNew && p.TemplateID == DownholeSurfaceEntity.TemplateId && p.TemplateTypeID == (int)enums.DrabelioTemplateTypes.DownholeAnalysis select p;
+                    foreach (AssaysEntity assaysEntity in from assay in assays select new AssaysEntity(assay))
                     {
                         AssaysEntities.Add(assaysEntity);
                     }
