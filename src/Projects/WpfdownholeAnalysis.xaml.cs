@@ -191,9 +191,9 @@ namespace DRABELIO.Projects
         {
             // Both the validation state of this screen and the entity's own flag must hold for the
             // screen to count as valid.
-            bool b = Validator.IsValid(this) && DownholeSurfaceEntity.IsValid;
-            _drabelioDownHoleSurfaceAnalysis.DownholeSurfaceEntity.IsValid = b;
-            return b;
+            bool isValid = Validator.IsValid(this) && DownholeSurfaceEntity.IsValid;
+            _drabelioDownHoleSurfaceAnalysis.DownholeSurfaceEntity.IsValid = isValid;
+            return isValid;
         }
 
         public void Save()
