@@ -171,9 +171,9 @@ namespace DRABELIO.Projects
         /// </summary>
         public bool IsValid()
         {
-            bool b = Validator.IsValid(this) && IsInvalidElements.Count == 0;
-            SurfaceAnalysisEntity.IsValid = b;
-            return b;
+            bool isValid = Validator.IsValid(this) && IsInvalidElements.Count == 0;
+            SurfaceAnalysisEntity.IsValid = isValid;
+            return isValid;
         }
 
         public void Save()
