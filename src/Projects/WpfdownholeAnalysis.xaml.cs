@@ -127,8 +127,8 @@ namespace DRABELIO.Projects
             CommandBindings.Add(new CommandBinding(SaveReport, ExecutedSaveReport, CanExecuteSaveReport));
             CommandBindings.Add(new CommandBinding(CancelTemplateCommand, ExecutedCancelTemplateCommand, CanExecuteCancelTemplateCommand));
             CommandBindings.Add(new CommandBinding(ImportDataCommand, ExecutedImportDataCommand, ((p, e) => { e.CanExecute = true; })));
-            CommandBindings.Add(new CommandBinding(BackCommand, ExecutedBackCommand, ((e, p) => { p.CanExecute = true; })));
-            CommandBindings.Add(new CommandBinding(ImportDataQaCommand, ExecutedImportDataQaCommand, ((e, p) => { p.CanExecute = true; })));
+            CommandBindings.Add(new CommandBinding(BackCommand, ExecutedBackCommand, ((p, e) => { e.CanExecute = true; })));
+            CommandBindings.Add(new CommandBinding(ImportDataQaCommand, ExecutedImportDataQaCommand, ((p, e) => { e.CanExecute = true; })));
 
         }
 
