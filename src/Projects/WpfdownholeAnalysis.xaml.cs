@@ -356,8 +356,7 @@ namespace DRABELIO.Projects
                 };
                 // ShowDialog returns a nullable bool. Only an explicit true refreshes the data;
                 // closing the dialog or returning false leaves it as is.
-                var showDialog = wpfDrabelioColumnSelector.ShowDialog();
-                if (showDialog == true)
+                if (wpfDrabelioColumnSelector.ShowDialog() == true)
                 {
                     UpdateDialogData();
                     // QaDataColumns is the same table instance, refilled in place. The grid's
@@ -401,8 +400,7 @@ namespace DRABELIO.Projects
                 {
                     Owner = DrabelioEnvironment.Instance.MainWindow
                 };
-                var showDialog = wpfDrabelioColumnSelector.ShowDialog();
-                if (showDialog == true)
+                if (wpfDrabelioColumnSelector.ShowDialog() == true)
                 {
                     UpdateDialogData();
                     // The grid is refreshed explicitly for the same reason as the QA grid.
