@@ -117,7 +117,7 @@ namespace DRABELIO.Projects
                                     }));
 
             CommandBindings.Add(new CommandBinding(
-                                    LoadFilesCommand, ExectedExecutedLoadFilesCommand, (p, e) =>
+                                    LoadFilesCommand, ExecutedLoadFilesCommand, (p, e) =>
                                                                                   {
                                                                                       e.CanExecute = true;
                                                                                   }));
@@ -328,7 +328,7 @@ namespace DRABELIO.Projects
         }
 
 
-        private void ExectedExecutedLoadFilesCommand(object sender, ExecutedRoutedEventArgs e)
+        private void ExecutedLoadFilesCommand(object sender, ExecutedRoutedEventArgs e)
         {
             using (var vlistTableAdapter = new VerifListItemsTableAdapter())
             {
