@@ -93,8 +93,8 @@ namespace DRABELIO.Projects
 
             // The "CategoryData" resource exists only after InitializeComponent, so its source can
             // be set only at this point; FindResource throws if the key is absent.
-            var itemCourceList = (CollectionViewSource)FindResource("CategoryData");
-            itemCourceList.Source = Activities;
+            var categoryData = (CollectionViewSource)FindResource("CategoryData");
+            categoryData.Source = Activities;
             IsDirty = false;
             _drabelioFileVerification.WpfFileVerificationListing = this;
             
