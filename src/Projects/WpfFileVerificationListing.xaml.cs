@@ -134,13 +134,13 @@ namespace DRABELIO.Projects
         {
             // Loads the activity reference list once, grouped by category. A category is
             // "Category1" or "Category1:Category2" when the second part is present.
-            using (var adbGridItems = new REF_VerifListItemsTableAdapter())
+            using (var verifListItemsTableAdapter = new REF_VerifListItemsTableAdapter())
             {
                 try
                 {
                     // The row with ItemID 0 is excluded because 0 is the item id given to newly
                     // loaded files before an activity is mapped to them.
-                    var items = from m in adbGridItems.GetData()
+                    var items = from m in verifListItemsTableAdapter.GetData()
                                 where m.ItemID != 0
                                 select new
                                            {m.ItemID, Category = m.IsCategory2Null() ? m.Category1 : m.Category1 + ":" + m.Category2, Activity = m.Description};
