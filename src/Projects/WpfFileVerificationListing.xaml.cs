@@ -146,10 +146,10 @@ namespace DRABELIO.Projects
                                            {m.ItemID, Category = m.IsCategory2Null() ? m.Category1 : m.Category1 + ":" + m.Category2, Activity = m.Description};
 
                     //build Child Hierarchy
-                    var cats = from n in items select n.Category;
+                    var categories = from n in items select n.Category;
                     // Activities are appended category by category, in the order each category
                     // first appears, so rows of the same category sit together.
-                    foreach (string category in cats.Distinct())
+                    foreach (string category in categories.Distinct())
                     {
                         var childs = from m in items where m.Category == category select m;
 
