@@ -126,9 +126,9 @@ namespace DRABELIO.Projects
 
             if (rule is RegexValidationRule)
             {
-                var _otherDrabelioRule = rule as RegexValidationRule;
-                if (_otherDrabelioRule != null)
-                    _otherDrabelioRule.ParentControl = _txtOtherValue;
+                var otherValidationRule = rule as RegexValidationRule;
+                if (otherValidationRule != null)
+                    otherValidationRule.ParentControl = _txtOtherValue;
             }
 
             // Validation is checked once the controls exist, so the entity starts with a validity
