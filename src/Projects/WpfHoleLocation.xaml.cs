@@ -166,10 +166,10 @@ namespace DRABELIO.Projects
 
                     }
 
-                    using (var x = new DrillingMethodsTableAdapter())
+                    using (var drillingMethodsTableAdapter = new DrillingMethodsTableAdapter())
                     {
                         // Only methods whose IsNew flag is false are shown.
-                        DrillingMethods = x.GetDataByTemplateIdAndTemplateTypeId(TemplateEntity.TemplateId, (short)TemplateEntity.TemplateTypeId)
+                        DrillingMethods = drillingMethodsTableAdapter.GetDataByTemplateIdAndTemplateTypeId(TemplateEntity.TemplateId, (short)TemplateEntity.TemplateTypeId)
                                 .Where(p => p.IsNew == false).ToList();
                     }
                 }
