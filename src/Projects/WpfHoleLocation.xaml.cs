@@ -147,12 +147,12 @@ namespace DRABELIO.Projects
         /// </summary>
         private void UpdateData()
         {
-            using (var refReferenceElementsTableAdapter = new REF_HoleCollarSurveyInstrumentsTableAdapter())
+            using (var instrumentsTableAdapter = new REF_HoleCollarSurveyInstrumentsTableAdapter())
             {
                 try
                 {
                     RefHoleCollarSurveyInstrumentsDataTable = new DRABELIORefDataset.REF_HoleCollarSurveyInstrumentsDataTable();
-                    refReferenceElementsTableAdapter.Fill(RefHoleCollarSurveyInstrumentsDataTable);
+                    instrumentsTableAdapter.Fill(RefHoleCollarSurveyInstrumentsDataTable);
 
                     // The Other box is enabled whenever the instrument name contains "OTHER" in
                     // any letter case, for example "Other GPS".
