@@ -202,9 +202,9 @@ namespace DRABELIO.Projects
                 e.CanExecute = IsValid() && !IsDirty;
             }));
 
-            CommandBindings.Add(new CommandBinding(BackCommand, ExecutedBackCommand, (e, p) =>
+            CommandBindings.Add(new CommandBinding(BackCommand, ExecutedBackCommand, (p, e) =>
             {
-                p.CanExecute = true;
+                e.CanExecute = true;
             }));
         }
 
