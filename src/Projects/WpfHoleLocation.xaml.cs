@@ -390,7 +390,7 @@ namespace DRABELIO.Projects
                 {
                     tableAdapter.GetMaxId();
 
-                    var companyId =
+                    var surveyId =
                         DrabelioCommonUtils.GetNewId();
                     var templateFileId =
                         DrabelioCommonUtils.GetNewId();
@@ -432,31 +432,31 @@ namespace DRABELIO.Projects
 
                     // The file record is keyed by the new survey id, which is later used to look
                     // up this file row.
-                    filesTableAdapter.Insert(templateFileId, companyId, fileName, 0, null, -1,
+                    filesTableAdapter.Insert(templateFileId, surveyId, fileName, 0, null, -1,
                         (int)DrabelioTemplateTypes.DownholeSurvey);
 
-                    tableAdapter.Insert(companyId, drabelioHoleLocation.TemplateEntity.TemplateId,
+                    tableAdapter.Insert(surveyId, drabelioHoleLocation.TemplateEntity.TemplateId,
                         drabelioHoleLocation.TemplateEntity.ReportId, fileName, "");
                     // The new row is read back by id. If it is not found, nothing is added to the
                     // tree, although the database inserts have already been made.
                     var dt = tableAdapter.GetDataByDrillHoleId(drabelioHoleLocation.TemplateEntity.TemplateId);
-                    var row = dt.FindByID(companyId);
+                    var row = dt.FindByID(surveyId);
                     if (row != null)
                     {
-                        var company =
+                        var survey =
                             drabelioHoleLocation.
                                 AddDownholeSurvey(row,
                                     filesTableAdapter.
-                                        GetDataByTemplateIdAndTemplateTypeId(companyId, (int)DrabelioTemplateTypes.DownholeSurvey)
+                                        GetDataByTemplateIdAndTemplateTypeId(surveyId, (int)DrabelioTemplateTypes.DownholeSurvey)
                                         .FindByID(templateFileId));
 
-                        company.IsSelected = true;
+                        survey.IsSelected = true;
 
-                        company.IsExpanded = true;
+                        survey.IsExpanded = true;
 
                         // The survey is marked new and dirty so that it still needs saving.
-                        company.DownholesurveyEntity.IsNew = true;
-                        company.DownholesurveyEntity.IsDirty = true;
+                        survey.DownholesurveyEntity.IsNew = true;
+                        survey.DownholesurveyEntity.IsDirty = true;
                     }
                 }
                 catch (Exception ex)
