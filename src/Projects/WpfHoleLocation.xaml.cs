@@ -397,7 +397,7 @@ namespace DRABELIO.Projects
                     // If the project cannot be found, this placeholder is used as is, without a
                     // numeric suffix or an extension.
                     string fileName = "TEMP_FILE_NAME";
-                    var p =
+                    var project =
                         DrabelioEnvironment.Instance.MainWindow.
                         ProjectItems
                             .FirstOrDefault(
@@ -406,12 +406,12 @@ namespace DRABELIO.Projects
                                 ProjectId ==
                             drabelioHoleLocation.TemplateEntity.ProjectId);
 
-                    if (p != null)
+                    if (project != null)
                     {
                         // Example: project "AB", state "WA", an end year of 2020 and a description
                         // starting with "A" give "AB_WA" + the downhole code + "4_SURV2020A".
-                        fileName = p.ProjectEntity.ProjectCode + "_" +
-                                   p.ProjectEntity.StateCode +
+                        fileName = project.ProjectEntity.ProjectCode + "_" +
+                                   project.ProjectEntity.StateCode +
                                    DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.DownholeSurvey] + 4 +
                                    "_SURV" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
@@ -484,17 +484,17 @@ namespace DRABELIO.Projects
                     var qaqcTemplateFileId = DrabelioCommonUtils.GetNewId();
                     var fileName = string.Empty;
                     var qaqcFileName = string.Empty;
-                    var p = DrabelioEnvironment.Instance.GetProject(drabelioHoleLocation.ReportEntity.ProjectId);
-                    if (p != null)
+                    var project = DrabelioEnvironment.Instance.GetProject(drabelioHoleLocation.ReportEntity.ProjectId);
+                    if (project != null)
                     {
                         // Same pattern as the survey name, but with the geochemistry code and
                         // "_ASS". The QA/QC name uses its own code and "_DQAQC".
-                        fileName = p.ProjectEntity.ProjectCode + "_" + p.ProjectEntity.StateCode +
+                        fileName = project.ProjectEntity.ProjectCode + "_" + project.ProjectEntity.StateCode +
                                    DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.DownholeAnalysis]
                                    + 4 + "_ASS" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
 
-                         qaqcFileName = p.ProjectEntity.ProjectCode + "_" + p.ProjectEntity.StateCode +
+                         qaqcFileName = project.ProjectEntity.ProjectCode + "_" + project.ProjectEntity.StateCode +
                                    DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.DSurfaceAnalysisQa]
                                    + 4 + "_DQAQC" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
@@ -575,7 +575,7 @@ namespace DRABELIO.Projects
                         DrabelioCommonUtils.
                             GetNewId();
                     string fileName = "TEMP_FILE_NAME";
-                    var p =
+                    var project =
                         DrabelioEnvironment.Instance.MainWindow.
                             ProjectItems
                             .FirstOrDefault(
@@ -583,10 +583,10 @@ namespace DRABELIO.Projects
                                 proj.ProjectEntity.
                                     ProjectId ==
                                 drabelioHoleLocation.TemplateEntity.ProjectId);
-                    if (p != null)
+                    if (project != null)
                     {
-                        fileName = p.ProjectEntity.ProjectCode + "_" +
-                                   p.ProjectEntity.StateCode +
+                        fileName = project.ProjectEntity.ProjectCode + "_" +
+                                   project.ProjectEntity.StateCode +
                                    DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.GeologicalLog]
                                    + 4 + "_GEO" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
@@ -650,10 +650,10 @@ namespace DRABELIO.Projects
         /// </summary>
         private void ExecutedBackCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            var p = DrabelioEnvironment.Instance.GetProject(_drabelioHoleLocation.ReportEntity.ProjectId);
-            if (p != null)
+            var project = DrabelioEnvironment.Instance.GetProject(_drabelioHoleLocation.ReportEntity.ProjectId);
+            if (project != null)
             {
-                var reports = p.Children.Where(rep => rep is DrabelioReport)
+                var reports = project.Children.Where(rep => rep is DrabelioReport)
                     .Select(rep => new { rep, report = rep as DrabelioReport })
                     .Where(c => c.report.ReportEntity.ReportId == _drabelioHoleLocation.ReportEntity.ReportId).Select(c => c.rep);
 
