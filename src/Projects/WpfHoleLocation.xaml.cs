@@ -659,8 +659,8 @@ namespace DRABELIO.Projects
 
                 if (reports.Count() == 1)
                 {
-                    var r = reports.First() as DrabelioReport;
-                    r.IsSelected = true;
+                    var report = reports.First() as DrabelioReport;
+                    report.IsSelected = true;
                 }
             }
         }
