@@ -329,12 +329,12 @@ namespace DRABELIO.Projects
         {
             try
             {
-                var w = new WpfDrabelioColumnSelector(_drabelioHoleLocation.TemplateEntity.ReportId,
+                var columnSelector = new WpfDrabelioColumnSelector(_drabelioHoleLocation.TemplateEntity.ReportId,
                     _drabelioHoleLocation.TemplateEntity.ProjectId, TemplateEntity.TemplateFilesRow)
                 {
                     Owner = DrabelioEnvironment.Instance.MainWindow
                 };
-                if ((bool) w.ShowDialog())
+                if ((bool) columnSelector.ShowDialog())
                 {
                     UpdateData();
                     // DataColumns raises no change notification, so the grid binding is refreshed
@@ -685,12 +685,12 @@ namespace DRABELIO.Projects
             using (var tableAdapter = new DrillingMethodsTableAdapter())
                 try
                 {
-                    var w = new WpfEditDrillingData(TemplateEntity)
+                    var editDrillingData = new WpfEditDrillingData(TemplateEntity)
                     {
                         Owner = DrabelioEnvironment.Instance.MainWindow
                     };
 
-                    if ((bool)w.ShowDialog())
+                    if ((bool)editDrillingData.ShowDialog())
                     {
                          DrillingMethods = tableAdapter.GetDataByTemplateIdAndTemplateTypeId(TemplateEntity.TemplateId, (short)TemplateEntity.TemplateTypeId)
                             .Where(p => p.IsNew == false).ToList();
