@@ -622,7 +622,7 @@ namespace DRABELIO.Projects
                     var row = dt.FindByID(id);
                     if (row != null)
                     {
-                        var log1 =
+                        var newLog =
                             drabelioHoleLocation.
                                 AddGelogicalLog(drabelioHoleLocation.TemplateEntity, row,
                                     filesTableAdapter.
@@ -630,10 +630,10 @@ namespace DRABELIO.Projects
                                             id,
                                             (int) DrabelioTemplateTypes.GeologicalLog)
                                         .FindByID(templateFileId));
-                        log1.GeologicalLogEntity.IsNew = true;
-                        log1.GeologicalLogEntity.IsDirty = true;
-                        log1.IsSelected = true;
-                        log1.IsExpanded = true;
+                        newLog.GeologicalLogEntity.IsNew = true;
+                        newLog.GeologicalLogEntity.IsDirty = true;
+                        newLog.IsSelected = true;
+                        newLog.IsExpanded = true;
                     }
                 }
                 catch (Exception ex)
