@@ -264,7 +264,7 @@ namespace DRABELIO.Projects
         /// The field can still be null while the control is being loaded, so the Other flag is only
         /// updated once the text box exists.
         /// </summary>
-        private void TxtDatumSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        private void CmboCollarInstrumentsSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             if (_txtOtherValue != null)
                 HoleColorOther = TemplateEntity.HoleCollarSurveyInstrument.ToUpper().Contains("OTHER");
