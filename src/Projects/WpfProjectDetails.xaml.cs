@@ -518,7 +518,7 @@ namespace DRABELIO.Projects
             try
             {
                 if (SelectedCoordinateSystemIndex >= 0 &&
-                    RefCoordinateSystem[SelectedCoordinateSystemIndex].Id == 1)
+                    RefCoordinateSystem[SelectedCoordinateSystemIndex].Id == (int)DrabelioCoordSys.Geographic)
                 {
 
                     IsProjectionEnabled = false;
@@ -533,7 +533,7 @@ namespace DRABELIO.Projects
                          select item).First().index;
                 }
                 else if (SelectedCoordinateSystemIndex >= 0 &&
-                    RefCoordinateSystem[SelectedCoordinateSystemIndex].Id == 2)
+                    RefCoordinateSystem[SelectedCoordinateSystemIndex].Id == (int)DrabelioCoordSys.Projected)
                 {
                     IsProjectionEnabled = true;
 
