@@ -524,7 +524,7 @@ namespace DRABELIO.Projects
                     IsProjectionEnabled = false;
                     SelectedProjectionIndex =
                         (from item in RefProjections.Select((row, index) => new {index , projId = row.Id })
-                         where item.projId  == 1
+                         where item.projId  == (int)DrabelioProjections.NonProjected
                          select item).First().index;
 
                     SelectedZoneIndex =
@@ -549,7 +549,7 @@ namespace DRABELIO.Projects
                             case DrabelioDatums.Wgs84:
                                 SelectedProjectionIndex =
                                     (from item in RefProjections.Select((row, index) => new { index, projId = row.Id })
-                                     where item.projId == 2
+                                     where item.projId == (int)DrabelioProjections.UTM
                                      select item).First().index;
 
                                 break;
@@ -557,7 +557,7 @@ namespace DRABELIO.Projects
                             case DrabelioDatums.Gda94:
                                 SelectedProjectionIndex =
                                     (from item in RefProjections.Select((row, index) => new { index, projId = row.Id })
-                                     where item.projId == 5
+                                     where item.projId == (int)DrabelioProjections.Mga
                                      select item).First().index;
                                 break;
 
@@ -565,7 +565,7 @@ namespace DRABELIO.Projects
                             case DrabelioDatums.Agd66:
                                 SelectedProjectionIndex =
                                     (from item in RefProjections.Select((row, index) => new { index, projId = row.Id })
-                                     where item.projId == 6
+                                     where item.projId == (int)DrabelioProjections.Agd
                                      select item).First().index;
 
 
