@@ -53,9 +53,9 @@ namespace DRABELIO.Projects
             // apart from others.
             if (projValidator is ProjectNameValidator)
             {
-                var mcValidator = projValidator as ProjectNameValidator;
+                var projectNameValidator = projValidator as ProjectNameValidator;
                 // pick up to date values
-                mcValidator.ProjectId = ViewModel.ProjectId;
+                projectNameValidator.ProjectId = ViewModel.ProjectId;
             }
             // IsValid also writes ViewModel.IsValid, so the entity starts with a validity flag
             // that matches the loaded selections.
