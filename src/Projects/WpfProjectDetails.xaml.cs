@@ -362,9 +362,8 @@ namespace DRABELIO.Projects
 
         private void CanExecuteSave(object sender, CanExecuteRoutedEventArgs e)
         {
-            bool isValid = IsValid();
             // Save is enabled only when there is something to save and it would pass validation.
-            e.CanExecute = isValid && IsDirty;
+            e.CanExecute = IsValid() && IsDirty;
         }
 
         private void CanExecuteCancel(object sender, CanExecuteRoutedEventArgs e)
@@ -377,8 +376,7 @@ namespace DRABELIO.Projects
 
         private void CanExecuteCreateNewReport(object sender, CanExecuteRoutedEventArgs e)
         {
-            bool isValid = IsValid();
-            e.CanExecute = isValid;
+            e.CanExecute = IsValid();
         }
 
         private void ExecuteCreateNewReport(object sender, ExecutedRoutedEventArgs e)
