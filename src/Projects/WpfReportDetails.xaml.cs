@@ -13,6 +13,7 @@ using DRABELIO.database;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
 using DRABELIO.database.DRABELIORefDatasetTableAdapters;
 using DRABELIO.Commons;
+using DRABELIO.enums;
 using DRABELIO.Dlg;
 using DRABELIO.Projects.Entities;
 using DRABELIO.Utils;
@@ -361,21 +362,21 @@ namespace DRABELIO.Projects {
             // Requires a non-empty report-type description, since its first character becomes part
             // of the file name. Without a matching project the placeholder name is kept.
             newTempFileName = drabelioProject.ProjectEntity.ProjectCode + "_" + drabelioProject.ProjectEntity.StateCode +
-                              DrabelioConstants.TemplateCodes[1] + 4 + "_COLL" + ReportEntity.EndDate.Year +
+                              DrabelioConstants.TemplateCodes[(int)DrabelioTemplateTypes.Location] + 4 + "_COLL" + ReportEntity.EndDate.Year +
                               RefReportTypesDataTable[SelectedReportTypeIndex].ReportTypeDescription.Substring(0, 1) + ".txt";
           }
           // add the dummies, which we need in order to fulfill the primarykeys
-          templateFileTa.Insert(templateFileId, templateId, newTempFileName, 0, null, -1, 1);
+          templateFileTa.Insert(templateFileId, templateId, newTempFileName, 0, null, -1, (short)DrabelioTemplateTypes.Location);
           // The template row is inserted with placeholder values so that the key exists. Real
           // values are filled in later through the new entity.
-          templatesTa.Insert(templateId, 1, ReportEntity.ReportId, ReportEntity.ProjectId, 0, "Please Select", "", "", "", "",
+          templatesTa.Insert(templateId, (short)DrabelioTemplateTypes.Location, ReportEntity.ReportId, ReportEntity.ProjectId, 0, "Please Select", "", "", "", "",
                              "", "Please Select", "");
           // find the new entities
           DRABELIODataSet.TemplatesDataTable templatesDataTable = templatesTa.GetDataByReportId(ReportEntity.ReportId);
           // The row is looked up by its composite key: the new template id with template type 1.
-          DRABELIODataSet.TemplatesRow templatesRow = templatesDataTable.FindByTemplateIDTemplateTypeID(templateId, 1);
+          DRABELIODataSet.TemplatesRow templatesRow = templatesDataTable.FindByTemplateIDTemplateTypeID(templateId, (short)DrabelioTemplateTypes.Location);
           if (templatesRow != null) {
-            var drabelioLocation = new DrabelioHoleLocation(new TemplateEntity(templatesRow, templateFileTa.GetDataByTemplateIdAndTemplateTypeId(templateId,1).FindByID(templateFileId)) { TemplateFileName = newTempFileName, IsNew = true }, ReportEntity);
+            var drabelioLocation = new DrabelioHoleLocation(new TemplateEntity(templatesRow, templateFileTa.GetDataByTemplateIdAndTemplateTypeId(templateId, (short)DrabelioTemplateTypes.Location).FindByID(templateFileId)) { TemplateFileName = newTempFileName, IsNew = true }, ReportEntity);
             // create the new Entity and add to our collection
             DrabelioReport.AddHoleLocation(drabelioLocation);
             // Selecting and expanding the new node moves the tree to it so the user can edit it at
