@@ -407,7 +407,7 @@ namespace DRABELIO.Projects {
           if (drabelioProject != null) {
             // Without a matching project this name stays empty, and the QAQC file row is inserted
             // with an empty name.
-            qaqcFileName = drabelioProject.ProjectEntity.ProjectCode + "_" + drabelioProject.ProjectEntity.StateCode + DrabelioConstants.TemplateCodes[9] + 4 + "_SQAQC" + ReportEntity.EndDate.Year + RefReportTypesDataTable[SelectedReportTypeIndex].ReportTypeDescription.Substring(0, 1);
+            qaqcFileName = drabelioProject.ProjectEntity.ProjectCode + "_" + drabelioProject.ProjectEntity.StateCode + DrabelioConstants.TemplateCodes[(int)DrabelioTemplateTypes.SurfaceAnalysisQa] + 4 + "_SQAQC" + ReportEntity.EndDate.Year + RefReportTypesDataTable[SelectedReportTypeIndex].ReportTypeDescription.Substring(0, 1);
             // now check the file including the suffix for name-conflict
             // and increment the count, if necessary
             var fileCounter = 0;
@@ -424,14 +424,14 @@ namespace DRABELIO.Projects {
           }
           // add the dummies, which we need in order to fullfill the primarykeys
           sureyTa.Insert(templateSurfId, ReportEntity.ReportId, "Please Select", "", "", "", "", false, "", "", "All Surface Geochemistry", "", false);
-          templateTableAdapter.Insert(templateFileId, templateSurfId, newTempFileName, 0, null, -1, 5);
-          templateTableAdapter.Insert(templateFileId2, templateSurfId, qaqcFileName, 0, null, -1, 9);
+          templateTableAdapter.Insert(templateFileId, templateSurfId, newTempFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysis);
+          templateTableAdapter.Insert(templateFileId2, templateSurfId, qaqcFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysisQa);
           // find the new entities
           DRABELIODataSet.ReportSurfaceAnalysisDataTable surveyDataTable = sureyTa.GetDataByReportId(ReportEntity.ReportId);
           
           DRABELIODataSet.ReportSurfaceAnalysisRow row = surveyDataTable.FindByTemplateId(templateSurfId);
           if (row != null) {
-            var surfaceDesktop = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, 5).FindByID(templateFileId), templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, 9).FindByID(templateFileId2)) { IsNew = true});
+            var surfaceDesktop = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysis).FindByID(templateFileId), templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysisQa).FindByID(templateFileId2)) { IsNew = true});
             DrabelioReport.AddSurfaceAnalysis(surfaceDesktop);
             surfaceDesktop.IsSelected = true;
             surfaceDesktop.IsExpanded = true;
