@@ -148,26 +148,26 @@ namespace DRABELIO.Projects {
           AddDrillHoleLocationCommand = new RoutedCommand();
           // Adding related files is allowed only while the report is valid and has no unsaved
           // changes.
-          CommandBindings.Add(new CommandBinding(AddDrillHoleLocationCommand, AddDrillHoleFileExecuted, (e, p) => {p.CanExecute = IsValid() && !IsDirty; } ));
+          CommandBindings.Add(new CommandBinding(AddDrillHoleLocationCommand, AddDrillHoleFileExecuted, (p, e) => {e.CanExecute = IsValid() && !IsDirty; } ));
 
           AddSurfaceAnalysisCommand = new RoutedCommand();
-          CommandBindings.Add(new CommandBinding(AddSurfaceAnalysisCommand, AddSurfaceAnalysisfile, (e, p) => { p.CanExecute = IsValid() && !IsDirty; } ));
+          CommandBindings.Add(new CommandBinding(AddSurfaceAnalysisCommand, AddSurfaceAnalysisfile, (p, e) => { e.CanExecute = IsValid() && !IsDirty; } ));
 
           CancelCommand = new RoutedCommand();
           // Cancel reverts the entity and is offered only while there is something to revert.
-          CommandBindings.Add(new CommandBinding(CancelCommand, (e, p) => ReportEntity.Cancel(), (p, e) => { e.CanExecute = ReportEntity.IsDirty; } ));
+          CommandBindings.Add(new CommandBinding(CancelCommand, (p, e) => ReportEntity.Cancel(), (p, e) => { e.CanExecute = ReportEntity.IsDirty; } ));
 
           FileVerificationCommand = new RoutedCommand();
           AddDownholeSurveyCommand = new RoutedCommand();
           AddDownholeGeochmeistryCommand = new RoutedCommand();
           AddGeologicalEventCommand = new RoutedCommand();
 
-          CommandBindings.Add(new CommandBinding(FileVerificationCommand, ExecutedFileVerificationCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty; } ));
+          CommandBindings.Add(new CommandBinding(FileVerificationCommand, ExecutedFileVerificationCommand, (p, e) => { e.CanExecute = IsValid() && !IsDirty; } ));
           // These commands act on the first hole location, so they stay disabled until at least
           // one exists.
-          CommandBindings.Add(new CommandBinding(AddDownholeSurveyCommand, ExecutedAddDownholeSurveyCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
-          CommandBindings.Add(new CommandBinding(AddDownholeGeochmeistryCommand, ExecutedAddDownholeGeochmeistryCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
-          CommandBindings.Add(new CommandBinding(AddGeologicalEventCommand, ExecutedAddGeologicalEventCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
+          CommandBindings.Add(new CommandBinding(AddDownholeSurveyCommand, ExecutedAddDownholeSurveyCommand, (p, e) => { e.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
+          CommandBindings.Add(new CommandBinding(AddDownholeGeochmeistryCommand, ExecutedAddDownholeGeochmeistryCommand, (p, e) => { e.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
+          CommandBindings.Add(new CommandBinding(AddGeologicalEventCommand, ExecutedAddGeologicalEventCommand, (p, e) => { e.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
         }
     }
 
