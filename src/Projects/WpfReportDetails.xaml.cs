@@ -127,11 +127,11 @@ namespace DRABELIO.Projects {
     /// created all the same.
     /// </summary>
     private void IntialiseData() {
-        using (REF_ReportTypesTableAdapter ta = new REF_ReportTypesTableAdapter())
+        using (REF_ReportTypesTableAdapter reportTypesTableAdapter = new REF_ReportTypesTableAdapter())
         {
           try {
             RefReportTypesDataTable = new DRABELIORefDataset.REF_ReportTypesDataTable();
-            ta.Fill(RefReportTypesDataTable);
+            reportTypesTableAdapter.Fill(RefReportTypesDataTable);
             // Maps the entity's ReportTypeId to its row position for the combo box. First() throws
             // when no row carries that id; the first row then stays selected.
             SelectedReportTypeIndex = RefReportTypesDataTable.Select((item, index) => new { index, item.ReportTypeId }).Where(i => i.ReportTypeId == ReportEntity.ReportTypeId).First().index;
