@@ -392,7 +392,7 @@ namespace DRABELIO.Projects {
 
     public void AddSurfaceAnalysis() {
       using (var templateTableAdapter = new TemplateFilesTableAdapter())
-      using (ReportSurfaceAnalysisTableAdapter sureyTa = new ReportSurfaceAnalysisTableAdapter())
+      using (ReportSurfaceAnalysisTableAdapter surfaceAnalysisTableAdapter = new ReportSurfaceAnalysisTableAdapter())
       {
         this.DrabelioReport.IsExpanded = true;
         try {
@@ -423,13 +423,13 @@ namespace DRABELIO.Projects {
             newTempFileName = DrabelioCommonUtils.CreateNewSurfaceAnalysisfileName(DrabelioReport, drabelioProject.ProjectEntity.ProjectCode, RefReportTypesDataTable[SelectedReportTypeIndex].ReportTypeDescription.Substring(0, 1), "SURF");
           }
           // add the dummies, which we need in order to fullfill the primarykeys
-          sureyTa.Insert(templateSurfId, ReportEntity.ReportId, "Please Select", "", "", "", "", false, "", "", "All Surface Geochemistry", "", false);
+          surfaceAnalysisTableAdapter.Insert(templateSurfId, ReportEntity.ReportId, "Please Select", "", "", "", "", false, "", "", "All Surface Geochemistry", "", false);
           templateTableAdapter.Insert(templateFileId, templateSurfId, newTempFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysis);
           templateTableAdapter.Insert(templateFileId2, templateSurfId, qaqcFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysisQa);
           // find the new entities
-          DRABELIODataSet.ReportSurfaceAnalysisDataTable surveyDataTable = sureyTa.GetDataByReportId(ReportEntity.ReportId);
+          DRABELIODataSet.ReportSurfaceAnalysisDataTable surfaceAnalysisDataTable = surfaceAnalysisTableAdapter.GetDataByReportId(ReportEntity.ReportId);
           
-          DRABELIODataSet.ReportSurfaceAnalysisRow row = surveyDataTable.FindByTemplateId(templateSurfId);
+          DRABELIODataSet.ReportSurfaceAnalysisRow row = surfaceAnalysisDataTable.FindByTemplateId(templateSurfId);
           if (row != null) {
             var surfaceDesktop = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysis).FindByID(templateFileId), templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysisQa).FindByID(templateFileId2)) { IsNew = true});
             DrabelioReport.AddSurfaceAnalysis(surfaceDesktop);
