@@ -431,10 +431,10 @@ namespace DRABELIO.Projects {
           
           DRABELIODataSet.ReportSurfaceAnalysisRow row = surfaceAnalysisDataTable.FindByTemplateId(templateSurfId);
           if (row != null) {
-            var surfaceDesktop = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysis).FindByID(templateFileId), templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysisQa).FindByID(templateFileId2)) { IsNew = true});
-            DrabelioReport.AddSurfaceAnalysis(surfaceDesktop);
-            surfaceDesktop.IsSelected = true;
-            surfaceDesktop.IsExpanded = true;
+            var surfaceAnalysis = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysis).FindByID(templateFileId), templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysisQa).FindByID(templateFileId2)) { IsNew = true});
+            DrabelioReport.AddSurfaceAnalysis(surfaceAnalysis);
+            surfaceAnalysis.IsSelected = true;
+            surfaceAnalysis.IsExpanded = true;
           }
         } catch (Exception exception) {
           Log.Error(exception.Message, exception);
