@@ -398,7 +398,7 @@ namespace DRABELIO.Projects {
         try {
           int templateSurfId = DrabelioCommonUtils.GetNewId();
           int templateFileId = DrabelioCommonUtils.GetNewId();
-          int templateFileId2 = DrabelioCommonUtils.GetNewId();
+          int qaqcTemplateFileId = DrabelioCommonUtils.GetNewId();
           string newTempFileName = "TEMP_FILE_NAME";
           string qaqcFileName = string.Empty;
 
@@ -425,13 +425,13 @@ namespace DRABELIO.Projects {
           // add the dummies, which we need in order to fullfill the primarykeys
           surfaceAnalysisTableAdapter.Insert(templateSurfId, ReportEntity.ReportId, "Please Select", "", "", "", "", false, "", "", "All Surface Geochemistry", "", false);
           templateTableAdapter.Insert(templateFileId, templateSurfId, newTempFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysis);
-          templateTableAdapter.Insert(templateFileId2, templateSurfId, qaqcFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysisQa);
+          templateTableAdapter.Insert(qaqcTemplateFileId, templateSurfId, qaqcFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysisQa);
           // find the new entities
           DRABELIODataSet.ReportSurfaceAnalysisDataTable surfaceAnalysisDataTable = surfaceAnalysisTableAdapter.GetDataByReportId(ReportEntity.ReportId);
           
           DRABELIODataSet.ReportSurfaceAnalysisRow row = surfaceAnalysisDataTable.FindByTemplateId(templateSurfId);
           if (row != null) {
-            var surfaceAnalysis = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysis).FindByID(templateFileId), templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysisQa).FindByID(templateFileId2)) { IsNew = true});
+            var surfaceAnalysis = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysis).FindByID(templateFileId), templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysisQa).FindByID(qaqcTemplateFileId)) { IsNew = true});
             DrabelioReport.AddSurfaceAnalysis(surfaceAnalysis);
             surfaceAnalysis.IsSelected = true;
             surfaceAnalysis.IsExpanded = true;
