@@ -411,12 +411,12 @@ namespace DRABELIO.Projects {
             // now check the file including the suffix for name-conflict
             // and increment the count, if necessary
             var fileCounter = 0;
-            var oldFile = qaqcFileName;
+            var baseQaqcFileName = qaqcFileName;
             // Names are compared without their extension. If "X" is taken the loop tries "X_1",
             // then "X_2", and so on until one is free.
             while (DrabelioReport.SurfaceAnalyses.FirstOrDefault(p => Path.GetFileNameWithoutExtension(p.SurfaceAnalysisEntity.QAQCFileName) == qaqcFileName) != null)
             {
-              qaqcFileName = oldFile + "_" + (++fileCounter);
+              qaqcFileName = baseQaqcFileName + "_" + (++fileCounter);
             }
             // add the extension here
             qaqcFileName += ".txt";
