@@ -391,7 +391,7 @@ namespace DRABELIO.Projects {
     }
 
     public void AddSurfaceAnalysis() {
-      using (var templateTableAdapter = new TemplateFilesTableAdapter())
+      using (var templateFilesTableAdapter = new TemplateFilesTableAdapter())
       using (ReportSurfaceAnalysisTableAdapter surfaceAnalysisTableAdapter = new ReportSurfaceAnalysisTableAdapter())
       {
         this.DrabelioReport.IsExpanded = true;
@@ -424,14 +424,14 @@ namespace DRABELIO.Projects {
           }
           // add the dummies, which we need in order to fullfill the primarykeys
           surfaceAnalysisTableAdapter.Insert(templateSurfId, ReportEntity.ReportId, "Please Select", "", "", "", "", false, "", "", "All Surface Geochemistry", "", false);
-          templateTableAdapter.Insert(templateFileId, templateSurfId, newTempFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysis);
-          templateTableAdapter.Insert(qaqcTemplateFileId, templateSurfId, qaqcFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysisQa);
+          templateFilesTableAdapter.Insert(templateFileId, templateSurfId, newTempFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysis);
+          templateFilesTableAdapter.Insert(qaqcTemplateFileId, templateSurfId, qaqcFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysisQa);
           // find the new entities
           DRABELIODataSet.ReportSurfaceAnalysisDataTable surfaceAnalysisDataTable = surfaceAnalysisTableAdapter.GetDataByReportId(ReportEntity.ReportId);
           
           DRABELIODataSet.ReportSurfaceAnalysisRow row = surfaceAnalysisDataTable.FindByTemplateId(templateSurfId);
           if (row != null) {
-            var surfaceAnalysis = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysis).FindByID(templateFileId), templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysisQa).FindByID(qaqcTemplateFileId)) { IsNew = true});
+            var surfaceAnalysis = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysis).FindByID(templateFileId), templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysisQa).FindByID(qaqcTemplateFileId)) { IsNew = true});
             DrabelioReport.AddSurfaceAnalysis(surfaceAnalysis);
             surfaceAnalysis.IsSelected = true;
             surfaceAnalysis.IsExpanded = true;
