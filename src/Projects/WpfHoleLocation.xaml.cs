@@ -362,7 +362,7 @@ namespace DRABELIO.Projects
 
         private void NewSurfaceAnalysisExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            AddAnalysisDialog(_drabelioHoleLocation);
+            AddDownholeAnalysis(_drabelioHoleLocation);
             _drabelioHoleLocation.IsExpanded = true;
         }
 
@@ -470,7 +470,7 @@ namespace DRABELIO.Projects
         /// Adds a geochemistry analysis with two file records, one for the assay file and one for
         /// its QA/QC file, and names each one separately.
         /// </summary>
-        public static void AddAnalysisDialog(DrabelioHoleLocation drabelioHoleLocation)
+        public static void AddDownholeAnalysis(DrabelioHoleLocation drabelioHoleLocation)
         {
             using (var tableAdapter = new DrillHoleSurfaceAnalysisTableAdapter())
             using (var filesTableAdapter = new TemplateFilesTableAdapter())

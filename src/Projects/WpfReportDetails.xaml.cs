@@ -473,7 +473,7 @@ namespace DRABELIO.Projects {
         this.DrabelioReport.IsExpanded = true;
         if (DrabelioReport.HoleLocations.Count > 0){
           DrabelioHoleLocation drabelioLocation = DrabelioReport.HoleLocations[0];
-          WpfHoleLocation.AddAnalysisDialog(drabelioLocation);
+          WpfHoleLocation.AddDownholeAnalysis(drabelioLocation);
           drabelioLocation.IsExpanded = true;
         }
     }
