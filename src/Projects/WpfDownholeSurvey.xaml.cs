@@ -15,6 +15,7 @@ using DRABELIO.Projects.Entities;
 using DRABELIO.Validation;
 using DRABELIO.database;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
+using DRABELIO.enums;
 
 namespace DRABELIO.Projects
 {
@@ -29,11 +30,11 @@ namespace DRABELIO.Projects
         /// The commands must be created and bound before InitializeComponent, because the XAML
         /// binds buttons to these properties by element name.
         /// </summary>
-        public WpfDownholeSurvey(DrabelioDownholeSurvey reportFile)
+        public WpfDownholeSurvey(DrabelioDownholeSurvey downholeSurvey)
         {
-            _drabelioDownholeSurvey = reportFile;
+            _drabelioDownholeSurvey = downholeSurvey;
 
-            DownholesurveyEntity = reportFile.DownholesurveyEntity;
+            DownholesurveyEntity = downholeSurvey.DownholesurveyEntity;
             DialogTitle = "Downhole surveys";
             DownholeSurvyingCompanyEntities = new ObservableCollection<DownholeSurvyingCompanyEntity>();
             FileNameVisibility = Visibility.Visible;
@@ -111,7 +112,7 @@ namespace DRABELIO.Projects
             CommandBindings.Add(new CommandBinding(SaveReport, ExecutedSaveReport, CanExecuteSaveReport));
             CommandBindings.Add(new CommandBinding(CancelTemplateCommand, ExecutedCancelTemplateCommand, CanExecuteCancelTemplateCommand));
             CommandBindings.Add(new CommandBinding(ImportDataCommand, ExecutedImportDataCommand, (p, e) => e.CanExecute = true));
-            CommandBindings.Add(new CommandBinding(BackCommand, ExecutedBackCommand, (e, p) => p.CanExecute = true));
+            CommandBindings.Add(new CommandBinding(BackCommand, ExecutedBackCommand, (p, e) => e.CanExecute = true));
         }
 
         /// <summary>
@@ -126,9 +127,8 @@ namespace DRABELIO.Projects
             {
                 DataColumns = new DRABELIODataSet.DataColumnsDataTable();
                 dataColumnsTableAdapter = new DataColumnsTableAdapter();
-                // The value 2 is passed as the template type id for the column lookup.
                 dataColumnsTableAdapter.FillByTemplateIdAndTemplateTypeId(
-                    DataColumns, DownholesurveyEntity.TemplateId, (short) 2);
+                    DataColumns, DownholesurveyEntity.TemplateId, (short)DrabelioTemplateTypes.DownholeSurvey);
 
                 downholeSurverySurveyCompanyTableAdapter = new DownholeSurverySurveyCompanyTableAdapter();
                 // The survey's TemplateId is passed as the downhole survey id.
@@ -226,12 +226,12 @@ namespace DRABELIO.Projects
                                                                                   DownholesurveyEntity.TemplateId);
                 if (wpfDownholeSurveyingCompany.ShowDialog() == true)
                 {
-                    using (var atble = new DownholeSurverySurveyCompanyTableAdapter())
+                    using (var tableAdapter = new DownholeSurverySurveyCompanyTableAdapter())
                     {
                         // Reloaded from the database after the dialog closes with OK, so the list
                         // shows what that dialog stored.
                         DownholeSurvyingCompanyEntities.Clear();
-                        var downholeCompEntities = atble.GetDataByDownholeSurveyId(DownholesurveyEntity.TemplateId).Select(
+                        var downholeCompEntities = tableAdapter.GetDataByDownholeSurveyId(DownholesurveyEntity.TemplateId).Select(
                             m => new DownholeSurvyingCompanyEntity(m));
                         foreach (var entity in downholeCompEntities)
                         {

@@ -93,8 +93,8 @@ namespace DRABELIO.Projects
 
             // The "CategoryData" resource exists only after InitializeComponent, so its source can
             // be set only at this point; FindResource throws if the key is absent.
-            var itemCourceList = (CollectionViewSource)FindResource("CategoryData");
-            itemCourceList.Source = Activities;
+            var categoryData = (CollectionViewSource)FindResource("CategoryData");
+            categoryData.Source = Activities;
             IsDirty = false;
             _drabelioFileVerification.WpfFileVerificationListing = this;
             
@@ -117,7 +117,7 @@ namespace DRABELIO.Projects
                                     }));
 
             CommandBindings.Add(new CommandBinding(
-                                    LoadFilesCommand, ExectedExecutedLoadFilesCommand, (p, e) =>
+                                    LoadFilesCommand, ExecutedLoadFilesCommand, (p, e) =>
                                                                                   {
                                                                                       e.CanExecute = true;
                                                                                   }));
@@ -134,22 +134,22 @@ namespace DRABELIO.Projects
         {
             // Loads the activity reference list once, grouped by category. A category is
             // "Category1" or "Category1:Category2" when the second part is present.
-            using (var adbGridItems = new REF_VerifListItemsTableAdapter())
+            using (var verifListItemsTableAdapter = new REF_VerifListItemsTableAdapter())
             {
                 try
                 {
                     // The row with ItemID 0 is excluded because 0 is the item id given to newly
                     // loaded files before an activity is mapped to them.
-                    var items = from m in adbGridItems.GetData()
+                    var items = from m in verifListItemsTableAdapter.GetData()
                                 where m.ItemID != 0
                                 select new
                                            {m.ItemID, Category = m.IsCategory2Null() ? m.Category1 : m.Category1 + ":" + m.Category2, Activity = m.Description};
 
                     //build Child Hierarchy
-                    var cats = from n in items select n.Category;
+                    var categories = from n in items select n.Category;
                     // Activities are appended category by category, in the order each category
                     // first appears, so rows of the same category sit together.
-                    foreach (string category in cats.Distinct())
+                    foreach (string category in categories.Distinct())
                     {
                         var childs = from m in items where m.Category == category select m;
 
@@ -328,7 +328,7 @@ namespace DRABELIO.Projects
         }
 
 
-        private void ExectedExecutedLoadFilesCommand(object sender, ExecutedRoutedEventArgs e)
+        private void ExecutedLoadFilesCommand(object sender, ExecutedRoutedEventArgs e)
         {
             using (var vlistTableAdapter = new VerifListItemsTableAdapter())
             {

@@ -126,9 +126,9 @@ namespace DRABELIO.Projects
 
             if (rule is RegexValidationRule)
             {
-                var _otherDrabelioRule = rule as RegexValidationRule;
-                if (_otherDrabelioRule != null)
-                    _otherDrabelioRule.ParentControl = _txtOtherValue;
+                var otherValidationRule = rule as RegexValidationRule;
+                if (otherValidationRule != null)
+                    otherValidationRule.ParentControl = _txtOtherValue;
             }
 
             // Validation is checked once the controls exist, so the entity starts with a validity
@@ -147,12 +147,12 @@ namespace DRABELIO.Projects
         /// </summary>
         private void UpdateData()
         {
-            using (var refReferenceElementsTableAdapter = new REF_HoleCollarSurveyInstrumentsTableAdapter())
+            using (var instrumentsTableAdapter = new REF_HoleCollarSurveyInstrumentsTableAdapter())
             {
                 try
                 {
                     RefHoleCollarSurveyInstrumentsDataTable = new DRABELIORefDataset.REF_HoleCollarSurveyInstrumentsDataTable();
-                    refReferenceElementsTableAdapter.Fill(RefHoleCollarSurveyInstrumentsDataTable);
+                    instrumentsTableAdapter.Fill(RefHoleCollarSurveyInstrumentsDataTable);
 
                     // The Other box is enabled whenever the instrument name contains "OTHER" in
                     // any letter case, for example "Other GPS".
@@ -166,10 +166,10 @@ namespace DRABELIO.Projects
 
                     }
 
-                    using (var x = new DrillingMethodsTableAdapter())
+                    using (var drillingMethodsTableAdapter = new DrillingMethodsTableAdapter())
                     {
                         // Only methods whose IsNew flag is false are shown.
-                        DrillingMethods = x.GetDataByTemplateIdAndTemplateTypeId(TemplateEntity.TemplateId, (short)TemplateEntity.TemplateTypeId)
+                        DrillingMethods = drillingMethodsTableAdapter.GetDataByTemplateIdAndTemplateTypeId(TemplateEntity.TemplateId, (short)TemplateEntity.TemplateTypeId)
                                 .Where(p => p.IsNew == false).ToList();
                     }
                 }
@@ -202,9 +202,9 @@ namespace DRABELIO.Projects
                 e.CanExecute = IsValid() && !IsDirty;
             }));
 
-            CommandBindings.Add(new CommandBinding(BackCommand, ExecutedBackCommand, (e, p) =>
+            CommandBindings.Add(new CommandBinding(BackCommand, ExecutedBackCommand, (p, e) =>
             {
-                p.CanExecute = true;
+                e.CanExecute = true;
             }));
         }
 
@@ -264,7 +264,7 @@ namespace DRABELIO.Projects
         /// The field can still be null while the control is being loaded, so the Other flag is only
         /// updated once the text box exists.
         /// </summary>
-        private void TxtDatumSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        private void CmboCollarInstrumentsSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             if (_txtOtherValue != null)
                 HoleColorOther = TemplateEntity.HoleCollarSurveyInstrument.ToUpper().Contains("OTHER");
@@ -329,12 +329,12 @@ namespace DRABELIO.Projects
         {
             try
             {
-                var w = new WpfDrabelioColumnSelector(_drabelioHoleLocation.TemplateEntity.ReportId,
+                var columnSelector = new WpfDrabelioColumnSelector(_drabelioHoleLocation.TemplateEntity.ReportId,
                     _drabelioHoleLocation.TemplateEntity.ProjectId, TemplateEntity.TemplateFilesRow)
                 {
                     Owner = DrabelioEnvironment.Instance.MainWindow
                 };
-                if ((bool) w.ShowDialog())
+                if ((bool) columnSelector.ShowDialog())
                 {
                     UpdateData();
                     // DataColumns raises no change notification, so the grid binding is refreshed
@@ -362,7 +362,7 @@ namespace DRABELIO.Projects
 
         private void NewSurfaceAnalysisExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            AddAnalysisDialog(_drabelioHoleLocation);
+            AddDownholeAnalysis(_drabelioHoleLocation);
             _drabelioHoleLocation.IsExpanded = true;
         }
 
@@ -390,14 +390,14 @@ namespace DRABELIO.Projects
                 {
                     tableAdapter.GetMaxId();
 
-                    var companyId =
+                    var surveyId =
                         DrabelioCommonUtils.GetNewId();
                     var templateFileId =
                         DrabelioCommonUtils.GetNewId();
                     // If the project cannot be found, this placeholder is used as is, without a
                     // numeric suffix or an extension.
                     string fileName = "TEMP_FILE_NAME";
-                    var p =
+                    var project =
                         DrabelioEnvironment.Instance.MainWindow.
                         ProjectItems
                             .FirstOrDefault(
@@ -406,12 +406,12 @@ namespace DRABELIO.Projects
                                 ProjectId ==
                             drabelioHoleLocation.TemplateEntity.ProjectId);
 
-                    if (p != null)
+                    if (project != null)
                     {
                         // Example: project "AB", state "WA", an end year of 2020 and a description
                         // starting with "A" give "AB_WA" + the downhole code + "4_SURV2020A".
-                        fileName = p.ProjectEntity.ProjectCode + "_" +
-                                   p.ProjectEntity.StateCode +
+                        fileName = project.ProjectEntity.ProjectCode + "_" +
+                                   project.ProjectEntity.StateCode +
                                    DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.DownholeSurvey] + 4 +
                                    "_SURV" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
@@ -432,31 +432,31 @@ namespace DRABELIO.Projects
 
                     // The file record is keyed by the new survey id, which is later used to look
                     // up this file row.
-                    filesTableAdapter.Insert(templateFileId, companyId, fileName, 0, null, -1,
+                    filesTableAdapter.Insert(templateFileId, surveyId, fileName, 0, null, -1,
                         (int)DrabelioTemplateTypes.DownholeSurvey);
 
-                    tableAdapter.Insert(companyId, drabelioHoleLocation.TemplateEntity.TemplateId,
+                    tableAdapter.Insert(surveyId, drabelioHoleLocation.TemplateEntity.TemplateId,
                         drabelioHoleLocation.TemplateEntity.ReportId, fileName, "");
                     // The new row is read back by id. If it is not found, nothing is added to the
                     // tree, although the database inserts have already been made.
                     var dt = tableAdapter.GetDataByDrillHoleId(drabelioHoleLocation.TemplateEntity.TemplateId);
-                    var row = dt.FindByID(companyId);
+                    var row = dt.FindByID(surveyId);
                     if (row != null)
                     {
-                        var company =
+                        var survey =
                             drabelioHoleLocation.
                                 AddDownholeSurvey(row,
                                     filesTableAdapter.
-                                        GetDataByTemplateIdAndTemplateTypeId(companyId, (int)DrabelioTemplateTypes.DownholeSurvey)
+                                        GetDataByTemplateIdAndTemplateTypeId(surveyId, (int)DrabelioTemplateTypes.DownholeSurvey)
                                         .FindByID(templateFileId));
 
-                        company.IsSelected = true;
+                        survey.IsSelected = true;
 
-                        company.IsExpanded = true;
+                        survey.IsExpanded = true;
 
                         // The survey is marked new and dirty so that it still needs saving.
-                        company.DownholesurveyEntity.IsNew = true;
-                        company.DownholesurveyEntity.IsDirty = true;
+                        survey.DownholesurveyEntity.IsNew = true;
+                        survey.DownholesurveyEntity.IsDirty = true;
                     }
                 }
                 catch (Exception ex)
@@ -470,7 +470,7 @@ namespace DRABELIO.Projects
         /// Adds a geochemistry analysis with two file records, one for the assay file and one for
         /// its QA/QC file, and names each one separately.
         /// </summary>
-        public static void AddAnalysisDialog(DrabelioHoleLocation drabelioHoleLocation)
+        public static void AddDownholeAnalysis(DrabelioHoleLocation drabelioHoleLocation)
         {
             using (var tableAdapter = new DrillHoleSurfaceAnalysisTableAdapter())
             using (var filesTableAdapter = new TemplateFilesTableAdapter())
@@ -484,17 +484,17 @@ namespace DRABELIO.Projects
                     var qaqcTemplateFileId = DrabelioCommonUtils.GetNewId();
                     var fileName = string.Empty;
                     var qaqcFileName = string.Empty;
-                    var p = DrabelioEnvironment.Instance.GetProject(drabelioHoleLocation.ReportEntity.ProjectId);
-                    if (p != null)
+                    var project = DrabelioEnvironment.Instance.GetProject(drabelioHoleLocation.ReportEntity.ProjectId);
+                    if (project != null)
                     {
                         // Same pattern as the survey name, but with the geochemistry code and
                         // "_ASS". The QA/QC name uses its own code and "_DQAQC".
-                        fileName = p.ProjectEntity.ProjectCode + "_" + p.ProjectEntity.StateCode +
+                        fileName = project.ProjectEntity.ProjectCode + "_" + project.ProjectEntity.StateCode +
                                    DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.DownholeAnalysis]
                                    + 4 + "_ASS" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
 
-                         qaqcFileName = p.ProjectEntity.ProjectCode + "_" + p.ProjectEntity.StateCode +
+                         qaqcFileName = project.ProjectEntity.ProjectCode + "_" + project.ProjectEntity.StateCode +
                                    DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.DSurfaceAnalysisQa]
                                    + 4 + "_DQAQC" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
@@ -575,7 +575,7 @@ namespace DRABELIO.Projects
                         DrabelioCommonUtils.
                             GetNewId();
                     string fileName = "TEMP_FILE_NAME";
-                    var p =
+                    var project =
                         DrabelioEnvironment.Instance.MainWindow.
                             ProjectItems
                             .FirstOrDefault(
@@ -583,10 +583,10 @@ namespace DRABELIO.Projects
                                 proj.ProjectEntity.
                                     ProjectId ==
                                 drabelioHoleLocation.TemplateEntity.ProjectId);
-                    if (p != null)
+                    if (project != null)
                     {
-                        fileName = p.ProjectEntity.ProjectCode + "_" +
-                                   p.ProjectEntity.StateCode +
+                        fileName = project.ProjectEntity.ProjectCode + "_" +
+                                   project.ProjectEntity.StateCode +
                                    DrabelioConstants.TemplateCodes[(int) DrabelioTemplateTypes.GeologicalLog]
                                    + 4 + "_GEO" + drabelioHoleLocation.ReportEntity.EndDate.Year +
                                    drabelioHoleLocation.ReportEntity.ReportNameDesc.Substring(0, 1);
@@ -622,7 +622,7 @@ namespace DRABELIO.Projects
                     var row = dt.FindByID(id);
                     if (row != null)
                     {
-                        var log1 =
+                        var newLog =
                             drabelioHoleLocation.
                                 AddGelogicalLog(drabelioHoleLocation.TemplateEntity, row,
                                     filesTableAdapter.
@@ -630,10 +630,10 @@ namespace DRABELIO.Projects
                                             id,
                                             (int) DrabelioTemplateTypes.GeologicalLog)
                                         .FindByID(templateFileId));
-                        log1.GeologicalLogEntity.IsNew = true;
-                        log1.GeologicalLogEntity.IsDirty = true;
-                        log1.IsSelected = true;
-                        log1.IsExpanded = true;
+                        newLog.GeologicalLogEntity.IsNew = true;
+                        newLog.GeologicalLogEntity.IsDirty = true;
+                        newLog.IsSelected = true;
+                        newLog.IsExpanded = true;
                     }
                 }
                 catch (Exception ex)
@@ -650,17 +650,17 @@ namespace DRABELIO.Projects
         /// </summary>
         private void ExecutedBackCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            var p = DrabelioEnvironment.Instance.GetProject(_drabelioHoleLocation.ReportEntity.ProjectId);
-            if (p != null)
+            var project = DrabelioEnvironment.Instance.GetProject(_drabelioHoleLocation.ReportEntity.ProjectId);
+            if (project != null)
             {
-                var reports = p.Children.Where(rep => rep is DrabelioReport)
+                var reports = project.Children.Where(rep => rep is DrabelioReport)
                     .Select(rep => new { rep, report = rep as DrabelioReport })
                     .Where(c => c.report.ReportEntity.ReportId == _drabelioHoleLocation.ReportEntity.ReportId).Select(c => c.rep);
 
                 if (reports.Count() == 1)
                 {
-                    var r = reports.First() as DrabelioReport;
-                    r.IsSelected = true;
+                    var report = reports.First() as DrabelioReport;
+                    report.IsSelected = true;
                 }
             }
         }
@@ -685,12 +685,12 @@ namespace DRABELIO.Projects
             using (var tableAdapter = new DrillingMethodsTableAdapter())
                 try
                 {
-                    var w = new WpfEditDrillingData(TemplateEntity)
+                    var editDrillingData = new WpfEditDrillingData(TemplateEntity)
                     {
                         Owner = DrabelioEnvironment.Instance.MainWindow
                     };
 
-                    if ((bool)w.ShowDialog())
+                    if ((bool)editDrillingData.ShowDialog())
                     {
                          DrillingMethods = tableAdapter.GetDataByTemplateIdAndTemplateTypeId(TemplateEntity.TemplateId, (short)TemplateEntity.TemplateTypeId)
                             .Where(p => p.IsNew == false).ToList();

@@ -53,9 +53,9 @@ namespace DRABELIO.Projects
             // apart from others.
             if (projValidator is ProjectNameValidator)
             {
-                var mcValidator = projValidator as ProjectNameValidator;
+                var projectNameValidator = projValidator as ProjectNameValidator;
                 // pick up to date values
-                mcValidator.ProjectId = ViewModel.ProjectId;
+                projectNameValidator.ProjectId = ViewModel.ProjectId;
             }
             // IsValid also writes ViewModel.IsValid, so the entity starts with a validity flag
             // that matches the loaded selections.
@@ -362,9 +362,8 @@ namespace DRABELIO.Projects
 
         private void CanExecuteSave(object sender, CanExecuteRoutedEventArgs e)
         {
-            bool isValid = IsValid();
             // Save is enabled only when there is something to save and it would pass validation.
-            e.CanExecute = isValid && IsDirty;
+            e.CanExecute = IsValid() && IsDirty;
         }
 
         private void CanExecuteCancel(object sender, CanExecuteRoutedEventArgs e)
@@ -377,8 +376,7 @@ namespace DRABELIO.Projects
 
         private void CanExecuteCreateNewReport(object sender, CanExecuteRoutedEventArgs e)
         {
-            bool isValid = IsValid();
-            e.CanExecute = isValid;
+            e.CanExecute = IsValid();
         }
 
         private void ExecuteCreateNewReport(object sender, ExecutedRoutedEventArgs e)
@@ -518,13 +516,13 @@ namespace DRABELIO.Projects
             try
             {
                 if (SelectedCoordinateSystemIndex >= 0 &&
-                    RefCoordinateSystem[SelectedCoordinateSystemIndex].Id == 1)
+                    RefCoordinateSystem[SelectedCoordinateSystemIndex].Id == (int)DrabelioCoordSys.Geographic)
                 {
 
                     IsProjectionEnabled = false;
                     SelectedProjectionIndex =
                         (from item in RefProjections.Select((row, index) => new {index , projId = row.Id })
-                         where item.projId  == 1
+                         where item.projId  == (int)DrabelioProjections.NonProjected
                          select item).First().index;
 
                     SelectedZoneIndex =
@@ -533,7 +531,7 @@ namespace DRABELIO.Projects
                          select item).First().index;
                 }
                 else if (SelectedCoordinateSystemIndex >= 0 &&
-                    RefCoordinateSystem[SelectedCoordinateSystemIndex].Id == 2)
+                    RefCoordinateSystem[SelectedCoordinateSystemIndex].Id == (int)DrabelioCoordSys.Projected)
                 {
                     IsProjectionEnabled = true;
 
@@ -549,7 +547,7 @@ namespace DRABELIO.Projects
                             case DrabelioDatums.Wgs84:
                                 SelectedProjectionIndex =
                                     (from item in RefProjections.Select((row, index) => new { index, projId = row.Id })
-                                     where item.projId == 2
+                                     where item.projId == (int)DrabelioProjections.UTM
                                      select item).First().index;
 
                                 break;
@@ -557,7 +555,7 @@ namespace DRABELIO.Projects
                             case DrabelioDatums.Gda94:
                                 SelectedProjectionIndex =
                                     (from item in RefProjections.Select((row, index) => new { index, projId = row.Id })
-                                     where item.projId == 5
+                                     where item.projId == (int)DrabelioProjections.Mga
                                      select item).First().index;
                                 break;
 
@@ -565,7 +563,7 @@ namespace DRABELIO.Projects
                             case DrabelioDatums.Agd66:
                                 SelectedProjectionIndex =
                                     (from item in RefProjections.Select((row, index) => new { index, projId = row.Id })
-                                     where item.projId == 6
+                                     where item.projId == (int)DrabelioProjections.Agd
                                      select item).First().index;
 
 

@@ -13,6 +13,7 @@ using DRABELIO.database;
 using DRABELIO.database.DRABELIODataSetTableAdapters;
 using DRABELIO.database.DRABELIORefDatasetTableAdapters;
 using DRABELIO.Commons;
+using DRABELIO.enums;
 using DRABELIO.Dlg;
 using DRABELIO.Projects.Entities;
 using DRABELIO.Utils;
@@ -126,11 +127,11 @@ namespace DRABELIO.Projects {
     /// created all the same.
     /// </summary>
     private void IntialiseData() {
-        using (REF_ReportTypesTableAdapter ta = new REF_ReportTypesTableAdapter())
+        using (REF_ReportTypesTableAdapter reportTypesTableAdapter = new REF_ReportTypesTableAdapter())
         {
           try {
             RefReportTypesDataTable = new DRABELIORefDataset.REF_ReportTypesDataTable();
-            ta.Fill(RefReportTypesDataTable);
+            reportTypesTableAdapter.Fill(RefReportTypesDataTable);
             // Maps the entity's ReportTypeId to its row position for the combo box. First() throws
             // when no row carries that id; the first row then stays selected.
             SelectedReportTypeIndex = RefReportTypesDataTable.Select((item, index) => new { index, item.ReportTypeId }).Where(i => i.ReportTypeId == ReportEntity.ReportTypeId).First().index;
@@ -147,26 +148,26 @@ namespace DRABELIO.Projects {
           AddDrillHoleLocationCommand = new RoutedCommand();
           // Adding related files is allowed only while the report is valid and has no unsaved
           // changes.
-          CommandBindings.Add(new CommandBinding(AddDrillHoleLocationCommand, AddDrillHoleFileExecuted, (e, p) => {p.CanExecute = IsValid() && !IsDirty; } ));
+          CommandBindings.Add(new CommandBinding(AddDrillHoleLocationCommand, AddDrillHoleFileExecuted, (p, e) => {e.CanExecute = IsValid() && !IsDirty; } ));
 
           AddSurfaceAnalysisCommand = new RoutedCommand();
-          CommandBindings.Add(new CommandBinding(AddSurfaceAnalysisCommand, AddSurfaceAnalysisfile, (e, p) => { p.CanExecute = IsValid() && !IsDirty; } ));
+          CommandBindings.Add(new CommandBinding(AddSurfaceAnalysisCommand, AddSurfaceAnalysisfile, (p, e) => { e.CanExecute = IsValid() && !IsDirty; } ));
 
           CancelCommand = new RoutedCommand();
           // Cancel reverts the entity and is offered only while there is something to revert.
-          CommandBindings.Add(new CommandBinding(CancelCommand, (e, p) => ReportEntity.Cancel(), (p, e) => { e.CanExecute = ReportEntity.IsDirty; } ));
+          CommandBindings.Add(new CommandBinding(CancelCommand, (p, e) => ReportEntity.Cancel(), (p, e) => { e.CanExecute = ReportEntity.IsDirty; } ));
 
           FileVerificationCommand = new RoutedCommand();
           AddDownholeSurveyCommand = new RoutedCommand();
           AddDownholeGeochmeistryCommand = new RoutedCommand();
           AddGeologicalEventCommand = new RoutedCommand();
 
-          CommandBindings.Add(new CommandBinding(FileVerificationCommand, ExecutedFileVerificationCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty; } ));
+          CommandBindings.Add(new CommandBinding(FileVerificationCommand, ExecutedFileVerificationCommand, (p, e) => { e.CanExecute = IsValid() && !IsDirty; } ));
           // These commands act on the first hole location, so they stay disabled until at least
           // one exists.
-          CommandBindings.Add(new CommandBinding(AddDownholeSurveyCommand, ExecutedAddDownholeSurveyCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
-          CommandBindings.Add(new CommandBinding(AddDownholeGeochmeistryCommand, ExecutedAddDownholeGeochmeistryCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
-          CommandBindings.Add(new CommandBinding(AddGeologicalEventCommand, ExecutedAddGeologicalEventCommand, (e, p) => { p.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
+          CommandBindings.Add(new CommandBinding(AddDownholeSurveyCommand, ExecutedAddDownholeSurveyCommand, (p, e) => { e.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
+          CommandBindings.Add(new CommandBinding(AddDownholeGeochmeistryCommand, ExecutedAddDownholeGeochmeistryCommand, (p, e) => { e.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
+          CommandBindings.Add(new CommandBinding(AddGeologicalEventCommand, ExecutedAddGeologicalEventCommand, (p, e) => { e.CanExecute = IsValid() && !IsDirty && DrabelioReport.HoleLocations.Count > 0; } ));
         }
     }
 
@@ -361,21 +362,21 @@ namespace DRABELIO.Projects {
             // Requires a non-empty report-type description, since its first character becomes part
             // of the file name. Without a matching project the placeholder name is kept.
             newTempFileName = drabelioProject.ProjectEntity.ProjectCode + "_" + drabelioProject.ProjectEntity.StateCode +
-                              DrabelioConstants.TemplateCodes[1] + 4 + "_COLL" + ReportEntity.EndDate.Year +
+                              DrabelioConstants.TemplateCodes[(int)DrabelioTemplateTypes.Location] + 4 + "_COLL" + ReportEntity.EndDate.Year +
                               RefReportTypesDataTable[SelectedReportTypeIndex].ReportTypeDescription.Substring(0, 1) + ".txt";
           }
           // add the dummies, which we need in order to fulfill the primarykeys
-          templateFileTa.Insert(templateFileId, templateId, newTempFileName, 0, null, -1, 1);
+          templateFileTa.Insert(templateFileId, templateId, newTempFileName, 0, null, -1, (short)DrabelioTemplateTypes.Location);
           // The template row is inserted with placeholder values so that the key exists. Real
           // values are filled in later through the new entity.
-          templatesTa.Insert(templateId, 1, ReportEntity.ReportId, ReportEntity.ProjectId, 0, "Please Select", "", "", "", "",
+          templatesTa.Insert(templateId, (short)DrabelioTemplateTypes.Location, ReportEntity.ReportId, ReportEntity.ProjectId, 0, "Please Select", "", "", "", "",
                              "", "Please Select", "");
           // find the new entities
           DRABELIODataSet.TemplatesDataTable templatesDataTable = templatesTa.GetDataByReportId(ReportEntity.ReportId);
           // The row is looked up by its composite key: the new template id with template type 1.
-          DRABELIODataSet.TemplatesRow templatesRow = templatesDataTable.FindByTemplateIDTemplateTypeID(templateId, 1);
+          DRABELIODataSet.TemplatesRow templatesRow = templatesDataTable.FindByTemplateIDTemplateTypeID(templateId, (short)DrabelioTemplateTypes.Location);
           if (templatesRow != null) {
-            var drabelioLocation = new DrabelioHoleLocation(new TemplateEntity(templatesRow, templateFileTa.GetDataByTemplateIdAndTemplateTypeId(templateId,1).FindByID(templateFileId)) { TemplateFileName = newTempFileName, IsNew = true }, ReportEntity);
+            var drabelioLocation = new DrabelioHoleLocation(new TemplateEntity(templatesRow, templateFileTa.GetDataByTemplateIdAndTemplateTypeId(templateId, (short)DrabelioTemplateTypes.Location).FindByID(templateFileId)) { TemplateFileName = newTempFileName, IsNew = true }, ReportEntity);
             // create the new Entity and add to our collection
             DrabelioReport.AddHoleLocation(drabelioLocation);
             // Selecting and expanding the new node moves the tree to it so the user can edit it at
@@ -390,14 +391,14 @@ namespace DRABELIO.Projects {
     }
 
     public void AddSurfaceAnalysis() {
-      using (var templateTableAdapter = new TemplateFilesTableAdapter())
-      using (ReportSurfaceAnalysisTableAdapter sureyTa = new ReportSurfaceAnalysisTableAdapter())
+      using (var templateFilesTableAdapter = new TemplateFilesTableAdapter())
+      using (ReportSurfaceAnalysisTableAdapter surfaceAnalysisTableAdapter = new ReportSurfaceAnalysisTableAdapter())
       {
         this.DrabelioReport.IsExpanded = true;
         try {
           int templateSurfId = DrabelioCommonUtils.GetNewId();
           int templateFileId = DrabelioCommonUtils.GetNewId();
-          int templateFileId2 = DrabelioCommonUtils.GetNewId();
+          int qaqcTemplateFileId = DrabelioCommonUtils.GetNewId();
           string newTempFileName = "TEMP_FILE_NAME";
           string qaqcFileName = string.Empty;
 
@@ -406,34 +407,34 @@ namespace DRABELIO.Projects {
           if (drabelioProject != null) {
             // Without a matching project this name stays empty, and the QAQC file row is inserted
             // with an empty name.
-            qaqcFileName = drabelioProject.ProjectEntity.ProjectCode + "_" + drabelioProject.ProjectEntity.StateCode + DrabelioConstants.TemplateCodes[9] + 4 + "_SQAQC" + ReportEntity.EndDate.Year + RefReportTypesDataTable[SelectedReportTypeIndex].ReportTypeDescription.Substring(0, 1);
+            qaqcFileName = drabelioProject.ProjectEntity.ProjectCode + "_" + drabelioProject.ProjectEntity.StateCode + DrabelioConstants.TemplateCodes[(int)DrabelioTemplateTypes.SurfaceAnalysisQa] + 4 + "_SQAQC" + ReportEntity.EndDate.Year + RefReportTypesDataTable[SelectedReportTypeIndex].ReportTypeDescription.Substring(0, 1);
             // now check the file including the suffix for name-conflict
             // and increment the count, if necessary
             var fileCounter = 0;
-            var oldFile = qaqcFileName;
+            var baseQaqcFileName = qaqcFileName;
             // Names are compared without their extension. If "X" is taken the loop tries "X_1",
             // then "X_2", and so on until one is free.
             while (DrabelioReport.SurfaceAnalyses.FirstOrDefault(p => Path.GetFileNameWithoutExtension(p.SurfaceAnalysisEntity.QAQCFileName) == qaqcFileName) != null)
             {
-              qaqcFileName = oldFile + "_" + (++fileCounter);
+              qaqcFileName = baseQaqcFileName + "_" + (++fileCounter);
             }
             // add the extension here
             qaqcFileName += ".txt";
             newTempFileName = DrabelioCommonUtils.CreateNewSurfaceAnalysisfileName(DrabelioReport, drabelioProject.ProjectEntity.ProjectCode, RefReportTypesDataTable[SelectedReportTypeIndex].ReportTypeDescription.Substring(0, 1), "SURF");
           }
           // add the dummies, which we need in order to fullfill the primarykeys
-          sureyTa.Insert(templateSurfId, ReportEntity.ReportId, "Please Select", "", "", "", "", false, "", "", "All Surface Geochemistry", "", false);
-          templateTableAdapter.Insert(templateFileId, templateSurfId, newTempFileName, 0, null, -1, 5);
-          templateTableAdapter.Insert(templateFileId2, templateSurfId, qaqcFileName, 0, null, -1, 9);
+          surfaceAnalysisTableAdapter.Insert(templateSurfId, ReportEntity.ReportId, "Please Select", "", "", "", "", false, "", "", "All Surface Geochemistry", "", false);
+          templateFilesTableAdapter.Insert(templateFileId, templateSurfId, newTempFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysis);
+          templateFilesTableAdapter.Insert(qaqcTemplateFileId, templateSurfId, qaqcFileName, 0, null, -1, (short)DrabelioTemplateTypes.SurfaceAnalysisQa);
           // find the new entities
-          DRABELIODataSet.ReportSurfaceAnalysisDataTable surveyDataTable = sureyTa.GetDataByReportId(ReportEntity.ReportId);
+          DRABELIODataSet.ReportSurfaceAnalysisDataTable surfaceAnalysisDataTable = surfaceAnalysisTableAdapter.GetDataByReportId(ReportEntity.ReportId);
           
-          DRABELIODataSet.ReportSurfaceAnalysisRow row = surveyDataTable.FindByTemplateId(templateSurfId);
+          DRABELIODataSet.ReportSurfaceAnalysisRow row = surfaceAnalysisDataTable.FindByTemplateId(templateSurfId);
           if (row != null) {
-            var surfaceDesktop = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, 5).FindByID(templateFileId), templateTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, 9).FindByID(templateFileId2)) { IsNew = true});
-            DrabelioReport.AddSurfaceAnalysis(surfaceDesktop);
-            surfaceDesktop.IsSelected = true;
-            surfaceDesktop.IsExpanded = true;
+            var surfaceAnalysis = new DrabelioSurfaceAnalysis(ReportEntity, new SurfaceAnalysisEntity(row, templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysis).FindByID(templateFileId), templateFilesTableAdapter.GetDataByTemplateIdAndTemplateTypeId(templateSurfId, (short)DrabelioTemplateTypes.SurfaceAnalysisQa).FindByID(qaqcTemplateFileId)) { IsNew = true});
+            DrabelioReport.AddSurfaceAnalysis(surfaceAnalysis);
+            surfaceAnalysis.IsSelected = true;
+            surfaceAnalysis.IsExpanded = true;
           }
         } catch (Exception exception) {
           Log.Error(exception.Message, exception);
@@ -472,7 +473,7 @@ namespace DRABELIO.Projects {
         this.DrabelioReport.IsExpanded = true;
         if (DrabelioReport.HoleLocations.Count > 0){
           DrabelioHoleLocation drabelioLocation = DrabelioReport.HoleLocations[0];
-          WpfHoleLocation.AddAnalysisDialog(drabelioLocation);
+          WpfHoleLocation.AddDownholeAnalysis(drabelioLocation);
           drabelioLocation.IsExpanded = true;
         }
     }

@@ -62,9 +62,9 @@ namespace DRABELIO.Projects
         public ObservableCollection<SamplePrepsEntity> SamplesPreps { get; set; }
         public ObservableCollection<AssaysEntity> AssaysEntities { get; set; }
         public DownholeSurfaceEntity DownholeSurfaceEntity { get; set; }
-        public WpfdownholeAnalysis(DrabelioDownHoleSurfaceAnalysis reportFile)
+        public WpfdownholeAnalysis(DrabelioDownHoleSurfaceAnalysis drabelioDownHoleSurfaceAnalysis)
         {
-            _drabelioDownHoleSurfaceAnalysis = reportFile;
+            _drabelioDownHoleSurfaceAnalysis = drabelioDownHoleSurfaceAnalysis;
             DownholeSurfaceEntity = _drabelioDownHoleSurfaceAnalysis.DownholeSurfaceEntity;
             DialogTitle = "Down hole Analysis/ Geochemistry";
             FileNameVisibility = Visibility.Visible;
@@ -89,20 +89,20 @@ namespace DRABELIO.Projects
             InitializeComponent();
             // The validation rules are declared in the XAML resources, so they can only be looked
             // up after InitializeComponent. They are then given the context they check against.
-            object obj = Resources["_labJobNumberValidation"];
-            if (obj is RegexValidationRule)
+            object resource = Resources["_labJobNumberValidation"];
+            if (resource is RegexValidationRule)
             {
-                var regexValidationRule = obj as RegexValidationRule;
+                var regexValidationRule = resource as RegexValidationRule;
                 if (regexValidationRule != null)
                 {
                     regexValidationRule.ParentControl = _txtLabJobNumber;
                 }
             }
 
-            obj = Resources["_geoChemValidator"];
-            if (obj is GeoChemistryFileNameVerification)
+            resource = Resources["_geoChemValidator"];
+            if (resource is GeoChemistryFileNameVerification)
             {
-                var geoChemistryFileNameVerification = obj as GeoChemistryFileNameVerification;
+                var geoChemistryFileNameVerification = resource as GeoChemistryFileNameVerification;
                 if (geoChemistryFileNameVerification != null)
                 {
                     // The file name validator checks against the hole location that owns this
@@ -127,8 +127,8 @@ namespace DRABELIO.Projects
             CommandBindings.Add(new CommandBinding(SaveReport, ExecutedSaveReport, CanExecuteSaveReport));
             CommandBindings.Add(new CommandBinding(CancelTemplateCommand, ExecutedCancelTemplateCommand, CanExecuteCancelTemplateCommand));
             CommandBindings.Add(new CommandBinding(ImportDataCommand, ExecutedImportDataCommand, ((p, e) => { e.CanExecute = true; })));
-            CommandBindings.Add(new CommandBinding(BackCommand, ExecutedBackCommand, ((e, p) => { p.CanExecute = true; })));
-            CommandBindings.Add(new CommandBinding(ImportDataQaCommand, ExecutedImportDataQaCommand, ((e, p) => { p.CanExecute = true; })));
+            CommandBindings.Add(new CommandBinding(BackCommand, ExecutedBackCommand, ((p, e) => { e.CanExecute = true; })));
+            CommandBindings.Add(new CommandBinding(ImportDataQaCommand, ExecutedImportDataQaCommand, ((p, e) => { e.CanExecute = true; })));
 
         }
 
@@ -159,21 +159,21 @@ namespace DRABELIO.Projects
                         ChemistreySamples.Add(sample);
                     }
                 }
-                using (var samplePrepsEtities = new SamplePrepsTableAdapter())
+                using (var samplePrepsTableAdapter = new SamplePrepsTableAdapter())
                 {
                     SamplesPreps.Clear();
-                    var samples = from p in samplePrepsEtities.GetData() where p.TemplateID == DownholeSurfaceEntity.TemplateId && !p.IsNew && p.TemplateTypeID == (int)enums.DrabelioTemplateTypes.DownholeAnalysis select p;
-                    foreach (SamplePrepsEntity samplesList in from sample in samples select new SamplePrepsEntity(sample))
+                    var samplePreps = from p in samplePrepsTableAdapter.GetData() where p.TemplateID == DownholeSurfaceEntity.TemplateId && !p.IsNew && p.TemplateTypeID == (int)enums.DrabelioTemplateTypes.DownholeAnalysis select p;
+                    foreach (SamplePrepsEntity samplePrep in from samplePrep in samplePreps select new SamplePrepsEntity(samplePrep))
                     {
-                        SamplesPreps.Add(samplesList);
+                        SamplesPreps.Add(samplePrep);
                     }
                 }
-                using (var assayEntitiesTableAdapter = new AssaysTableAdapter())
+                using (var assaysTableAdapter = new AssaysTableAdapter())
                 {
                     AssaysEntities.Clear();
 
-                    var assays = from p in assayEntitiesTableAdapter.GetData() where !p.IsNew && p.TemplateID == DownholeSurfaceEntity.TemplateId && p.TemplateTypeID == (int)enums.DrabelioTemplateTypes.DownholeAnalysis select p;
-                    foreach (AssaysEntity assaysEntity in from sample in assays select new AssaysEntity(sample))
+                    var assays = from p in assaysTableAdapter.GetData() where !p.IsNew && p.TemplateID == DownholeSurfaceEntity.TemplateId && p.TemplateTypeID == (int)enums.DrabelioTemplateTypes.DownholeAnalysis select p;
+                    foreach (AssaysEntity assaysEntity in from assay in assays select new AssaysEntity(assay))
                     {
                         AssaysEntities.Add(assaysEntity);
                     }
@@ -191,9 +191,9 @@ namespace DRABELIO.Projects
         {
             // Both the validation state of this screen and the entity's own flag must hold for the
             // screen to count as valid.
-            bool b = Validator.IsValid(this) && DownholeSurfaceEntity.IsValid;
-            _drabelioDownHoleSurfaceAnalysis.DownholeSurfaceEntity.IsValid = b;
-            return b;
+            bool isValid = Validator.IsValid(this) && DownholeSurfaceEntity.IsValid;
+            _drabelioDownHoleSurfaceAnalysis.DownholeSurfaceEntity.IsValid = isValid;
+            return isValid;
         }
 
         public void Save()
@@ -356,8 +356,7 @@ namespace DRABELIO.Projects
                 };
                 // ShowDialog returns a nullable bool. Only an explicit true refreshes the data;
                 // closing the dialog or returning false leaves it as is.
-                var showDialog = wpfDrabelioColumnSelector.ShowDialog();
-                if (showDialog == true)
+                if (wpfDrabelioColumnSelector.ShowDialog() == true)
                 {
                     UpdateDialogData();
                     // QaDataColumns is the same table instance, refilled in place. The grid's
@@ -401,8 +400,7 @@ namespace DRABELIO.Projects
                 {
                     Owner = DrabelioEnvironment.Instance.MainWindow
                 };
-                var showDialog = wpfDrabelioColumnSelector.ShowDialog();
-                if (showDialog == true)
+                if (wpfDrabelioColumnSelector.ShowDialog() == true)
                 {
                     UpdateDialogData();
                     // The grid is refreshed explicitly for the same reason as the QA grid.
