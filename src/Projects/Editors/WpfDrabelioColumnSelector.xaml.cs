@@ -548,17 +548,17 @@ namespace DRABELIO.Projects.Editors
                         }
                         for (int c = 0; c < columns.Count(); c++)
                         {
-                            var f = columns[c];
+                            var field = columns[c];
                             // Only one pair of quotes around the whole field is removed. A
                             // separator inside quotes still splits the field.
-                            if (f.StartsWith("\"") && f.EndsWith("\""))
+                            if (field.StartsWith("\"") && field.EndsWith("\""))
                             {
-                                f = f.Substring(1, f.Length - 2);
+                                field = field.Substring(1, field.Length - 2);
                             }
-                            _coumnValues[ColumnsMappingEntities[c].Identity].Add(f);
+                            _coumnValues[ColumnsMappingEntities[c].Identity].Add(field);
                             // if the sample holder is shorter than the maximum allowed, concat the text to it
                             if (ColumnsMappingEntities[c].SampleValues.Length < CharacterForSampleData)
-                                ColumnsMappingEntities[c].SampleValues += f + ",";
+                                ColumnsMappingEntities[c].SampleValues += field + ",";
                             // if we sample holder is bigger the the maximum allowed, we should truncate it.
                             if (ColumnsMappingEntities[c].SampleValues.Length > CharacterForSampleData)
                                 ColumnsMappingEntities[c].SampleValues = ColumnsMappingEntities[c].SampleValues.Substring(0, CharacterForSampleData);

@@ -301,8 +301,8 @@ namespace DRABELIO.Projects.Entities
             var ret = 0;
             if (obj is AssaysEntity)
             {
-                var e = obj as AssaysEntity;
-                ret = AssayId.CompareTo(e.AssayId);
+                var other = obj as AssaysEntity;
+                ret = AssayId.CompareTo(other.AssayId);
             }
             else
             {
