@@ -35,18 +35,13 @@ namespace DRABELIO.database
 
         public class ProjectsDataTable : DrabelioDataTable<ProjectsRow>
         {
-            public ProjectsDataTable() : base("Projects")
+            public ProjectsDataTable() : base("Projects", builder => new ProjectsRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("ProjectID", typeof(int), false) };
                 foreach (var name in new[] { "ProjectNameDesc", "TenementDesc", "OperatorDesc", "StateCode", "Project_Code", "CombindReportingNumber",
                                              "DatumCode", "ProjectionCode", "CoordSysCode", "ZoneCode", "VertDatum", "LocalGridDesc" })
                     AddColumn(name, typeof(string));
                 AddColumn("IsNew", typeof(bool), false, false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new ProjectsRow(builder);
             }
         }
 
@@ -91,7 +86,7 @@ namespace DRABELIO.database
 
         public class ProjectHoldersDataTable : DrabelioDataTable<ProjectHoldersRow>
         {
-            public ProjectHoldersDataTable() : base("ProjectHolders")
+            public ProjectHoldersDataTable() : base("ProjectHolders", builder => new ProjectHoldersRow(builder))
             {
                 PrimaryKey = new[] { AddAutoColumn("ID") };
                 AddColumn("ProjectID", typeof(int), false);
@@ -110,11 +105,6 @@ namespace DRABELIO.database
             {
                 Rows.Remove(row);
             }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new ProjectHoldersRow(builder);
-            }
         }
 
         public class ProjectHoldersRow : DrabelioDataRow
@@ -128,7 +118,7 @@ namespace DRABELIO.database
 
         public class ProjectMapsDataTable : DrabelioDataTable<ProjectMapsRow>
         {
-            public ProjectMapsDataTable() : base("ProjectMaps")
+            public ProjectMapsDataTable() : base("ProjectMaps", builder => new ProjectMapsRow(builder))
             {
                 PrimaryKey = new[] { AddAutoColumn("ID") };
                 AddColumn("ProjectID", typeof(int), false);
@@ -141,11 +131,6 @@ namespace DRABELIO.database
             public ProjectMapsRow AddProjectMapsRow(ProjectsRow parentProjectsRowByFK_Projects_ProjectMaps, string MapCode)
             {
                 return AddRowWith(null, parentProjectsRowByFK_Projects_ProjectMaps.ProjectID, MapCode);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new ProjectMapsRow(builder);
             }
         }
 
@@ -160,15 +145,10 @@ namespace DRABELIO.database
 
         public class StateCodeDataTable : DrabelioDataTable<StateCodeRow>
         {
-            public StateCodeDataTable() : base("StateCode")
+            public StateCodeDataTable() : base("StateCode", builder => new StateCodeRow(builder))
             {
                 PrimaryKey = new[] { AddAutoColumn("ID") };
                 AddColumn("StateCode", typeof(string), false, string.Empty);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new StateCodeRow(builder);
             }
         }
 
@@ -187,7 +167,7 @@ namespace DRABELIO.database
 
         public class ReportsDataTable : DrabelioDataTable<ReportsRow>
         {
-            public ReportsDataTable() : base("Reports")
+            public ReportsDataTable() : base("Reports", builder => new ReportsRow(builder))
             {
                 PrimaryKey = new[] { AddAutoColumn("ReportId") };
                 AddColumn("ProjectId", typeof(int), false);
@@ -197,11 +177,6 @@ namespace DRABELIO.database
                 AddColumn("ReportTypeId", typeof(int));
                 AddColumn("ReportTypeOther", typeof(string));
                 AddColumn("IsNew", typeof(bool), false, false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new ReportsRow(builder);
             }
         }
 
@@ -230,17 +205,12 @@ namespace DRABELIO.database
 
         public class ReportFileVerificationDataTable : DrabelioDataTable<ReportFileVerificationRow>
         {
-            public ReportFileVerificationDataTable() : base("ReportFileVerification")
+            public ReportFileVerificationDataTable() : base("ReportFileVerification", builder => new ReportFileVerificationRow(builder))
             {
                 PrimaryKey = new[] { AddAutoColumn("ID") };
                 AddColumn("ReportId", typeof(int), false);
                 AddColumn("FileName", typeof(string));
                 AddColumn("IsNew", typeof(bool), false, false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new ReportFileVerificationRow(builder);
             }
         }
 
@@ -263,7 +233,7 @@ namespace DRABELIO.database
 
         public class TemplatesDataTable : DrabelioDataTable<TemplatesRow>
         {
-            public TemplatesDataTable() : base("Templates")
+            public TemplatesDataTable() : base("Templates", builder => new TemplatesRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("TemplateID", typeof(int), false), AddColumn("TemplateTypeID", typeof(short), false) };
                 AddColumn("ProjectId", typeof(int));
@@ -278,11 +248,6 @@ namespace DRABELIO.database
             public TemplatesRow FindByTemplateIDTemplateTypeID(int TemplateID, short TemplateTypeID)
             {
                 return (TemplatesRow)Rows.Find(new object[] { TemplateID, TemplateTypeID });
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new TemplatesRow(builder);
             }
         }
 
@@ -323,7 +288,7 @@ namespace DRABELIO.database
 
         public class TemplateFilesDataTable : DrabelioDataTable<TemplateFilesRow>
         {
-            public TemplateFilesDataTable() : base("TemplateFiles")
+            public TemplateFilesDataTable() : base("TemplateFiles", builder => new TemplateFilesRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("ID", typeof(int), false) };
                 AddColumn("TemplateID", typeof(int), false);
@@ -337,11 +302,6 @@ namespace DRABELIO.database
             public TemplateFilesRow FindByID(int ID)
             {
                 return (TemplateFilesRow)Rows.Find(ID);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new TemplateFilesRow(builder);
             }
         }
 
@@ -368,7 +328,7 @@ namespace DRABELIO.database
         /// </summary>
         public class DataColumnsDataTable : DrabelioDataTable<DataColumnsRow>
         {
-            public DataColumnsDataTable() : base("DataColumns")
+            public DataColumnsDataTable() : base("DataColumns", builder => new DataColumnsRow(builder))
             {
                 PrimaryKey = new[] { AddAutoColumn("DataColumnId") };
                 AddColumn("ReportId", typeof(int));
@@ -385,11 +345,6 @@ namespace DRABELIO.database
                 AddColumn("PreferredFlag", typeof(bool), false, false);
                 foreach (var name in new[] { "ColumnName", "SampleValues", "AssayCompany" })
                     AddColumn(name, typeof(string));
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new DataColumnsRow(builder);
             }
         }
 
@@ -408,7 +363,7 @@ namespace DRABELIO.database
 
         public class DrillingMethodsDataTable : DrabelioDataTable<DrillingMethodsRow>
         {
-            public DrillingMethodsDataTable() : base("DrillingMethods")
+            public DrillingMethodsDataTable() : base("DrillingMethods", builder => new DrillingMethodsRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("ID", typeof(int), false) };
                 AddColumn("TemplateID", typeof(int), false);
@@ -421,11 +376,6 @@ namespace DRABELIO.database
             public DrillingMethodsRow FindByID(int ID)
             {
                 return (DrillingMethodsRow)Rows.Find(ID);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new DrillingMethodsRow(builder);
             }
         }
 
@@ -450,7 +400,7 @@ namespace DRABELIO.database
 
         public class DrillholeLocationDownholSurveyDataTable : DrabelioDataTable<DrillholeLocationDownholSurveyRow>
         {
-            public DrillholeLocationDownholSurveyDataTable() : base("DrillholeLocationDownholSurvey")
+            public DrillholeLocationDownholSurveyDataTable() : base("DrillholeLocationDownholSurvey", builder => new DrillholeLocationDownholSurveyRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("ID", typeof(int), false) };
                 AddColumn("DrillHoleId", typeof(int), false);
@@ -462,11 +412,6 @@ namespace DRABELIO.database
             public DrillholeLocationDownholSurveyRow FindByID(int ID)
             {
                 return (DrillholeLocationDownholSurveyRow)Rows.Find(ID);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new DrillholeLocationDownholSurveyRow(builder);
             }
         }
 
@@ -486,7 +431,7 @@ namespace DRABELIO.database
 
         public class DownholeSurverySurveyCompanyDataTable : DrabelioDataTable<DownholeSurverySurveyCompanyRow>
         {
-            public DownholeSurverySurveyCompanyDataTable() : base("DownholeSurverySurveyCompany")
+            public DownholeSurverySurveyCompanyDataTable() : base("DownholeSurverySurveyCompany", builder => new DownholeSurverySurveyCompanyRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("ID", typeof(int), false) };
                 AddColumn("DownholeSurveyId", typeof(int), false);
@@ -498,11 +443,6 @@ namespace DRABELIO.database
             public DownholeSurverySurveyCompanyRow FindByID(int ID)
             {
                 return (DownholeSurverySurveyCompanyRow)Rows.Find(ID);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new DownholeSurverySurveyCompanyRow(builder);
             }
         }
 
@@ -524,7 +464,7 @@ namespace DRABELIO.database
 
         public class DrillHoleSurfaceAnalysisDataTable : DrabelioDataTable<DrillHoleSurfaceAnalysisRow>
         {
-            public DrillHoleSurfaceAnalysisDataTable() : base("DrillHoleSurfaceAnalysis")
+            public DrillHoleSurfaceAnalysisDataTable() : base("DrillHoleSurfaceAnalysis", builder => new DrillHoleSurfaceAnalysisRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("ID", typeof(int), false) };
                 AddColumn("DrillholeId", typeof(int), false);
@@ -536,11 +476,6 @@ namespace DRABELIO.database
             public DrillHoleSurfaceAnalysisRow FindByID(int ID)
             {
                 return (DrillHoleSurfaceAnalysisRow)Rows.Find(ID);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new DrillHoleSurfaceAnalysisRow(builder);
             }
         }
 
@@ -567,7 +502,7 @@ namespace DRABELIO.database
 
         public class AssaysDataTable : DrabelioDataTable<AssaysRow>
         {
-            public AssaysDataTable() : base("Assays")
+            public AssaysDataTable() : base("Assays", builder => new AssaysRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("AssayID", typeof(int), false) };
                 AddColumn("TemplateID", typeof(int), false);
@@ -581,11 +516,6 @@ namespace DRABELIO.database
             public AssaysRow FindByAssayID(int AssayID)
             {
                 return (AssaysRow)Rows.Find(AssayID);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new AssaysRow(builder);
             }
         }
 
@@ -617,7 +547,7 @@ namespace DRABELIO.database
 
         public class SamplesDataTable : DrabelioDataTable<SamplesRow>
         {
-            public SamplesDataTable() : base("Samples")
+            public SamplesDataTable() : base("Samples", builder => new SamplesRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("SampleID", typeof(int), false) };
                 AddColumn("ProjectID", typeof(int), false);
@@ -632,11 +562,6 @@ namespace DRABELIO.database
             public SamplesRow FindBySampleID(int SampleID)
             {
                 return (SamplesRow)Rows.Find(SampleID);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new SamplesRow(builder);
             }
         }
 
@@ -665,7 +590,7 @@ namespace DRABELIO.database
 
         public class SamplePrepsDataTable : DrabelioDataTable<SamplePrepsRow>
         {
-            public SamplePrepsDataTable() : base("SamplePreps")
+            public SamplePrepsDataTable() : base("SamplePreps", builder => new SamplePrepsRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("SamplePrepID", typeof(int), false) };
                 AddColumn("ProjectID", typeof(int), false);
@@ -680,11 +605,6 @@ namespace DRABELIO.database
             public SamplePrepsRow FindBySamplePrepID(int SamplePrepID)
             {
                 return (SamplePrepsRow)Rows.Find(SamplePrepID);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new SamplePrepsRow(builder);
             }
         }
 
@@ -715,7 +635,7 @@ namespace DRABELIO.database
 
         public class ReportGeologicalEventsDataTable : DrabelioDataTable<ReportGeologicalEventsRow>
         {
-            public ReportGeologicalEventsDataTable() : base("ReportGeologicalEvents")
+            public ReportGeologicalEventsDataTable() : base("ReportGeologicalEvents", builder => new ReportGeologicalEventsRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("ID", typeof(int), false) };
                 AddColumn("ReportId", typeof(int), false);
@@ -729,11 +649,6 @@ namespace DRABELIO.database
             public ReportGeologicalEventsRow FindByID(int ID)
             {
                 return (ReportGeologicalEventsRow)Rows.Find(ID);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new ReportGeologicalEventsRow(builder);
             }
         }
 
@@ -764,7 +679,7 @@ namespace DRABELIO.database
 
         public class ReportSurfaceAnalysisDataTable : DrabelioDataTable<ReportSurfaceAnalysisRow>
         {
-            public ReportSurfaceAnalysisDataTable() : base("ReportSurfaceAnalysis")
+            public ReportSurfaceAnalysisDataTable() : base("ReportSurfaceAnalysis", builder => new ReportSurfaceAnalysisRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("TemplateId", typeof(int), false) };
                 AddColumn("ReportId", typeof(int), false);
@@ -779,11 +694,6 @@ namespace DRABELIO.database
             public ReportSurfaceAnalysisRow FindByTemplateId(int TemplateId)
             {
                 return (ReportSurfaceAnalysisRow)Rows.Find(TemplateId);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new ReportSurfaceAnalysisRow(builder);
             }
         }
 
@@ -826,7 +736,7 @@ namespace DRABELIO.database
 
         public class VerifListItemsDataTable : DrabelioDataTable<VerifListItemsRow>
         {
-            public VerifListItemsDataTable() : base("VerifListItems")
+            public VerifListItemsDataTable() : base("VerifListItems", builder => new VerifListItemsRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("VerifListItemID", typeof(int), false) };
                 AddColumn("ReportId", typeof(int), false);
@@ -834,11 +744,6 @@ namespace DRABELIO.database
                 foreach (var name in new[] { "FileNameDesc", "FileFormatCode", "ItemOther" })
                     AddColumn(name, typeof(string));
                 AddColumn("IsNew", typeof(bool), false, false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new VerifListItemsRow(builder);
             }
         }
 
@@ -869,16 +774,11 @@ namespace DRABELIO.database
 
         public class ConfigurationTableDataTable : DrabelioDataTable<ConfigurationTableRow>
         {
-            public ConfigurationTableDataTable() : base("ConfigurationTable")
+            public ConfigurationTableDataTable() : base("ConfigurationTable", builder => new ConfigurationTableRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("ConfigurationId", typeof(int), false) };
                 AddColumn("ConfigurationName", typeof(string));
                 AddColumn("TemplateTypeId", typeof(int), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new ConfigurationTableRow(builder);
             }
         }
 
@@ -893,7 +793,7 @@ namespace DRABELIO.database
 
         public class ConfigurationColumnsTableDataTable : DrabelioDataTable<ConfigurationColumnsTableRow>
         {
-            public ConfigurationColumnsTableDataTable() : base("ConfigurationColumnsTable")
+            public ConfigurationColumnsTableDataTable() : base("ConfigurationColumnsTable", builder => new ConfigurationColumnsTableRow(builder))
             {
                 PrimaryKey = new[] { AddAutoColumn("ID") };
                 AddColumn("ConfigurationId", typeof(int), false);
@@ -904,11 +804,6 @@ namespace DRABELIO.database
                     AddColumn(name, typeof(string));
                 AddColumn("PreferredFlag", typeof(bool), false, false);
                 AddColumn("AssayCompany", typeof(string));
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new ConfigurationColumnsTableRow(builder);
             }
         }
 

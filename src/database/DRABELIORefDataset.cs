@@ -14,15 +14,10 @@ namespace DRABELIO.database
 
         public class REF_StatesDataTable : DrabelioDataTable<REF_StatesRow>
         {
-            public REF_StatesDataTable() : base("REF_States")
+            public REF_StatesDataTable() : base("REF_States", builder => new REF_StatesRow(builder))
             {
                 AddColumn("StateCode", typeof(string), false);
                 AddColumn("UseMapCode", typeof(bool), false, true);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_StatesRow(builder);
             }
         }
 
@@ -42,7 +37,7 @@ namespace DRABELIO.database
 
         public class REF_StateTenCodeDataTable : DrabelioDataTable<REF_StateTenCodeRow>
         {
-            public REF_StateTenCodeDataTable() : base("REF_StateTenCode")
+            public REF_StateTenCodeDataTable() : base("REF_StateTenCode", builder => new REF_StateTenCodeRow(builder))
             {
                 AddColumn("StateCode", typeof(string), false);
                 AddColumn("TenementExxpression", typeof(string));
@@ -50,11 +45,6 @@ namespace DRABELIO.database
                 AddColumn("FootNoteForTenement", typeof(string));
                 AddColumn("FootNoteForCombRep", typeof(string));
                 AddColumn("CombindReport", typeof(bool));
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_StateTenCodeRow(builder);
             }
         }
 
@@ -83,15 +73,10 @@ namespace DRABELIO.database
 
         public class REF_DatumsDataTable : DrabelioDataTable<REF_DatumsRow>
         {
-            public REF_DatumsDataTable() : base("REF_Datums")
+            public REF_DatumsDataTable() : base("REF_Datums", builder => new REF_DatumsRow(builder))
             {
                 AddColumn("Id", typeof(int), false);
                 AddColumn("DatumCode", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_DatumsRow(builder);
             }
         }
 
@@ -107,15 +92,10 @@ namespace DRABELIO.database
 
         public class REF_CoordSysDataTable : DrabelioDataTable<REF_CoordSysRow>
         {
-            public REF_CoordSysDataTable() : base("REF_CoordSys")
+            public REF_CoordSysDataTable() : base("REF_CoordSys", builder => new REF_CoordSysRow(builder))
             {
                 AddColumn("Id", typeof(int), false);
                 AddColumn("CoordsysCode", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_CoordSysRow(builder);
             }
         }
 
@@ -131,15 +111,10 @@ namespace DRABELIO.database
 
         public class REF_ProjectionsDataTable : DrabelioDataTable<REF_ProjectionsRow>
         {
-            public REF_ProjectionsDataTable() : base("REF_Projections")
+            public REF_ProjectionsDataTable() : base("REF_Projections", builder => new REF_ProjectionsRow(builder))
             {
                 AddColumn("Id", typeof(int), false);
                 AddColumn("ProjectionCode", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_ProjectionsRow(builder);
             }
         }
 
@@ -155,15 +130,10 @@ namespace DRABELIO.database
 
         public class REF_ZonesDataTable : DrabelioDataTable<REF_ZonesRow>
         {
-            public REF_ZonesDataTable() : base("REF_Zones")
+            public REF_ZonesDataTable() : base("REF_Zones", builder => new REF_ZonesRow(builder))
             {
                 AddColumn("Id", typeof(int), false);
                 AddColumn("ZoneCode", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_ZonesRow(builder);
             }
         }
 
@@ -179,15 +149,10 @@ namespace DRABELIO.database
 
         public class REF_VertDatumsDataTable : DrabelioDataTable<REF_VertDatumsRow>
         {
-            public REF_VertDatumsDataTable() : base("REF_VertDatums")
+            public REF_VertDatumsDataTable() : base("REF_VertDatums", builder => new REF_VertDatumsRow(builder))
             {
                 AddColumn("Id", typeof(int), false);
                 AddColumn("DatumCode", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_VertDatumsRow(builder);
             }
         }
 
@@ -207,18 +172,13 @@ namespace DRABELIO.database
 
         public class REF_MapsDataTable : DrabelioDataTable<REF_MapsRow>
         {
-            public REF_MapsDataTable() : base("REF_Maps")
+            public REF_MapsDataTable() : base("REF_Maps", builder => new REF_MapsRow(builder))
             {
                 AddColumn("MapCode", typeof(string), false);
                 AddColumn("ParentMapCode", typeof(string));
                 AddColumn("MapName", typeof(string));
                 AddColumn("MapScale", typeof(string));
                 AddColumn("State", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_MapsRow(builder);
             }
         }
 
@@ -244,15 +204,10 @@ namespace DRABELIO.database
 
         public class REF_ReportTypesDataTable : DrabelioDataTable<REF_ReportTypesRow>
         {
-            public REF_ReportTypesDataTable() : base("REF_ReportTypes")
+            public REF_ReportTypesDataTable() : base("REF_ReportTypes", builder => new REF_ReportTypesRow(builder))
             {
                 AddColumn("ReportTypeId", typeof(int), false);
                 AddColumn("ReportTypeDescription", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_ReportTypesRow(builder);
             }
         }
 
@@ -272,15 +227,10 @@ namespace DRABELIO.database
 
         public class REF_HoleCollarSurveyInstrumentsDataTable : DrabelioDataTable<REF_HoleCollarSurveyInstrumentsRow>
         {
-            public REF_HoleCollarSurveyInstrumentsDataTable() : base("REF_HoleCollarSurveyInstruments")
+            public REF_HoleCollarSurveyInstrumentsDataTable() : base("REF_HoleCollarSurveyInstruments", builder => new REF_HoleCollarSurveyInstrumentsRow(builder))
             {
                 AddColumn("Id", typeof(int), false);
                 AddColumn("Name", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_HoleCollarSurveyInstrumentsRow(builder);
             }
         }
 
@@ -297,15 +247,10 @@ namespace DRABELIO.database
 
         public class REF_DrillingMethodCodesDataTable : DrabelioDataTable<REF_DrillingMethodCodesRow>
         {
-            public REF_DrillingMethodCodesDataTable() : base("REF_DrillingMethodCodes")
+            public REF_DrillingMethodCodesDataTable() : base("REF_DrillingMethodCodes", builder => new REF_DrillingMethodCodesRow(builder))
             {
                 AddColumn("DrillingMethodCode", typeof(string), false);
                 AddColumn("DrillingMethodDesc", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_DrillingMethodCodesRow(builder);
             }
         }
 
@@ -326,15 +271,10 @@ namespace DRABELIO.database
 
         public class REF_LocationMethodCodesDataTable : DrabelioDataTable<REF_LocationMethodCodesRow>
         {
-            public REF_LocationMethodCodesDataTable() : base("REF_LocationMethodCodes")
+            public REF_LocationMethodCodesDataTable() : base("REF_LocationMethodCodes", builder => new REF_LocationMethodCodesRow(builder))
             {
                 AddColumn("TemplateTypeID", typeof(short), false);
                 AddColumn("LocationMethodCode", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_LocationMethodCodesRow(builder);
             }
         }
 
@@ -353,15 +293,10 @@ namespace DRABELIO.database
 
         public class REF_AssayTypeCodesDataTable : DrabelioDataTable<REF_AssayTypeCodesRow>
         {
-            public REF_AssayTypeCodesDataTable() : base("REF_AssayTypeCodes")
+            public REF_AssayTypeCodesDataTable() : base("REF_AssayTypeCodes", builder => new REF_AssayTypeCodesRow(builder))
             {
                 AddColumn("AssayTypeCode", typeof(string), false);
                 AddColumn("AssayTypeDesc", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_AssayTypeCodesRow(builder);
             }
         }
 
@@ -381,16 +316,11 @@ namespace DRABELIO.database
 
         public class REF_SampleTypeCodesDataTable : DrabelioDataTable<REF_SampleTypeCodesRow>
         {
-            public REF_SampleTypeCodesDataTable() : base("REF_SampleTypeCodes")
+            public REF_SampleTypeCodesDataTable() : base("REF_SampleTypeCodes", builder => new REF_SampleTypeCodesRow(builder))
             {
                 AddColumn("TemplateTypeID", typeof(short), false);
                 AddColumn("SampleTypeCode", typeof(string), false);
                 AddColumn("SampleTypeDesc", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_SampleTypeCodesRow(builder);
             }
         }
 
@@ -411,14 +341,9 @@ namespace DRABELIO.database
 
         public class REF_GeollogicalEventsDataTable : DrabelioDataTable<REF_GeollogicalEventsRow>
         {
-            public REF_GeollogicalEventsDataTable() : base("REF_GeollogicalEvents")
+            public REF_GeollogicalEventsDataTable() : base("REF_GeollogicalEvents", builder => new REF_GeollogicalEventsRow(builder))
             {
                 AddColumn("EventType", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_GeollogicalEventsRow(builder);
             }
         }
 
@@ -431,14 +356,9 @@ namespace DRABELIO.database
 
         public class REF_GeochemistryEventsDataTable : DrabelioDataTable<REF_GeochemistryEventsRow>
         {
-            public REF_GeochemistryEventsDataTable() : base("REF_GeochemistryEvents")
+            public REF_GeochemistryEventsDataTable() : base("REF_GeochemistryEvents", builder => new REF_GeochemistryEventsRow(builder))
             {
                 AddColumn("GeochemEventCode", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_GeochemistryEventsRow(builder);
             }
         }
 
@@ -455,7 +375,7 @@ namespace DRABELIO.database
 
         public class REF_VerifListItemsDataTable : DrabelioDataTable<REF_VerifListItemsRow>
         {
-            public REF_VerifListItemsDataTable() : base("REF_VerifListItems")
+            public REF_VerifListItemsDataTable() : base("REF_VerifListItems", builder => new REF_VerifListItemsRow(builder))
             {
                 PrimaryKey = new[] { AddColumn("ItemID", typeof(int), false) };
                 AddColumn("Category1", typeof(string), false);
@@ -466,11 +386,6 @@ namespace DRABELIO.database
             public REF_VerifListItemsRow FindByItemID(int ItemID)
             {
                 return (REF_VerifListItemsRow)Rows.Find(ItemID);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_VerifListItemsRow(builder);
             }
         }
 
@@ -493,15 +408,10 @@ namespace DRABELIO.database
 
         public class REF_UnitCodesDataTable : DrabelioDataTable<REF_UnitCodesRow>
         {
-            public REF_UnitCodesDataTable() : base("REF_UnitCodes")
+            public REF_UnitCodesDataTable() : base("REF_UnitCodes", builder => new REF_UnitCodesRow(builder))
             {
                 AddColumn("TemplateTypeID", typeof(short), false);
                 AddColumn("UnitCode", typeof(string), false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_UnitCodesRow(builder);
             }
         }
 
@@ -520,7 +430,7 @@ namespace DRABELIO.database
 
         public class REF_DataColumnCodesDataTable : DrabelioDataTable<REF_DataColumnCodesRow>
         {
-            public REF_DataColumnCodesDataTable() : base("REF_DataColumnCodes")
+            public REF_DataColumnCodesDataTable() : base("REF_DataColumnCodes", builder => new REF_DataColumnCodesRow(builder))
             {
                 AddColumn("TemplateTypeID", typeof(short), false);
                 AddColumn("DataColumnCode", typeof(string), false);
@@ -529,11 +439,6 @@ namespace DRABELIO.database
                 AddColumn("UnitesRequired", typeof(bool), false, false);
                 AddColumn("DefaultUnit", typeof(string));
                 AddColumn("IsAssay", typeof(bool), false, false);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new REF_DataColumnCodesRow(builder);
             }
         }
 

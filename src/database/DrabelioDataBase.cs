@@ -11,9 +11,12 @@ namespace DRABELIO.database
     [Serializable]
     public abstract class DrabelioDataTable<TRow> : TypedTableBase<TRow> where TRow : DataRow
     {
-        protected DrabelioDataTable(string tableName)
+        private readonly Func<DataRowBuilder, TRow> _newRow;
+
+        protected DrabelioDataTable(string tableName, Func<DataRowBuilder, TRow> newRow)
         {
             TableName = tableName;
+            _newRow = newRow;
         }
 
         public int Count
@@ -57,6 +60,11 @@ namespace DRABELIO.database
         protected override Type GetRowType()
         {
             return typeof(TRow);
+        }
+
+        protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
+        {
+            return _newRow(builder);
         }
     }
 
