@@ -11,26 +11,6 @@ namespace DRABELIO.database
     [System.ComponentModel.DesignerCategory("code")]
     public class DRABELIODataSet : DataSet
     {
-        public DRABELIODataSet()
-        {
-            DataSetName = "DRABELIODataSet";
-            var projects = new ProjectsDataTable();
-            var projectHolders = new ProjectHoldersDataTable();
-            var projectMaps = new ProjectMapsDataTable();
-            Tables.AddRange(new DataTable[]
-                {
-                    projects, projectHolders, projectMaps, new StateCodeDataTable(), new ReportsDataTable(),
-                    new ReportFileVerificationDataTable(), new TemplatesDataTable(), new TemplateFilesDataTable(),
-                    new DataColumnsDataTable(), new DrillingMethodsDataTable(), new DrillholeLocationDownholSurveyDataTable(),
-                    new DownholeSurverySurveyCompanyDataTable(), new DrillHoleSurfaceAnalysisDataTable(), new AssaysDataTable(),
-                    new SamplesDataTable(), new SamplePrepsDataTable(), new ReportGeologicalEventsDataTable(),
-                    new ReportSurfaceAnalysisDataTable(), new VerifListItemsDataTable(), new ConfigurationTableDataTable(),
-                    new ConfigurationColumnsTableDataTable()
-                });
-            Relations.Add(new DataRelation("FK_Projects_ProjectHolders", projects.Columns["ProjectID"], projectHolders.Columns["ProjectID"], false));
-            Relations.Add(new DataRelation("FK_Projects_ProjectMaps", projects.Columns["ProjectID"], projectMaps.Columns["ProjectID"], false));
-        }
-
         #region Projects
 
         public class ProjectsDataTable : DrabelioDataTable<ProjectsRow>
@@ -99,11 +79,6 @@ namespace DRABELIO.database
             public ProjectHoldersRow AddProjectHoldersRow(ProjectsRow parentProjectsRowByFK_Projects_ProjectHolders, string HolderDesc)
             {
                 return AddRowWith(null, parentProjectsRowByFK_Projects_ProjectHolders.ProjectID, HolderDesc);
-            }
-
-            public void RemoveProjectHoldersRow(ProjectHoldersRow row)
-            {
-                Rows.Remove(row);
             }
         }
 
