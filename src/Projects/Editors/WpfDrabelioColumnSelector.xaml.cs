@@ -272,31 +272,12 @@ namespace DRABELIO.Projects.Editors
         private void LoadColumnsFromDatabase(byte[] file)
         {
             Log.Debug("Loading columns from database....");
-            FileStream fileStream = null;
             StreamReader sr = null;
             Cursor = Cursors.Wait;
-            string fileName = null;
             try
             {
-                //create temp file
-                do
-                {
-                    // A random temp name is retried until unused. FileMode.CreateNew still throws
-                    // if the name appears in between.
-                    fileName = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-                } while (File.Exists(fileName));
-                fileStream = new FileStream(fileName, FileMode.CreateNew);
-                MemoryStream ms = new MemoryStream(file);
-                // fill content
-                using (GZipStream stream = new GZipStream(ms, CompressionMode.Decompress)) 
-                {
-                    stream.CopyTo(fileStream);
-                }
-                // The temp file must be closed before the StreamReader opens it by name.
-                fileStream.Close();
-                fileStream.Dispose();
                 // load content.
-                sr = new StreamReader(fileName);
+                sr = new StreamReader(new GZipStream(new MemoryStream(file), CompressionMode.Decompress));
                 string currentLine;
                 int count = 0;
                 Dictionary<int, ColumnsMappingEntity> holdColumns = new Dictionary<int, ColumnsMappingEntity>();
@@ -439,18 +420,11 @@ namespace DRABELIO.Projects.Editors
             }
             finally
             {
-                if(fileStream != null)
-                {
-                    fileStream.Close();
-                    fileStream.Dispose();
-                }
                 if(sr != null)
                 {
                     sr.Close();
                     sr.Dispose();
                 }
-                if (fileName != null)
-                    File.Delete(fileName);
                 UpdateRequiredFields();
                 Cursor = Cursors.Arrow;
             }
