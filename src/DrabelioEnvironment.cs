@@ -41,14 +41,8 @@ namespace DRABELIO
             try
             {
                 string subKeyStr = "Software\\" + ApplicationAttributes.CompanyName + "\\" + ApplicationAttributes.ProductName + "\\Projects";
-                // The key is opened read-only to test whether it exists, created if it is missing,
-                // then reopened writable; the read-only and the created handles are closed.
-                RegistryKey = Registry.CurrentUser.OpenSubKey(subKeyStr);
-                if (RegistryKey == null)
-                    Registry.CurrentUser.CreateSubKey(subKeyStr).Close();
-                else
-                    RegistryKey.Close();
-                RegistryKey = Registry.CurrentUser.OpenSubKey(subKeyStr, true);
+                // The key is opened writable, and created if it is missing.
+                RegistryKey = Registry.CurrentUser.CreateSubKey(subKeyStr);
 
                 BackgroundWorker = new BackgroundWorker();
                 BackgroundWorker.WorkerSupportsCancellation = true;
