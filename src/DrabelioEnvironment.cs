@@ -85,7 +85,7 @@ namespace DRABELIO
                 {
                     object value = RegistryKey.GetValue(valueName, defaultValue);
                     if(value != null)
-                        result = Convert.ToInt32(RegistryKey.GetValue(valueName, defaultValue));
+                        result = Convert.ToInt32(value);
                 }
             }
             catch (Exception e)
