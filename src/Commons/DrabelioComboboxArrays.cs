@@ -74,26 +74,25 @@ namespace DRABELIO.Commons
             {
                 if (_stats == null)
                 {
-                    // The list is created before the query. A failed load sets the field back to
-                    // null, so the read gives null and the query is retried on the next read.
-                    _stats = new List<Tuple<string, bool>>();
+                    // Same caching rule as Datums: null after a failed load, retried on the next read.
                     try
                     {
                         using (database.DRABELIORefDatasetTableAdapters.REF_StatesTableAdapter statesAdapter = new database.DRABELIORefDatasetTableAdapters.REF_StatesTableAdapter())
                         {
                             DRABELIORefDataset.REF_StatesDataTable statesDataTable = statesAdapter.GetData();
+                            var stats = new List<Tuple<string, bool>>();
 
                             foreach (DRABELIORefDataset.REF_StatesRow dr in statesDataTable)
                             {
                                 // Each entry pairs a state code with its UseMapCode flag.
-                                _stats.Add(new Tuple<string, bool>(dr.StateCode, dr.UseMapCode));
+                                stats.Add(new Tuple<string, bool>(dr.StateCode, dr.UseMapCode));
                             }
+                            _stats = stats;
                         }
                     }
                     catch (Exception ex)
                     {
                         log.Error(ex.Message, ex);
-                        _stats = null;
                     }
                 }
                 return _stats;
