@@ -90,9 +90,7 @@ namespace DRABELIO.Tests
                 Assert.Equal("TAN_Verification_List_1900.txt", verification.GetDataByReportId(reportId).First().FileName);
                 Assert.Equal("ANNUAL_2010", reports.GetDataByProjectId(7).Where(p => !p.IsNew).Single().ReportNameDesc);
 
-                report.ReportNameDesc = "ANNUAL_1900_1";
-                report.IsNew = false;
-                reports.Update(report);
+                Assert.True(new ReportEntity(report).Commit());
                 Assert.Equal(2, reports.GetDataByProjectId(7).Count(p => !p.IsNew));
             }
         }

@@ -29,7 +29,7 @@ namespace DRABELIO.Tests
                 // As MainWindow.CreateNewReport inserts it: no dates yet, so not valid.
                 reports.Insert(7, 1, "ANNUAL_1900", DrabelioConstants.OldDate, DrabelioConstants.OldDate, "", true);
                 int reportId = reports.GetMaxReportId(7).Value;
-                var report = new ReportEntity(reports.GetDataByReportId(reportId)[0]) { IsNew = true };
+                var report = new ReportEntity(reports.GetDataByReportId(reportId)[0]);
                 Assert.False(report.IsValid);
 
                 report.StartDate = new DateTime(2010, 1, 1);

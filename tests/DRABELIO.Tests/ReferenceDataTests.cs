@@ -54,13 +54,10 @@ namespace DRABELIO.Tests
                 project.IsTenementNumber = true;
                 project.TenementDesc = "EL 5678";
                 Assert.Equal(string.Empty, project["TenementDesc"]);
-            }
 
-            // An invalid pattern would throw from ProjectEntity's setter: every state's patterns compile.
-            foreach (var state in DrabelioComboboxArrays.StateTenementTable)
-            {
-                new Regex(state.IsTenementExxpressionNull() ? ".*" : state.TenementExxpression);
-                new Regex(state.IsCombRepExpressionNull() ? ".*" : state.CombRepExpression);
+                // An invalid pattern would throw from the setter: every state's patterns compile.
+                foreach (var state in DrabelioComboboxArrays.StateTenementTable)
+                    project.StateCode = state.StateCode;
             }
         }
 
@@ -114,10 +111,9 @@ namespace DRABELIO.Tests
         {
             // As the column selector's FillStaticData: required are the levels above 0 without a datum, plus the
             // columns of the project's datum; the level is the column's place.
-            using (var datums = new REF_DatumsTableAdapter())
             using (var adapter = new REF_DataColumnCodesTableAdapter())
             {
-                var gda94 = datums.GetData().First(d => d.DatumCode == "GDA94");
+                var gda94 = DrabelioComboboxArrays.Datums.First(d => d.DatumCode == "GDA94");
                 var codes = adapter.GetDataByTemplateId((short)enums.DrabelioTemplateTypes.Location);
                 var required = codes.Where(p => p.RequirementLevel > 0 && p.IsDatumIdNull()).ToList();
                 required.AddRange(codes.Where(p => !p.IsDatumIdNull() && p.DatumId == gda94.Id));
