@@ -8,8 +8,8 @@ using Xunit;
 namespace DRABELIO.Tests
 {
     /// <summary>
-    /// The sample-prep, sample and drilling-method editors: the rows they insert (new, blank), the entity
-    /// they commit and the filter their pages read back with (saved rows only).
+    /// The sample-prep, sample, drilling-method and surveying-company editors: the rows they insert (new,
+    /// blank), the entity they commit and the filter their pages read back with (saved rows only).
     /// </summary>
     public class EditorEntityTests : IDisposable
     {
@@ -80,6 +80,32 @@ namespace DRABELIO.Tests
                 Assert.Equal("", method.DrillingMethodDesc);
                 methods.DeleteById(method.ID);
                 Assert.Equal(41, methods.GetDataByTemplateIdAndTemplateTypeId(40, (short)DrabelioTemplateTypes.Location).Single().ID);
+            }
+        }
+
+        [Fact]
+        public void SurveyingCompanyRowBecomesValidAndIsStored()
+        {
+            using (var adapter = new DownholeSurverySurveyCompanyTableAdapter())
+            {
+                // WpfDownholeSurveyingCompany.ExecuteAddCompanyCommand: a blank row, inserted at once and read back.
+                adapter.Insert(51, 8, "", "", true);
+                var company = new DownholeSurvyingCompanyEntity(adapter.GetData().FindByID(51));
+                Assert.True(company.IsNew);
+                Assert.False(company.IsValid);
+
+                // The editor's two columns: both are required.
+                company.DirectionalSurveyCompany = "Downhole Surveys Pty Ltd";
+                Assert.False(company.IsValid);
+                company.DirectionalSurveyInstrument = "Gyro";
+                Assert.True(company.IsValid);
+
+                Assert.True(company.Commit());
+                var stored = new DownholeSurvyingCompanyEntity(adapter.GetDataByDownholeSurveyId(8).FindByID(51));
+                Assert.False(stored.IsNew);
+                Assert.Equal("Downhole Surveys Pty Ltd", stored.DirectionalSurveyCompany);
+                Assert.Equal("Gyro", stored.DirectionalSurveyInstrument);
+                Assert.True(stored.IsValid);
             }
         }
     }
