@@ -37,7 +37,6 @@ namespace DRABELIO.Tests
         /// </summary>
         private static List<string> WriteSavedReport(string folder, bool surveyImported)
         {
-            int reportId;
             using (var projects = new ProjectsTableAdapter())
             {
                 projects.AddNewRow(ProjectId, "Alpha", "WA", true);
@@ -56,18 +55,16 @@ namespace DRABELIO.Tests
                 }
             }
             using (var reports = new ReportsTableAdapter())
-            {
-                reports.Insert(ProjectId, 1, "ANNUAL_2011", new DateTime(2010, 7, 1), new DateTime(2011, 6, 30), "", false);
-                reportId = Convert.ToInt32(reports.GetMaxReportId(ProjectId));
-            }
             using (var templates = new TemplatesTableAdapter())
-                templates.Insert(HoleId, 1, reportId, ProjectId, 0, "GPS", "", "Survey Co", "", "", "", "DGPS", "");
             using (var surveys = new DrillholeLocationDownholSurveyTableAdapter())
-                surveys.Insert(SurveyId, HoleId, reportId, "ALP4_SURV2011.txt", "");
             using (var surface = new ReportSurfaceAnalysisTableAdapter())
-                surface.Insert(SurfaceId, reportId, "Please Select", "", "", "", "", false, "", "", "All Surface Geochemistry", "", false);
             using (var files = new TemplateFilesTableAdapter())
             {
+                reports.Insert(ProjectId, 1, "ANNUAL_2011", new DateTime(2010, 7, 1), new DateTime(2011, 6, 30), "", false);
+                int reportId = Convert.ToInt32(reports.GetMaxReportId(ProjectId));
+                templates.Insert(HoleId, 1, reportId, ProjectId, 0, "GPS", "", "Survey Co", "", "", "", "DGPS", "");
+                surveys.Insert(SurveyId, HoleId, reportId, "ALP4_SURV2011.txt", "");
+                surface.Insert(SurfaceId, reportId, "Please Select", "", "", "", "", false, "", "", "All Surface Geochemistry", "", false);
                 files.Insert(HoleId + 1, HoleId, "ALP4_COLL20111.txt", 2,
                     Stored("H1000\tHOLEID\tEAST\tNORTH\t", "H1001\t\tm\tm\t", "H1004\t0\t0.1\t0.1", "D\tDH001\t512345.5\t7654321", "D\tDH002\t512400\t7654400"), 1, 1);
                 files.Insert(SurveyId + 1, SurveyId, "ALP4_SURV2011.txt", surveyImported ? 1 : 0,
@@ -76,13 +73,7 @@ namespace DRABELIO.Tests
                     Stored("H1000\tSAMPLEID\tAU\t", "H1001\t\tppm\t", "H1002\t\tAu\t", "H1003\t\t0.01", "H1004\t0\t0.01", "H1005\t\t100", "H1006\t\tP", "H1007\t\tLab Co", "D\tS001\t0.5"), 1, 5);
                 files.Insert(SurfaceId + 2, SurfaceId, "ALP4_SQAQC2011.txt", 1,
                     Stored("H1000\tSAMPLEID\tAU\t", "H1001\t\tppm\t", "H1004\t0\t0.01", "D\tSTD1\t1.02"), 1, 9);
-            }
 
-            using (var reports = new ReportsTableAdapter())
-            using (var templates = new TemplatesTableAdapter())
-            using (var surface = new ReportSurfaceAnalysisTableAdapter())
-            using (var files = new TemplateFilesTableAdapter())
-            {
                 var report = new ReportEntity(reports.GetDataByReportId(reportId)[0]);
                 var hole = new DrabelioHoleLocation(new TemplateEntity(templates.GetDataByReportId(reportId)[0], files.GetDataByTemplateIdAndTemplateTypeId(HoleId, 1)[0]), report);
                 var surfaceAnalysis = new DrabelioSurfaceAnalysis(report, new SurfaceAnalysisEntity(surface.GetDataByReportId(reportId)[0],
